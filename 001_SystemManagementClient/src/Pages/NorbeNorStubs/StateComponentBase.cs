@@ -1,0 +1,11 @@
+using Microsoft.AspNetCore.Components;
+
+namespace SystemManagement.Client.Pages.NorbeNorStubs;
+
+public class StateComponentBase : ComponentBase
+{
+    public void StateHasChanged()
+    {
+        base.StateHasChanged();
+    }
+}
