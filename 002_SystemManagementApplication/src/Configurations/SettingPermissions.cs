@@ -15,16 +15,17 @@ namespace SystemManagement.Application.Configurations
         public class SettingValues
         {
             /// <summary>
-            /// NotSet is the first member, so it is the default for an entry that gives no value.
+            /// NotSet is the first member, so it is the default for an entry that gives no value. NA
+            /// is the name the permission check uses for it.
             /// </summary>
             public enum EnumLocation
             {
-                NotSet, Public, Internal
+                NotSet, Public, Internal, Settings, AgencyManageWebsite, NA = NotSet
             }
 
             public enum EnumType
             {
-                NotSet, View, Manage
+                NotSet, View, Manage, NA = NotSet
             }
 
             public EnumLocation Location { get; set; }

@@ -48,7 +48,7 @@ namespace SystemManagement.Application.Extensions
             return types.OrderBy(dt => dt).ToList();
         }
 
-        public static string GetDisplayName<T>(T types) where T : Enum
+        public static string GetDisplayName<T>(this T types) where T : Enum
         {
             var fieldInfo = typeof(T).GetField(types.ToString());
             var displayAttribute = (DisplayAttribute)Attribute.GetCustomAttribute(fieldInfo, typeof(DisplayAttribute));
@@ -62,7 +62,7 @@ namespace SystemManagement.Application.Extensions
         /// The match is exact and case-sensitive against the names from GetDisplayNameAttribute. If
         /// nothing matches, defaultValue is returned.
         /// </summary>
-        public static T GetByDisplayName<T>(string displayName, T defaultValue)
+        public static T GetByDisplayName<T>(this string displayName, T defaultValue)
             where T : Enum
         {
             foreach (T value in Enum.GetValues(typeof(T)))
@@ -82,7 +82,7 @@ namespace SystemManagement.Application.Extensions
         /// Parsing ignores case and also accepts numeric strings. Anything that cannot be parsed
         /// gives defaultValue.
         /// </summary>
-        public static T GetByName<T>(string type, T defaultValue) where T : Enum
+        public static T GetByName<T>(this string type, T defaultValue) where T : Enum
         {
             if (!Enum.TryParse(typeof(T), type, true, out var result))
             {

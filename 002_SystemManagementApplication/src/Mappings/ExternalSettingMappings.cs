@@ -1,7 +1,6 @@
 using AutoMapper;
 using SystemManagement.Application.Responses.ExternalSettings;
 using SystemManagement.Domain.Entities;
-using SystemManagement.Domain.Enums;
 using SystemManagement.Shared;
 
 namespace SystemManagement.Application.Mappings

@@ -35,10 +35,16 @@ where TRequest : IRequest<TResponse>
         {
             var errors = result.Errors.ConvertAll(validationFailure => validationFailure.ErrorMessage);
 
-            var failResult = await Result.FailAsync(errors);
-            // The cast through dynamic lets the non-generic Result become TResponse at runtime.
-            // This only works when TResponse will accept it.
-            return (dynamic)failResult;
+            // A failed result of the request's own result type: TResponse itself when it is a
+            // class (Result, Result<T>, PaginatedResult<T>), Result<T> for IResult<T>, else Result.
+            var responseType = typeof(TResponse);
+            var failType = !responseType.IsInterface ? responseType
+                : responseType.IsGenericType ? typeof(Result<>).MakeGenericType(responseType.GetGenericArguments())
+                : typeof(Result);
+            var failResult = (Result)Activator.CreateInstance(failType)!;
+            failResult.Succeeded = false;
+            failResult.Messages = errors;
+            return (TResponse)(IResult)failResult;
         }
 
         return await next();

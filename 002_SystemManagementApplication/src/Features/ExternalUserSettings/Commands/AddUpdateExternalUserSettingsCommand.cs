@@ -4,7 +4,6 @@ using SystemManagement.Application.Specifications.ExternalSettings;
 using SystemManagement.Application.Specifications.ExternalUser;
 using SystemManagement.Application.Specifications.ExternalUserSettings;
 using SystemManagement.Domain.Entities;
-using SystemManagement.Domain.Enums;
 using SystemManagement.Infrastructure.Repositories;
 using SystemManagement.Shared.Wrapper;
 using System.Threading;

@@ -6,7 +6,6 @@ using SystemManagement.Application.Responses.ExternalUserSettings;
 using SystemManagement.Application.Specifications.ExternalSettings;
 using SystemManagement.Application.Specifications.ExternalUserSettings;
 using SystemManagement.Domain.Entities;
-using SystemManagement.Domain.Enums;
 using SystemManagement.Infrastructure.Repositories;
 using SystemManagement.Shared.Wrapper;
 using System.Threading;

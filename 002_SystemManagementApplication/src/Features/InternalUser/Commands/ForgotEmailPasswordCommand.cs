@@ -101,7 +101,7 @@ internal class ForgotEmailPasswordCommandHandler : IRequestHandler<InternalSendR
     {
         // The random id is built here only and is not stored by this handler.
         var resetId = Guid.NewGuid().ToString().ToLower();
-        return $"{website}/ResetPassword?type=1&id={resetId}&email={System.Web.HttpUtility.HtmlEncode(email)}";
+        return $"{website}/ResetPassword?type=1&id={resetId}&email={(global::System.Web.HttpUtility.HtmlEncode(email))}";
     }
 
     private string GetResetPasswordBody()

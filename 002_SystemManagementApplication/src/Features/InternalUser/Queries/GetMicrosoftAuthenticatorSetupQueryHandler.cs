@@ -1,4 +1,3 @@
-using Google.Authenticator;
 using MediatR;
 using Microsoft.Extensions.Logging;
 using OtpNet;

@@ -5,7 +5,6 @@ using SystemManagement.Application.Specifications.InternalUser;
 using SystemManagement.Application.Specifications.Permission;
 using SystemManagement.Application.Specifications.RolePermission;
 using SystemManagement.Domain.Entities;
-using SystemManagement.Domain.Specifications;
 using SystemManagement.Infrastructure.Repositories;
 using SystemManagement.Shared.Wrapper;
 using System;
@@ -43,7 +42,7 @@ internal class GetPermissionsByInternalUserIdQueryHandler : IRequestHandler<GetP
             // Tracking is enabled here even though the account is only read.
             var internalUser = await _unitOfWork.Repository<InternalAccount>()
                 .WithSpecAsync(
-                    new InternalUserByIdSpec(request.UserId, isTrackingEnabled: true));
+                    new InternalUserByIdSpec(request.UserId, includeRoles: true));
 
             if (internalUser is null)
             {

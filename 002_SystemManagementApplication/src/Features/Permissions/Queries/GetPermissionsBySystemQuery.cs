@@ -2,7 +2,6 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using SystemManagement.Application.Responses.Permissions;
 using SystemManagement.Domain.Entities;
-using SystemManagement.Domain.Specifications;
 using SystemManagement.Infrastructure.Repositories;
 using SystemManagement.Shared.Wrapper;
 using System;

@@ -1,10 +1,9 @@
 using MediatR;
 using Microsoft.Extensions.Logging;
-using SystemManagement.Application.Configurations.SettingPermissions;
-using SystemManagement.Application.Configurations.SettingPermissions.SettingValues;
+using static SystemManagement.Application.Configurations.SettingPermissions;
+using static SystemManagement.Application.Configurations.SettingPermissions.SettingValues;
 using SystemManagement.Shared.Wrapper;
 using SystemManagement.Domain.Entities;
-using SystemManagement.Domain.Specifications;
 using SystemManagement.Infrastructure.Repositories;
 using System;
 using System.Runtime.CompilerServices;

@@ -61,7 +61,7 @@ namespace SystemManagement.Application.Features.StubElections.Commands
                 if (command.Id != 0)
                 {
                     updateRecord = await _unitOfWork.Repository<StubNorbeNorElection>().WithSpecAsync(
-                        new StubsElectionsByIdSpec(Id: command.Id));
+                        new StubsElectionsByIdSpec(id: command.Id));
 
                     // An unknown Id is reported as a failure rather than silently creating a new
                     // record.

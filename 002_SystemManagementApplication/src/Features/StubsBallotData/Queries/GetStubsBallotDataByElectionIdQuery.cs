@@ -38,7 +38,7 @@ namespace SystemManagement.Application.Features.StubsBallotData.Queries
             try
             {
                 var stubsBallotDataResponse = await _unitOfWork.Repository<StubNorbeNorBallotData>().ListWithSpecAsync<StubsBallotDataResponse>(
-                    new StubsBallotDataByElectionIdSpec(Id: request.Id));
+                    new StubsBallotDataByElectionIdSpec(id: request.Id));
 
                 // Only a null list counts as a failure; an election with no records returns
                 // success with an empty list.

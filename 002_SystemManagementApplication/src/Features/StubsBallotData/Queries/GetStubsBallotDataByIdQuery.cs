@@ -38,7 +38,7 @@ namespace SystemManagement.Application.Features.StubsBallotData.Queries
             try
             {
                 var stubsBallotDataResponse = await _unitOfWork.Repository<StubNorbeNorBallotData>().WithSpecAsync<StubsBallotDataResponse>(
-                    new StubsBallotDataByIdSpec(Id: request.Id));
+                    new StubsBallotDataByIdSpec(id: request.Id));
 
                 // A missing record is reported with the same failure message as an exception, so
                 // callers cannot tell not-found from an error by the message.

@@ -41,7 +41,7 @@ namespace SystemManagement.Application.Features.StubsBallotData.Queries
                 // The request property is named RegistrantIdId and is passed to the spec under
                 // that same name.
                 var stubsBallotDataResponse = await _unitOfWork.Repository<StubNorbeNorBallotData>().WithSpecAsync<StubsBallotDataResponse>(
-                    new StubsBallotDataByRegistrantIdElectionIdSpec(RegistrantIdId: request.RegistrantIdId, ElectionId:request.ElectionId));
+                    new StubsBallotDataByRegistrantIdElectionIdSpec(registrantId: request.RegistrantIdId, electionId:request.ElectionId));
 
                 // No matching record gives a failure result whose message matches the exception
                 // path, so not-found and error look alike to callers.

@@ -38,7 +38,7 @@ namespace SystemManagement.Application.Features.StubsBallotData.Queries
             try
             {
                 var stubsBallotDataResponse = await _unitOfWork.Repository<StubNorbeNorBallotData>().ListWithSpecAsync<StubsBallotDataResponse>(
-                    new StubsBallotDataByRegistrantIdSpec(Id: request.Id));
+                    new StubsBallotDataByRegistrantIdSpec(id: request.Id));
 
                 // Only a null list is a failure; a registrant with no records gets success with an
                 // empty list.

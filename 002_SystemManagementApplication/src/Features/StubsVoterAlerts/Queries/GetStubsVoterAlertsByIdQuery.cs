@@ -1,6 +1,5 @@
 using MediatR;
 using Microsoft.Extensions.Logging;
-using SystemManagement.Application.Exceptions;
 using SystemManagement.Application.Responses.StubsVoterAlerts;
 using SystemManagement.Domain.Entities;
 using SystemManagement.Infrastructure.Repositories;

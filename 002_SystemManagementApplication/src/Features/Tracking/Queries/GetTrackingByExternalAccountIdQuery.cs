@@ -1,7 +1,6 @@
 using MediatR;
 using Microsoft.Extensions.Logging;
 using SystemManagement.Application.Responses.Tracking;
-using SystemManagement.Application.Specifications.TrackingInstance;
 using SystemManagement.Application.Specifications.ValueCategory;
 using SystemManagement.Domain.Entities;
 using SystemManagement.Infrastructure.Repositories;

@@ -1,0 +1,13 @@
+namespace SystemManagement.Application.Requests.Authentication;
+
+/// <summary>
+/// The signed-in user's current password and the new one twice; the new password lasts
+/// PasswordExpirationTime days.
+/// </summary>
+public class ChangePasswordRequest
+{
+    public string CurrentPassword { get; set; }
+    public string NewPassword { get; set; }
+    public string ConfirmPassword { get; set; }
+    public int PasswordExpirationTime { get; set; }
+}

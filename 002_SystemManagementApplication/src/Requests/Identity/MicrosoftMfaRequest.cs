@@ -1,0 +1,8 @@
+namespace SystemManagement.Application.Requests.Identity;
+
+/// <summary>
+/// The Microsoft multifactor dialog's form model.
+/// </summary>
+public class MicrosoftMfaRequest
+{
+}

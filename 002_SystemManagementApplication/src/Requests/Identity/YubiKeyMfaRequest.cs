@@ -1,0 +1,8 @@
+namespace SystemManagement.Application.Requests.Identity;
+
+/// <summary>
+/// The YubiKey multifactor dialog's form model.
+/// </summary>
+public class YubiKeyMfaRequest
+{
+}

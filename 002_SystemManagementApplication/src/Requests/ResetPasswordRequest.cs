@@ -1,0 +1,12 @@
+namespace SystemManagement.Application.Requests;
+
+/// <summary>
+/// The account's email and the new password twice; the new password lasts PasswordExpirationTime days.
+/// </summary>
+public class ResetPasswordRequest
+{
+    public string Email { get; set; }
+    public string NewPassword { get; set; }
+    public string ConfirmPassword { get; set; }
+    public int PasswordExpirationTime { get; set; }
+}

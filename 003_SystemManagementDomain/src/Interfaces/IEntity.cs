@@ -1,0 +1,8 @@
+namespace SystemManagement.Domain.Interfaces;
+
+/// <summary>
+/// Marks a type that repositories may store.
+/// </summary>
+public interface IEntity
+{
+}
