@@ -5,7 +5,7 @@ using SystemManagement.Application.Responses.RolePermissions;
 namespace SystemManagement.Application.Mappings;
 
 /// <summary>
-/// AutoMapper profile for role-permission links; the same entity feeds both response shapes, so the
+/// AutoMapper profile for role-permission links; the same entity feeds every response shape, so the
 /// foreign key columns are renamed identically in each.
 /// </summary>
 public class RolePermissionMappings : Profile
@@ -20,6 +20,11 @@ public class RolePermissionMappings : Profile
             .ForMember(f => f.PermissionId, o => o.MapFrom(f => f.FkSystemRolePermissionSystemPermissionId));
 
         CreateMap<SystemRolePermission, GetRolePermissionByRoleIdResponse>()
+            .ForMember(f => f.Id, o => o.MapFrom(f => f.SystemRolePermissionId))
+            .ForMember(f => f.RoleId, o => o.MapFrom(f => f.FkSystemRolePermissionSystemRoleId))
+            .ForMember(f => f.PermissionId, o => o.MapFrom(f => f.FkSystemRolePermissionSystemPermissionId));
+
+        CreateMap<SystemRolePermission, GetRolePermissionResponse>()
             .ForMember(f => f.Id, o => o.MapFrom(f => f.SystemRolePermissionId))
             .ForMember(f => f.RoleId, o => o.MapFrom(f => f.FkSystemRolePermissionSystemRoleId))
             .ForMember(f => f.PermissionId, o => o.MapFrom(f => f.FkSystemRolePermissionSystemPermissionId));

@@ -18,7 +18,7 @@ namespace SystemManagement.Application.Mappings
                 .ForMember(f => f.Type, o => { o.MapFrom(f => f.ElectionType); })
                 .ForMember(f => f.ElectionDate, o => { o.MapFrom(f => f.ElectionDate); })
                 .ForMember(f => f.ExternalElectionId, o => { o.MapFrom(f => f.ExternalElectionId); })
-                .ForMember(f => f.BooksClosed, o => { o.MapFrom(f => f.BooksOpened); })
+                .ForMember(f => f.BooksClosed, o => { o.MapFrom(f => f.BooksClosed); })
                 .ForMember(f => f.BooksOpened, o => { o.MapFrom(f => f.BooksOpened); });
         }
     }

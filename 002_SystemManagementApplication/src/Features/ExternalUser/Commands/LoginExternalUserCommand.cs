@@ -1,6 +1,6 @@
 using MediatR;
+using SystemManagement.Application.Interfaces;
 using SystemManagement.Application.Responses.Identity;
-using SystemManagement.Application.Services;
 using SystemManagement.Application.Specifications.ExternalUser;
 using SystemManagement.Application.Utilities;
 using SystemManagement.Infrastructure.Repositories;
@@ -17,9 +17,9 @@ namespace SystemManagement.Application.Features.ExternalUser.Commands
     internal class LoginExternalUserCommandHandler : IRequestHandler<LoginExternalUserCommand, Result<TokenResponse>>
     {
         private readonly IUnitOfWork _unitOfWork;
-        private readonly IInternalTokenService _tokenService;
+        private readonly IExternalTokenService _tokenService;
 
-        public LoginExternalUserCommandHandler(IUnitOfWork unitOfWork, IInternalTokenService tokenService)
+        public LoginExternalUserCommandHandler(IUnitOfWork unitOfWork, IExternalTokenService tokenService)
         {
             _unitOfWork = unitOfWork;
             _tokenService = tokenService;
@@ -37,7 +37,7 @@ namespace SystemManagement.Application.Features.ExternalUser.Commands
                 return await Result<TokenResponse>.FailAsync("Invalid Credentials.");
             }
 
-            return await Result<TokenResponse>.SuccessAsync(new TokenResponse());
+            return await _tokenService.GenerateTokenAsync(user);
         }
     }
 }
