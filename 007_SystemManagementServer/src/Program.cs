@@ -10,6 +10,8 @@ using SystemManagement.Application.Utilities;
 using SystemManagement.Infrastructure;
 
 var builder = WebApplication.CreateBuilder(args);
+// Serves the client's files from its build output, whatever the environment.
+builder.WebHost.UseStaticWebAssets();
 var configuration = builder.Configuration;
 var services = builder.Services;
 
@@ -49,10 +51,12 @@ var app = builder.Build();
 
 await app.Services.InitializeDatabaseAsync(app.Configuration);
 
+app.UseBlazorFrameworkFiles();
+app.UseStaticFiles();
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapControllers();
-// The Blazor client's files will be served here.
+app.MapFallbackToFile("index.html");
 
 await app.RunAsync();
 

@@ -1,5 +1,5 @@
 using System.Reflection;
-using MudBlazor.Icons.Material;
+using static MudBlazor.Icons.Material;
 
 namespace SystemManagement.Client.Helpers;
 

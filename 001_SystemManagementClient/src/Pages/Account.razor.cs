@@ -7,8 +7,6 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using SystemManagement.ClientInfrastructure.Authentication;
 using SystemManagement.ClientInfrastructure.Interceptors;
-using SystemManagement.Shared.Constants.Application;
-using SystemManagement.Shared.Constants.Permission;
 
 namespace SystemManagement.Client.Pages;
 /// <summary>

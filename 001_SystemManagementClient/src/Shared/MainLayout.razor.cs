@@ -13,7 +13,6 @@ using Microsoft.JSInterop;
 using SystemManagement.Application.Responses.PagePermissions;
 using SystemManagement.Client.Extensions;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
-using SystemManagement.Shared.HashID;
 using System.Timers;
 using SystemManagement.ClientInfrastructure;
 

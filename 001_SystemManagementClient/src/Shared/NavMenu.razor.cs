@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.JSInterop;
-using SystemManagement.Application.Responses.ApplicationUserMenuItems;
 using SystemManagement.Application.Responses.MenuItems;
 using SystemManagement.Client.Helpers;
 using SystemManagement.ClientInfrastructure.Constants;

@@ -9,15 +9,6 @@ namespace SystemManagement.Client.Shared;
 [Authorize]
 public partial class NewPassword : ComponentBase
 {
-    [Inject] private SystemManagement.ClientInfrastructure.Interceptors.IHttpInterceptorManager _interceptor { get; set; } = default!;
-    [Inject] private SystemManagement.ClientInfrastructure.Authentication.AuthStateProvider _stateProvider { get; set; } = default!;
-    [Inject] private Microsoft.JSInterop.IJSRuntime _jsRuntime { get; set; } = default!;
-    [Inject] private Blazored.LocalStorage.ILocalStorageService _localStorage { get; set; } = default!;
-    [Inject] private System.Net.Http.HttpClient _httpClient { get; set; } = default!;
-    [Inject] private MudBlazor.IDialogService _dialogService { get; set; } = default!;
-    [Inject] private MudBlazor.ISnackbar _snackBar { get; set; } = default!;
-    [Inject] private Microsoft.AspNetCore.Authorization.IAuthorizationService _authorizationService { get; set; } = default!;
-    [Inject] private Microsoft.AspNetCore.Components.NavigationManager _navigationManager { get; set; } = default!;
 
     private FluentValidationValidator _fluentValidationValidator;
 

@@ -13,11 +13,12 @@ namespace SystemManagement.Tests.Server;
 
 /// <summary>
 /// The Server in process on a database of its own, dropped and created again first so the seed
-/// runs. PostgreSQL, Azurite and the mail stand-in run as `./start.sh services` starts them.
+/// runs (TEST_DB_SUFFIX, when set, is added to its name). PostgreSQL, Azurite and the mail
+/// stand-in run as `./start.sh services` starts them.
 /// </summary>
 public class ServerFixture : WebApplicationFactory<Program>, IAsyncLifetime
 {
-    private const string Database = "systemmanagement_webtests";
+    private static readonly string Database = "systemmanagement_webtests" + Environment.GetEnvironmentVariable("TEST_DB_SUFFIX");
     private const string PostgreSql = "Host=127.0.0.1;Port=5432;Username=systemmanagement;Password=systemmanagement";
 
     /// <summary>

@@ -35,16 +35,7 @@ namespace SystemManagement.Client.Pages.InternalSettings
         [Inject] public IInternalSettingService SettingService { get; set; }
         [Inject] public IValueTypeService TypeService { get; set; }
         [Inject] public IInternalAccountService InternalAccountService { get; set; }
-        [Inject] private IHttpInterceptorManager _interceptor { get; set; }
         [Inject] private IPagePermissionService PagePermissionsService { get; set; }
-        [Inject] private AuthStateProvider _stateProvider { get; set; }
-        [Inject] private IJSRuntime _jsRuntime { get; set; }
-        [Inject] private ILocalStorageService _localStorage { get; set; }
-        [Inject] private HttpClient _httpClient { get; set; }
-        [Inject] private IDialogService _dialogService { get; set; }
-        [Inject] private ISnackbar _snackBar { get; set; }
-        [Inject] private IAuthorizationService _authorizationService { get; set; }
-        [Inject] private NavigationManager _navigationManager { get; set; }
 
         [CascadingParameter] private MudDialogInstance MudDialog { get; set; }
 

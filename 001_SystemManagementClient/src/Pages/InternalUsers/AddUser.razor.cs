@@ -17,6 +17,7 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Logging;
 using Microsoft.JSInterop;
 using MudBlazor;
+using Severity = MudBlazor.Severity;
 using SystemManagement.Application.Features.InternalUser.Commands;
 using SystemManagement.Application.Responses.Organization;
 using SystemManagement.Application.Responses.System;
@@ -39,25 +40,6 @@ public partial class AddUser
 {
     #region Injects
 
-    //AspNetCore
-    [Inject]
-    private SystemManagement.ClientInfrastructure.Interceptors.IHttpInterceptorManager _interceptor { get; set; } = default!;
-    [Inject]
-    private SystemManagement.ClientInfrastructure.Authentication.AuthStateProvider _stateProvider { get; set; } = default!;
-    [Inject]
-    private Microsoft.JSInterop.IJSRuntime _jsRuntime { get; set; } = default!;
-    [Inject]
-    private Blazored.LocalStorage.ILocalStorageService _localStorage { get; set; } = default!;
-    [Inject]
-    private System.Net.Http.HttpClient _httpClient { get; set; } = default!;
-
-
-    //AdditionalPackages
-    [Inject]
-    private MudBlazor.IDialogService _dialogService { get; set; } = default!;
-    [Inject]
-    private MudBlazor.ISnackbar _snackBar { get; set; } = default!;
-
     //Custom
     [Inject]
     private ClientInfrastructure.Services.Interfaces.IInternalAccountService InternalAccountService { get; set; } = default!;
@@ -69,11 +51,7 @@ public partial class AddUser
     private ClientInfrastructure.Services.Interfaces.IRoleService RoleService { get; set; } = default!;
 
     [Inject]
-    private Microsoft.AspNetCore.Authorization.IAuthorizationService _authorizationService { get; set; } = default!;
-    [Inject]
     private ClientInfrastructure.Services.Interfaces.IPagePermissionService PagePermissionsService { get; set; } = default!;
-    [Inject]
-    private Microsoft.AspNetCore.Components.NavigationManager _navigationManager { get; set; } = default!;
 
     #endregion
     [Parameter]
@@ -86,9 +64,9 @@ public partial class AddUser
     public List<GetAllSystemsResponse> Systems { get; set; } = new();
 
     /// <summary>
-    /// Bound to the chip set's selected chips. It stays null until a chip is picked.
+    /// Bound to the chip set's selected values, the role ids. It stays null until a chip is picked.
     /// </summary>
-    private MudChip[] selected = default!;
+    private IReadOnlyCollection<int> selected = default!;
     public List<int> SelectedRoles { get; set; } = new();
 
     private List<BreadcrumbItem> _items = new()
@@ -188,9 +166,8 @@ public partial class AddUser
             {
                 foreach (var item in selected)
                 {
-                    // Each chip's Value is set to the role's Id in the markup, so it converts back
-                    // to that int here.
-                    int selectedRoleId = Convert.ToInt32(item.Value);
+                    // Each chip's Value is set to the role's Id in the markup.
+                    int selectedRoleId = item;
                     this.Model.RoleIds.Add(selectedRoleId);
                 }
             }

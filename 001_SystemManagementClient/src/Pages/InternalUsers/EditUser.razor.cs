@@ -47,20 +47,17 @@ public partial class EditUser
     public List<GetRolesBySystemResponse> Roles = new();
     public List<GetUserRoleResponse> UserRoles = new();
     public List<int> SelectedRoles { get; set; } = new();
-    MudChip[] selected { get; set; }
+    IReadOnlyCollection<int> selected { get; set; }
     private string ApiKey { get; set; }
     /// <summary>
-    /// This defaults to None until a user is loaded, and it is only sent if the user is saved.
+    /// This defaults to NotSet until a user is loaded, and it is only sent if the user is saved.
     /// </summary>
-    private string SelectedMfaType { get; set; } = Application.Features.InternalUser.InternalUserMfaEnums.MfaTypes.None.GetDisplayName();
+    private string SelectedMfaType { get; set; } = Application.Features.InternalUser.InternalUserMfaEnums.MfaTypes.NotSet.GetDisplayName();
 
     /// <summary>
-    /// Only Email is offered as an MFA method in the picker.
+    /// Every MFA type is offered in the picker.
     /// </summary>
-    private List<string> mfaTypes { get; set; } = EnumExtensions.GetEnumList(new List<Application.Features.InternalUser.InternalUserMfaEnums.MfaTypes>
-    {
-        Application.Features.InternalUser.InternalUserMfaEnums.MfaTypes.Email
-    });
+    private List<string> mfaTypes { get; set; } = EnumExtensions.GetEnumList<Application.Features.InternalUser.InternalUserMfaEnums.MfaTypes>();
 
     private List<BreadcrumbItem> _items =
     [
@@ -216,15 +213,11 @@ public partial class EditUser
         }
     }
 
-    public void ChipChanged(MudChip chip)
+    public void ChipChanged(MudChip<int> chip)
     {
-        // Chips whose value is not an int are ignored.
-        if (chip.Value is not int id)
-        {
-            return;
-        }
+        var id = chip.Value;
 
-        if (chip.IsSelected)
+        if (chip.Selected)
         {
             SelectedRoles.Add(id);
         }
@@ -250,20 +243,19 @@ public partial class EditUser
         }
 
         _loading = true;
-        // Role ids come from the chips currently selected in the chip set, and each chip's Value
-        // is a role id.
+        // Role ids come from the chips currently selected in the chip set, whose values are role
+        // ids.
         if (selected != null && selected.Any())
         {
             foreach (var item in selected)
             {
-                // The chip value is typed as object, so it is converted back to the int role id.
-                var roleId = Convert.ToInt32(item.Value);
+                var roleId = item;
                 UpdateModel.RoleIds.Add(roleId);
             }
         }
 
-        // A display name that matches no MFA type maps to None.
-        UpdateModel.MfaType = SelectedMfaType.GetByDisplayName(Application.Features.InternalUser.InternalUserMfaEnums.MfaTypes.None);
+        // A display name that matches no MFA type maps to NotSet.
+        UpdateModel.MfaType = SelectedMfaType.GetByDisplayName(Application.Features.InternalUser.InternalUserMfaEnums.MfaTypes.NotSet);
         UpdateModel.TrackingId = await InternalAccountService.GetTrackingId(); 
         // Zero means no system was picked in the roles panel.
         UpdateModel.SelectedSystemId = 0;

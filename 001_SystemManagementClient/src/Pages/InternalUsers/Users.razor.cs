@@ -345,7 +345,7 @@ public class Users : ComponentBase
             cell.OpenComponent<MudCheckBox<bool>>(0);
             cell.AddAttribute(1, "ReadOnly", true);
             cell.AddAttribute(2, "Disabled", true);
-            cell.AddAttribute(3, "Checked", value);
+            cell.AddAttribute(3, "Value", value);
             cell.CloseComponent();
         }));
         builder.CloseComponent();

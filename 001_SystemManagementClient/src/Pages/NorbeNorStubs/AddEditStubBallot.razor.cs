@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using Blazored.LocalStorage;
 using MudBlazor;
-using SystemManagement.Application.Features.Common;
 using SystemManagement.ClientInfrastructure.Authentication;
 using SystemManagement.ClientInfrastructure.Interceptors;
 using SystemManagement.Shared.Wrapper;

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Net.Http;
 using System.Threading.Tasks;
-using SystemManagement.Shared.Constants.Application;
 using System;
 using SystemManagement.Application.Responses.StubsRegistrants;
 using SystemManagement.ClientInfrastructure.Authentication;

@@ -30,37 +30,10 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
         [Parameter]
         public string Title { get; set; }
 
-        [Inject]
-        private IHttpInterceptorManager _interceptor { get; set; } = null!;
-
-        [Inject]
-        private AuthStateProvider _stateProvider { get; set; } = null!;
-
-        [Inject]
-        private IJSRuntime _jsRuntime { get; set; }
-
-        [Inject]
-        private Blazored.LocalStorage.ILocalStorageService _localStorage { get; set; }
-
-        [Inject]
-        private System.Net.Http.HttpClient _httpClient { get; set; }
-
-        [Inject]
-        private IDialogService _dialogService { get; set; }
-
-        [Inject]
-        private ISnackbar _snackBar { get; set; } = null!;
-
         #endregion jsinterop
 
         [Inject]
-        private IAuthorizationService _authorizationService { get; set; }
-
-        [Inject]
         public IStubsVoterAlertsService StubsVoterAlertsService { get; set; }
-
-        [Inject]
-        private NavigationManager _navigationManager { get; set; }
 
         [Inject]
         public IOrganizationService OrganizationService { get; set; }

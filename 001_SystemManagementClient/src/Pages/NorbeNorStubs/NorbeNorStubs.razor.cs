@@ -13,7 +13,6 @@ using Microsoft.JSInterop ;
 using SystemManagement.Client.Extensions ;
 using SystemManagement.ClientInfrastructure.Authentication ;
 using SystemManagement.ClientInfrastructure.Interceptors ;
-using SystemManagement.Shared.Constants.Localization ;
 
 namespace SystemManagement.Client.Pages.NorbeNorStubs;
 
@@ -134,16 +133,6 @@ public partial class NorbeNorStubs
     #region Topbar
 
     #region Injections
-
-    [Inject] private IHttpInterceptorManager _interceptor { get; set; } = default!;
-    [Inject] private AuthStateProvider _stateProvider { get; set; } = default!;
-    [Inject] private IJSRuntime _jsRuntime { get; set; } = default!;
-    [Inject] private ILocalStorageService _localStorage { get; set; } = default!;
-    [Inject] private HttpClient _httpClient { get; set; } = default!;
-    [Inject] private IDialogService _dialogService { get; set; } = default!;
-    [Inject] private ISnackbar _snackBar { get; set; } = default!;
-    [Inject] private IAuthorizationService _authorizationService { get; set; } = default!;
-    [Inject] private Microsoft.AspNetCore.Components.NavigationManager _navigationManager { get; set; } = default!;
 
     #endregion
     

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
 using System.Net.Http;
-using SystemManagement.Application.Features.StubsElections.Commands.AddEdit;
 using SystemManagement.Application.Responses.StubsElections;
 using SystemManagement.ClientInfrastructure.Authentication;
 using SystemManagement.ClientInfrastructure.Interceptors;
@@ -108,16 +107,6 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
         #region User Interface
 
         #region Common
-
-        [Inject] private IHttpInterceptorManager _interceptor { get; set; }
-        [Inject] private AuthStateProvider _stateProvider { get; set; }
-        [Inject] private IJSRuntime _jsRuntime { get; set; }
-        [Inject] private ILocalStorageService _localStorage { get; set; }
-        [Inject] private HttpClient _httpClient { get; set; }
-        [Inject] private IDialogService _dialogService { get; set; }
-        [Inject] private ISnackbar _snackBar { get; set; }
-        [Inject] private IAuthorizationService _authorizationService { get; set; }
-        [Inject] private Microsoft.AspNetCore.Components.NavigationManager _navigationManager { get; set; }
 
         #endregion
 

@@ -28,15 +28,6 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
 
         [Parameter] public string Title { get; set; }
 
-        [Inject] private IHttpInterceptorManager _interceptor { get; set; }
-        [Inject] private AuthStateProvider _stateProvider { get; set; }
-        [Inject] private IJSRuntime _jsRuntime { get; set; }
-        [Inject] private ILocalStorageService _localStorage { get; set; }
-        [Inject] private HttpClient _httpClient { get; set; }
-        [Inject] private IDialogService _dialogService { get; set; }
-        [Inject] private ISnackbar _snackBar { get; set; }
-        [Inject] private IAuthorizationService _authorizationService { get; set; }
-        [Inject] private NavigationManager _navigationManager { get; set; }
         [Inject] public IStubsRegistrantsService StubRegistrantService { get; set; }
         [Parameter] public EventCallback<int?> RegistrantSelected { get; set; }
         [CascadingParameter] MudDialogInstance MudDialog { get; set; }

@@ -8,7 +8,6 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using SystemManagement.Application.Features.Permissions.Commands;
 using SystemManagement.Application.Responses.Permissions;
-using SystemManagement.Application.Responses.Systems;
 using SystemManagement.ClientInfrastructure.Authentication;
 using SystemManagement.ClientInfrastructure.Interceptors;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;

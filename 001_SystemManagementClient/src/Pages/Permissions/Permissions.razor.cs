@@ -20,16 +20,6 @@ namespace SystemManagement.Client.Pages.Permissions
     [Route("/Permissions")]
     public partial class Permissions : ComponentBase
     {
-        [Inject] private IHttpInterceptorManager _interceptor { get; set; }
-        [Inject] private AuthStateProvider _stateProvider { get; set; }
-        [Inject] private IJSRuntime _jsRuntime { get; set; }
-        [Inject] private ILocalStorageService _localStorage { get; set; }
-        [Inject] private HttpClient _httpClient { get; set; }
-        [Inject] private IDialogService _dialogService { get; set; }
-        [Inject] private ISnackbar _snackBar { get; set; }
-        [Inject] private IAuthorizationService _authorizationService { get; set; }
-        [Inject] private NavigationManager _navigationManager { get; set; }
-
         private bool _loading = true;
         private bool _canCreatePermission = true;
         private bool _fetchingPermissions;

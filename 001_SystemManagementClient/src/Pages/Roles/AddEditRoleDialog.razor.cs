@@ -1,4 +1,5 @@
 using MudBlazor;
+using Severity = MudBlazor.Severity;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -17,16 +18,13 @@ using Microsoft.AspNetCore.Authorization;
 using SystemManagement.Shared.Wrapper;
 using SystemManagement.Application.Features.Role.Commands;
 using SystemManagement.Application.Responses.Role;
-using SystemManagement.Application.Features.RolePermission.Queries;
 using SystemManagement.Application.Features.Role.Queries;
 using SystemManagement.Client.Extensions;
 using SystemManagement.ClientInfrastructure.Interceptors;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
-using SystemManagement.Application.Features.SystemManagement.Queries;
 using FluentValidation;
 using SystemManagement.Application.Extensions;
 using Blazored.FluentValidation;
-using SystemManagement.Application.Features.Account.Queries;
 
 namespace SystemManagement.Client.Pages.Roles
 {
@@ -222,8 +220,8 @@ namespace SystemManagement.Client.Pages.Roles
                             item.OpenComponent<MudSwitch<bool>>(34);
                             item.AddAttribute(35, "Label", "Enabled");
                             item.AddAttribute(36, "Color", Color.Success);
-                            item.AddAttribute(37, "Checked", model.IsActive);
-                            item.AddAttribute(38, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { model.IsActive = value; }));
+                            item.AddAttribute(37, "Value", model.IsActive);
+                            item.AddAttribute(38, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { model.IsActive = value; }));
                             item.CloseComponent();
                         }));
                         grid.CloseComponent();

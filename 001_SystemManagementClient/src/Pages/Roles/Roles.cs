@@ -1,10 +1,6 @@
-using SystemManagement.Application.Features.PagePermissions.Queries.GetPagePermissionsByUserId;
-using SystemManagement.Application.Features.Roles.Queries.GetAllPaged;
 using SystemManagement.Application.Responses.Role;
 using SystemManagement.Application.Responses.System;
-using SystemManagement.Client.Shared.Constants.Application;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
-using SystemManagement.Shared.Constants.Role;
 
 using MudBlazor;
 

@@ -60,7 +60,7 @@ public class AddEditSettingDialog : ComponentBase
     private bool _InternalNameDisabled = false;
     private FluentValidationValidator _fluentValidationValidator;
     private bool _isLoading = true;
-    private AddUpdateSettingsCommand model = new AddUpdateSettingsCommand(0, string.Empty, string.Empty, 0, SystemSettingsEnums.DataTypes.VarcharImage, string.Empty, true, null, null, null);
+    private AddUpdateSettingsCommand model = new AddUpdateSettingsCommand(0, string.Empty, string.Empty, 0, SystemSettingsEnums.DataTypes.Varchar, string.Empty, true, null, null, null);
 
     protected override async Task OnParametersSetAsync()
     {
@@ -70,7 +70,7 @@ public class AddEditSettingDialog : ComponentBase
     private async Task LoadData()
     {
         _isLoading = true;
-        model = new AddUpdateSettingsCommand(0, string.Empty, string.Empty, 0, SystemSettingsEnums.DataTypes.VarcharImage, string.Empty, true, null, null, null);
+        model = new AddUpdateSettingsCommand(0, string.Empty, string.Empty, 0, SystemSettingsEnums.DataTypes.Varchar, string.Empty, true, null, null, null);
 
         DataTypeList = EnumExtensions.GetEnumList<SystemSettingsEnums.DataTypes>(null);
 
@@ -90,11 +90,11 @@ public class AddEditSettingDialog : ComponentBase
             // when neither is set the setting is treated as a boolean switch read from BitValue.
             if (!string.IsNullOrEmpty(result.Data.VarcharValue))
             {
-                model.Type = SystemSettingsEnums.DataTypes.VarcharImage;
+                model.Type = SystemSettingsEnums.DataTypes.Varchar;
                 var varcharValue = result.Data.VarcharValue;
                 // Image settings share the varchar column and are told apart by a bracketed
                 // prefix. The prefix is stripped so the value box shows only the stored text; a
-                // value with no known prefix stays VarcharImage.
+                // value with no known prefix stays Varchar.
                 if (varcharValue.StartsWith("[[IMAGE]]"))
                 {
                     model.Type = SystemSettingsEnums.DataTypes.BackgroundImage;
@@ -104,22 +104,22 @@ public class AddEditSettingDialog : ComponentBase
                 }
                 else if (varcharValue.StartsWith("[[APPLETOUCH]]"))
                 {
-                    model.Type = SystemSettingsEnums.DataTypes.AppleImage;
+                    model.Type = SystemSettingsEnums.DataTypes.AppleTouchIcon;
                     varcharValue = varcharValue.Replace("[[APPLETOUCH]]", string.Empty);
                 }
                 else if (varcharValue.StartsWith("[[DESKTOP]]"))
                 {
-                    model.Type = SystemSettingsEnums.DataTypes.DesktopImage;
+                    model.Type = SystemSettingsEnums.DataTypes.DesktopShortcutIcon;
                     varcharValue = varcharValue.Replace("[[DESKTOP]]", string.Empty);
                 }
                 else if (varcharValue.StartsWith("[[FAVICON]]"))
                 {
-                    model.Type = SystemSettingsEnums.DataTypes.FavoriteImage;
+                    model.Type = SystemSettingsEnums.DataTypes.BrowserFavIcon;
                     varcharValue = varcharValue.Replace("[[FAVICON]]", string.Empty);
                 }
                 else if (varcharValue.StartsWith("[[TASKBAR]]"))
                 {
-                    model.Type = SystemSettingsEnums.DataTypes.TaskbarImage;
+                    model.Type = SystemSettingsEnums.DataTypes.TaskbarShortcutIcon;
                     varcharValue = varcharValue.Replace("[[TASKBAR]]", string.Empty);
                 }
 
@@ -132,7 +132,7 @@ public class AddEditSettingDialog : ComponentBase
             }
             else
             {
-                model.Type = SystemSettingsEnums.DataTypes.BooleanSwitch;
+                model.Type = SystemSettingsEnums.DataTypes.Boolean;
                 model.Value = result.Data.BitValue.ToString();
             }
 
@@ -144,7 +144,7 @@ public class AddEditSettingDialog : ComponentBase
         {
             // Add - New
             model.SystemId = SystemId;
-            model.Type = SystemSettingsEnums.DataTypes.VarcharImage;
+            model.Type = SystemSettingsEnums.DataTypes.Varchar;
             model.Value = string.Empty;
             ImageName = null;
             ImageData = null;
@@ -165,11 +165,11 @@ public class AddEditSettingDialog : ComponentBase
         {
             // Only verify the data setting types for a new setting.
             List<SystemSettingsEnums.DataTypes> unique = new List<SystemSettingsEnums.DataTypes> {
-                SystemSettingsEnums.DataTypes.AppleImage,
+                SystemSettingsEnums.DataTypes.AppleTouchIcon,
                 SystemSettingsEnums.DataTypes.BackgroundImage,
-                SystemSettingsEnums.DataTypes.FavoriteImage,
-                SystemSettingsEnums.DataTypes.DesktopImage,
-                SystemSettingsEnums.DataTypes.TaskbarImage
+                SystemSettingsEnums.DataTypes.BrowserFavIcon,
+                SystemSettingsEnums.DataTypes.DesktopShortcutIcon,
+                SystemSettingsEnums.DataTypes.TaskbarShortcutIcon
             };
 
             var globalSetting = await SettingService.GetBySystemId(SystemId);
@@ -209,9 +209,9 @@ public class AddEditSettingDialog : ComponentBase
         _isLoading = true;
 
         // The type is re-read from the selected display name because the dropdown stores a string.
-        // An unrecognised name falls back to VarcharImage.
-        model.Type = SelectedDataType.GetByDisplayName(SystemSettingsEnums.DataTypes.VarcharImage);
-        if (model.Type == SystemSettingsEnums.DataTypes.BooleanSwitch)
+        // An unrecognised name falls back to Varchar.
+        model.Type = SelectedDataType.GetByDisplayName(SystemSettingsEnums.DataTypes.Varchar);
+        if (model.Type == SystemSettingsEnums.DataTypes.Boolean)
         {
             // The switch writes "on" when checked; any other value, including an empty one, is
             // saved as "False". For example, "on" becomes "True".
@@ -231,20 +231,20 @@ public class AddEditSettingDialog : ComponentBase
         // The image name and bytes are copied only for image types, so other types send the model
         // without them.
         if (model.Type == SystemSettingsEnums.DataTypes.BackgroundImage
-            || model.Type == SystemSettingsEnums.DataTypes.AppleImage
-            || model.Type == SystemSettingsEnums.DataTypes.FavoriteImage
-            || model.Type == SystemSettingsEnums.DataTypes.DesktopImage
-            || model.Type == SystemSettingsEnums.DataTypes.TaskbarImage)
+            || model.Type == SystemSettingsEnums.DataTypes.AppleTouchIcon
+            || model.Type == SystemSettingsEnums.DataTypes.BrowserFavIcon
+            || model.Type == SystemSettingsEnums.DataTypes.DesktopShortcutIcon
+            || model.Type == SystemSettingsEnums.DataTypes.TaskbarShortcutIcon)
         {
             model.ImageName = ImageName;
             model.Image = ImageData;
         }
 
         if (model.Type == SystemSettingsEnums.DataTypes.BackgroundImage
-            || model.Type == SystemSettingsEnums.DataTypes.AppleImage
-            || model.Type == SystemSettingsEnums.DataTypes.FavoriteImage
-            || model.Type == SystemSettingsEnums.DataTypes.DesktopImage
-            || model.Type == SystemSettingsEnums.DataTypes.TaskbarImage)
+            || model.Type == SystemSettingsEnums.DataTypes.AppleTouchIcon
+            || model.Type == SystemSettingsEnums.DataTypes.BrowserFavIcon
+            || model.Type == SystemSettingsEnums.DataTypes.DesktopShortcutIcon
+            || model.Type == SystemSettingsEnums.DataTypes.TaskbarShortcutIcon)
         {
             // An image type with no name or an empty byte array stops here before any size check,
             // so CheckImageSize can assume ImageName is set for those types.
@@ -313,19 +313,19 @@ public class AddEditSettingDialog : ComponentBase
             // other makes the picker and the check disagree.
             switch (type)
             {
-                case SystemSettingsEnums.DataTypes.AppleImage:
+                case SystemSettingsEnums.DataTypes.AppleTouchIcon:
                     height = 180;
                     width = 180;
                     break;
-                case SystemSettingsEnums.DataTypes.FavoriteImage:
+                case SystemSettingsEnums.DataTypes.BrowserFavIcon:
                     height = 16;
                     width = 16;
                     break;
-                case SystemSettingsEnums.DataTypes.DesktopImage:
+                case SystemSettingsEnums.DataTypes.DesktopShortcutIcon:
                     height = 96;
                     width = 96;
                     break;
-                case SystemSettingsEnums.DataTypes.TaskbarImage:
+                case SystemSettingsEnums.DataTypes.TaskbarShortcutIcon:
                     height = 32;
                     width = 32;
                     break;
@@ -442,22 +442,22 @@ public class AddEditSettingDialog : ComponentBase
 
     private List<string> DataTypeList { get; set; } = new();
 
-    private string SelectedDataType { get; set; } = SystemSettingsEnums.DataTypes.VarcharImage.GetDisplayName();
+    private string SelectedDataType { get; set; } = SystemSettingsEnums.DataTypes.Varchar.GetDisplayName();
 
     private string GetInternalName(SystemSettingsEnums.DataTypes type)
     {
         switch (type)
         {
-            case SystemSettingsEnums.DataTypes.AppleImage:
+            case SystemSettingsEnums.DataTypes.AppleTouchIcon:
                 return "apple_touch_icon";
 
-            case SystemSettingsEnums.DataTypes.FavoriteImage:
+            case SystemSettingsEnums.DataTypes.BrowserFavIcon:
                 return "favorite_icon";
 
-            case SystemSettingsEnums.DataTypes.DesktopImage:
+            case SystemSettingsEnums.DataTypes.DesktopShortcutIcon:
                 return "desktop_icon";
 
-            case SystemSettingsEnums.DataTypes.TaskbarImage:
+            case SystemSettingsEnums.DataTypes.TaskbarShortcutIcon:
                 return "apple_touch_icon";
 
             case SystemSettingsEnums.DataTypes.BackgroundImage:
@@ -470,7 +470,7 @@ public class AddEditSettingDialog : ComponentBase
 
     private void DataTypeChanged(string selected)
     {
-        // The fallback is BackgroundImage, unlike Save, which falls back to VarcharImage.
+        // The fallback is BackgroundImage, unlike Save, which falls back to Varchar.
         SystemSettingsEnums.DataTypes type = selected.GetByDisplayName(SystemSettingsEnums.DataTypes.BackgroundImage);
 
         SelectedDataType = selected;
@@ -482,10 +482,10 @@ public class AddEditSettingDialog : ComponentBase
         switch (type)
         {
             case SystemSettingsEnums.DataTypes.BackgroundImage:
-            case SystemSettingsEnums.DataTypes.AppleImage:
-            case SystemSettingsEnums.DataTypes.FavoriteImage:
-            case SystemSettingsEnums.DataTypes.DesktopImage:
-            case SystemSettingsEnums.DataTypes.TaskbarImage:
+            case SystemSettingsEnums.DataTypes.AppleTouchIcon:
+            case SystemSettingsEnums.DataTypes.BrowserFavIcon:
+            case SystemSettingsEnums.DataTypes.DesktopShortcutIcon:
+            case SystemSettingsEnums.DataTypes.TaskbarShortcutIcon:
                 model.Type = type;
                 // Image types get a fixed internal name, which overwrites whatever the user typed.
                 model.InternalName = GetInternalName(type);
@@ -610,19 +610,19 @@ public class AddEditSettingDialog : ComponentBase
             builder.AddAttribute(58, "ImageDataChanged", EventCallback.Factory.Create<(string, byte[])>(this, UpdateImageData));
             builder.CloseComponent();
         }
-        else if (SelectedDataType == SystemSettingsEnums.DataTypes.AppleImage.GetDisplayName())
+        else if (SelectedDataType == SystemSettingsEnums.DataTypes.AppleTouchIcon.GetDisplayName())
         {
             BuildIconImage(builder, 59, 180);
         }
-        else if (SelectedDataType == SystemSettingsEnums.DataTypes.FavoriteImage.GetDisplayName())
+        else if (SelectedDataType == SystemSettingsEnums.DataTypes.BrowserFavIcon.GetDisplayName())
         {
             BuildIconImage(builder, 66, 16);
         }
-        else if (SelectedDataType == SystemSettingsEnums.DataTypes.DesktopImage.GetDisplayName())
+        else if (SelectedDataType == SystemSettingsEnums.DataTypes.DesktopShortcutIcon.GetDisplayName())
         {
             BuildIconImage(builder, 73, 96);
         }
-        else if (SelectedDataType == SystemSettingsEnums.DataTypes.TaskbarImage.GetDisplayName())
+        else if (SelectedDataType == SystemSettingsEnums.DataTypes.TaskbarShortcutIcon.GetDisplayName())
         {
             BuildIconImage(builder, 80, 32);
         }
@@ -634,7 +634,7 @@ public class AddEditSettingDialog : ComponentBase
             {
                 // This compares against the enum's ToString rather than its display name, so the
                 // switch is shown only when the two strings match.
-                if (SelectedDataType != SystemSettingsEnums.DataTypes.BooleanSwitch.ToString())
+                if (SelectedDataType != SystemSettingsEnums.DataTypes.Boolean.ToString())
                 {
                     BuildTextField(item, "Value", () => model.Value, model.Value, value => model.Value = value, false);
                 }

@@ -210,16 +210,14 @@ namespace SystemManagement.Client.Pages.SystemSettings
                 content.AddAttribute(18, "Accept", ".png, .ico");
                 content.AddAttribute(19, "FilesChanged", EventCallback.Factory.Create<IBrowserFile>(this, UploadFiles));
                 content.AddAttribute(20, "MaximumFileCount", 1);
-                // The button is rendered as a label tied by "for" to the hidden file input id
-                // supplied as context, so clicking it opens the picker.
-                content.AddAttribute(21, "ButtonTemplate", (RenderFragment<string>)(context => button =>
+                // The button is the upload's activator content, so clicking it opens the picker.
+                content.AddAttribute(21, "ActivatorContent", (RenderFragment)(button =>
                 {
                     button.OpenComponent<MudButton>(22);
                     button.AddAttribute(23, "HtmlTag", "label");
                     button.AddAttribute(24, "Variant", Variant.Filled);
                     button.AddAttribute(25, "Color", Color.Primary);
                     button.AddAttribute(26, "StartIcon", UploadIcon);
-                    button.AddAttribute(27, "for", context);
                     button.AddAttribute(28, "ChildContent", (RenderFragment)(label =>
                     {
                         label.AddMarkupContent(29, "\r\n                Change Icon\r\n            ");

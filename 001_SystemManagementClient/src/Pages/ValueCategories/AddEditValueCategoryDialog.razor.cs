@@ -22,15 +22,6 @@ namespace SystemManagement.Client.Pages.ValueCategories;
 public partial class AddEditValueCategoryDialog
 {
     #region Blazor Injects
-    [Inject] private IHttpInterceptorManager _interceptor { get; set; }
-    [Inject] private AuthStateProvider _stateProvider { get; set; }
-    [Inject] private IJSRuntime _jsRuntime { get; set; }
-    [Inject] private ILocalStorageService _localStorage { get; set; }
-    [Inject] private HttpClient _httpClient { get; set; }
-    [Inject] private IDialogService _dialogService { get; set; }
-    [Inject] private ISnackbar _snackBar { get; set; }
-    [Inject] private IAuthorizationService _authorizationService { get; set; }
-    [Inject] private NavigationManager _navigationManager { get; set; }
     [Parameter] public string Title { get; set; }
     [Parameter] public int SystemId { get; set; }
     [Parameter] public int CategoryId { get; set; }

@@ -12,7 +12,6 @@ using SystemManagement.ClientInfrastructure.Authentication;
 using SystemManagement.ClientInfrastructure.Interceptors;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
 using static System.Net.WebRequestMethods;
-using SystemManagement.ClientInfrastructure.Extensions;
 using FluentValidation.Validators;
 
 namespace SystemManagement.Client.Pages.ValueCategories

@@ -7,7 +7,6 @@ using MudBlazor;
 using SystemManagement.Application.Requests.Identity;
 using SystemManagement.Client.Extensions;
 using SystemManagement.ClientInfrastructure.Authentication;
-using SystemManagement.ClientInfrastructure.ErrorHandler;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
 
 namespace SystemManagement.Client.Pages.Authentication.External;
@@ -17,7 +16,6 @@ public partial class Register
     [Inject] private ISystemService? _systemService { get; set; }
     [Inject] private IExternalAccountService? _externalAccountService { get; set; }
     [Inject] private AuthStateProvider? _authState { get; set; }
-    [Inject] private NavigationManager? _navigationManager { get; set; }
     [Inject] protected IDictionaryCultureService? _cultureService { get; set; }
     
     /// <summary>

@@ -1,15 +1,17 @@
 using System.ComponentModel.DataAnnotations;
 using Blazored.LocalStorage;
-using CodeBeam.MudBlazor.Extensions.Components;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
+using SystemManagement.Application.Features.InternalUser;
+using SystemManagement.Application.Features.InternalUser.Commands;
 using SystemManagement.Application.Requests.Identity;
+using SystemManagement.Application.Utilities;
 using SystemManagement.Client.Extensions;
 using SystemManagement.ClientInfrastructure.Authentication;
-using SystemManagement.ClientInfrastructure.ErrorHandler;
+using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
 
 namespace SystemManagement.Client.Pages.Authentication.Internal;
@@ -20,7 +22,6 @@ public partial class Login
     [Inject] private ISnackbar? _toast { get; set; }
     [Inject] private IInternalAccountService? _InternalAccountService { get; set; }
     [Inject] private AuthStateProvider? _authState { get; set; }
-    [Inject] private NavigationManager? _navigationManager { get; set; }
     [Inject] protected IDictionaryCultureService? _cultureService { get; set; }
     
     /// <summary>
@@ -55,7 +56,46 @@ public partial class Login
 
     public async Task SubmitAsync()
     {
+        var result = await _InternalAccountService!.Login(new LoginInternalUserCommand { Username = Request!.Email, Password = Request.Password });
+        var message = result.Messages.FirstOrDefault() ?? string.Empty;
+        var token = result.Succeeded ? result.Data?.Token : null;
 
+        // An account with MFA on fails with the NEED_MFA marker followed by its stored MFA secret;
+        // the secret's type names the dialog that asks for the second factor and returns the token.
+        if (!result.Succeeded && message.StartsWith(InternalUserConstants.NEED_MFA))
+        {
+            var mfaDataHelper = new MfaDataHelper(message.Substring(InternalUserConstants.NEED_MFA.Length));
+            var parameters = new DialogParameters
+            {
+                { "Email", Request.Email },
+                { "Password", Request.Password },
+                { "MfaDataHelper", mfaDataHelper }
+            };
+            var options = new DialogOptions { MaxWidth = MaxWidth.Small, FullWidth = true };
+            var dialog = mfaDataHelper.Type switch
+            {
+                InternalUserMfaEnums.MfaTypes.GoogleAuthenticator => await _dialogService.ShowAsync<MfaGoogleAuthenticator>("Google Authenticator", parameters, options),
+                InternalUserMfaEnums.MfaTypes.MicrosoftAuthenticator => await _dialogService.ShowAsync<MfaMicrosoftAuthenticator>("Microsoft Authenticator", parameters, options),
+                _ => await _dialogService.ShowAsync<MfaYubiKeyDialog>("YubiKey", parameters, options)
+            };
+            var dialogResult = await dialog.Result;
+            // The dialogs report their own failures.
+            if (dialogResult is null || dialogResult.Canceled || dialogResult.Data is not string mfaToken)
+            {
+                return;
+            }
+            token = mfaToken;
+        }
+
+        if (string.IsNullOrEmpty(token))
+        {
+            _toast!.Add(message, Severity.Error);
+            return;
+        }
+
+        await LocalStorageService!.SetItemAsync(StorageConstants.Tokens.AuthToken, token);
+        await _authState!.StateChangedAsync();
+        _navigationManager.NavigateTo(ReturnUrl ?? "/");
     }
 
     [AllowAnonymous]

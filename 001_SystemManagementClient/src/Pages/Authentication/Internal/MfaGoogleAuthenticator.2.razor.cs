@@ -24,7 +24,7 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
     /// returned by the account service.
     /// </summary>
     [Authorize]
-    public class MfaGoogleAuthenticator : ComponentBase
+    public partial class MfaGoogleAuthenticator : ComponentBase
     {
         private const string DialogStyles =
             "<style>\n" +

@@ -23,7 +23,7 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
     /// dialog, but it offers only the QR code during setup and has no manual entry code.
     /// </summary>
     [Authorize]
-    public class MfaMicrosoftAuthenticator : ComponentBase
+    public partial class MfaMicrosoftAuthenticator : ComponentBase
     {
         private const string DialogStyles =
             "<style>\n" +

@@ -1,0 +1,13 @@
+using SystemManagement.Application.Features.ExternalUser.Commands;
+using SystemManagement.Application.Responses.Identity;
+using SystemManagement.Shared.Wrapper;
+
+namespace SystemManagement.ClientInfrastructure.Services.Interfaces;
+
+/// <summary>
+/// Public (external) accounts.
+/// </summary>
+public interface IExternalAccountService
+{
+    Task<IResult<TokenResponse>> Login(LoginExternalUserCommand command);
+}
