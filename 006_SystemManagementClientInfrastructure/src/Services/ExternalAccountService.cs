@@ -9,4 +9,7 @@ public class ExternalAccountService(HttpClient http) : IExternalAccountService
 {
     public async Task<IResult<TokenResponse>> Login(LoginExternalUserCommand command) =>
         await http.PostRequestAsync<Result<TokenResponse>>(command);
+
+    public async Task<IResult<TokenResponse>> Register(RegisterExternalUserCommand command) =>
+        await http.PostRequestAsync<Result<TokenResponse>>(command);
 }

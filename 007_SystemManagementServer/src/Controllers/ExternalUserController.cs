@@ -49,6 +49,10 @@ public class ExternalUserController(IMediator mediator) : ControllerBase
     public async Task<IActionResult> PassThruAuthenticationCommand(PassThruAuthenticationCommand request) => Ok(await mediator.Send(request));
 
     [AllowAnonymous]
+    [HttpPost(nameof(RegisterExternalUserCommand))]
+    public async Task<IActionResult> RegisterExternalUserCommand(RegisterExternalUserCommand request) => Ok(await mediator.Send(request));
+
+    [AllowAnonymous]
     [HttpPost(nameof(ResetExternalUserPasswordCommand))]
     public async Task<IActionResult> ResetExternalUserPasswordCommand(ResetExternalUserPasswordCommand request) => Ok(await mediator.Send(request));
 }

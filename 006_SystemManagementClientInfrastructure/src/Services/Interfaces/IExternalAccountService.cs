@@ -10,4 +10,5 @@ namespace SystemManagement.ClientInfrastructure.Services.Interfaces;
 public interface IExternalAccountService
 {
     Task<IResult<TokenResponse>> Login(LoginExternalUserCommand command);
+    Task<IResult<TokenResponse>> Register(RegisterExternalUserCommand command);
 }

@@ -4,8 +4,10 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
+using SystemManagement.Application.Features.ExternalUser.Commands;
 using SystemManagement.Application.Requests.Identity;
 using SystemManagement.ClientInfrastructure.Authentication;
+using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
 
 namespace SystemManagement.Client.Pages.Authentication.External;
@@ -49,6 +51,15 @@ public partial class Login
 
     private async Task SubmitAsync()
     {
+        var result = await _externalAccountService!.Login(new LoginExternalUserCommand { Username = Request!.Email, Password = Request.Password });
+        if (!result.Succeeded)
+        {
+            _toast!.Add(result.Messages.FirstOrDefault() ?? string.Empty, Severity.Error);
+            return;
+        }
 
+        await LocalStorageService!.SetItemAsync(StorageConstants.Tokens.AuthToken, result.Data.Token);
+        await _authState!.StateChangedAsync();
+        _navigationManager.NavigateTo(ReturnUrl ?? "/");
     }
 }

@@ -4,9 +4,11 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
+using SystemManagement.Application.Features.ExternalUser.Commands;
 using SystemManagement.Application.Requests.Identity;
 using SystemManagement.Client.Extensions;
 using SystemManagement.ClientInfrastructure.Authentication;
+using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
 
 namespace SystemManagement.Client.Pages.Authentication.External;
@@ -83,7 +85,26 @@ public partial class Register
 
     public async Task SubmitAsync()
     {
+        var result = await _externalAccountService!.Register(new RegisterExternalUserCommand
+        {
+            Email = Request!.Email,
+            Password = Request.Password,
+            ConfirmPassword = Request.ConfirmPassword,
+            LastName = Request.LastName,
+            DateOfBirth = Request.DateOfBirth,
+            Number = Request.Number,
+            RecordType = Request.RecordType,
+            County = Request.County
+        });
+        if (!result.Succeeded)
+        {
+            _toast!.Add(string.Join(" ", result.Messages), Severity.Error);
+            return;
+        }
 
+        await _localStorage.SetItemAsync(StorageConstants.Tokens.AuthToken, result.Data.Token);
+        await _authState!.StateChangedAsync();
+        _navigationManager.NavigateTo(ReturnUrl ?? "/");
     }
 
 }

@@ -15,5 +15,5 @@ public record RegisterExternalUserCommand : IRequest<Result<TokenResponse>>
     [Required] public string Number { get; set; }
     [Required] public string RecordType { get; set; }
     [Required] public string County { get; set; }
-    [Required] public string ConfirmationCode { get; set; }
+    public string ConfirmationCode { get; set; }
 };
