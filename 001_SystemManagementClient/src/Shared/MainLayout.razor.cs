@@ -91,8 +91,9 @@ namespace SystemManagement.Client.Shared
 
         private async Task SetupLogout()
         {
-            // Pages whose address contains "login" get no idle logout.
-            if (!NavigationManager.Uri.Contains("login"))
+            // Pages whose address contains "login" or "register" (the signed-out pages) get no
+            // idle logout.
+            if (!NavigationManager.Uri.Contains("login") && !NavigationManager.Uri.Contains("register"))
             {
                 var logoutMinutes = await SettingService.GetBySystemIdAndInternalName(1, "logout_minutes");
                 if (logoutMinutes.Succeeded && logoutMinutes.Data != null)
