@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.JsonWebTokens;
 using MudBlazor;
+using SystemManagement.Client.Shared;
 using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.Tests.Server;
 using ExternalLogin = SystemManagement.Client.Pages.Authentication.External.Login;
@@ -55,6 +56,23 @@ public class PublicAccountTests(ServerFixture server)
     }
 
     [Fact]
+    public async Task The_layout_asks_nothing_of_the_server_for_a_signed_out_visitor_on_the_register_page()
+    {
+        await using var context = ClientTestContext.New(server);
+        var requests = new List<string>();
+        context.Services.AddScoped(_ => server.CreateDefaultClient(new RecordingHandler(requests)));
+        context.AddAuthorization();
+        context.Services.GetRequiredService<NavigationManager>().NavigateTo("/register");
+
+        context.Render<MainLayout>(p => p.Add(l => l.Body, "<p>page</p>"));
+
+        // A signed-out call (the idle-logout setting) would answer 401, on which the client sends
+        // the visitor to /admin/logout.
+        await Task.Delay(TimeSpan.FromSeconds(2));
+        Assert.Empty(requests);
+    }
+
+    [Fact]
     public async Task The_login_page_refuses_a_wrong_password_and_signs_the_public_account_in()
     {
         var account = await (await server.CreateAdminClientAsync()).RegisterPublicAccountAsync();
@@ -77,5 +95,14 @@ public class PublicAccountTests(ServerFixture server)
         var token = JsonSerializer.Deserialize<string>((string)context.JSInterop.Invocations["localStorage.setItem"].Single().Arguments[1]!)!;
         Assert.Equal(account.Id.ToString(), new JsonWebToken(token).GetClaim(ClaimTypes.NameIdentifier).Value);
         Assert.Equal("http://localhost/", navigation.Uri);
+    }
+
+    private class RecordingHandler(List<string> paths) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            lock (paths) paths.Add(request.RequestUri!.AbsolutePath);
+            return base.SendAsync(request, cancellationToken);
+        }
     }
 }
