@@ -1,5 +1,6 @@
 using System.Text;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.IdentityModel.Tokens;
 using SendGrid;
 using SendGrid.Helpers.Mail;
@@ -41,7 +42,12 @@ services.AddAuthentication(JwtBearerDefaults.AuthenticationScheme)
         ValidateIssuer = false,
         ValidateAudience = false
     });
-services.AddAuthorization();
+// Staff tokens only, but for the public-account controllers, which name the "SignedIn" policy.
+services.AddAuthorization(options =>
+{
+    options.DefaultPolicy = new AuthorizationPolicyBuilder().RequireClaim("AccountType", "Internal").Build();
+    options.AddPolicy("SignedIn", policy => policy.RequireAuthenticatedUser());
+});
 
 // The requests' string members are checked by their validators; MVC would otherwise reject a
 // request whose non-nullable string is missing before it reaches them.

@@ -7,7 +7,7 @@ using SystemManagement.Application.Features.ExternalUser.Queries;
 namespace SystemManagement.Server.Controllers;
 
 [ApiController]
-[Authorize]
+[Authorize(Policy = "SignedIn")]
 [Route("api/[controller]")]
 public class ExternalUserController(IMediator mediator) : ControllerBase
 {

@@ -7,7 +7,7 @@ using SystemManagement.Application.Features.ExternalUserSettings.Queries;
 namespace SystemManagement.Server.Controllers;
 
 [ApiController]
-[Authorize]
+[Authorize(Policy = "SignedIn")]
 [Route("api/[controller]")]
 public class ExternalUserSettingsController(IMediator mediator) : ControllerBase
 {

@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using System.Security.Claims;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.JsonWebTokens;
@@ -108,6 +109,12 @@ public class ExternalUserApiTests(ServerFixture server)
 
         Assert.True(own.Succeeded && own.Data, string.Join("; ", own.Messages));
         Assert.Equal("Invalid registrant id", Assert.Single(foreign.Messages));
+
+        // A staff endpoint takes no public token.
+        var publicClient = server.CreateClient();
+        publicClient.DefaultRequestHeaders.Authorization = new("Bearer", account.Token);
+        var staffCall = await publicClient.PostAsJsonAsync("api/MenuItems/GetMenuItemsByUserIdQuery", new { userId = account.Id, systemId = 1 });
+        Assert.Equal(System.Net.HttpStatusCode.Forbidden, staffCall.StatusCode);
     }
 
     [Fact]
