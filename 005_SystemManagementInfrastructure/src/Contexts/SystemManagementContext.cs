@@ -91,14 +91,13 @@ public class SystemManagementContext : DbContext
 
         modelBuilder.Entity<StubNorbeNorElection>().HasKey(e => e.StubNorbeNorElectionId);
 
-        // The ballot row holds the registrant number, the registrant's alternate key.
+        // The ballot row holds the registrant's key (StubNorbeNorRegistrantId), as the ballots page
+        // filters and fills it; the registrant number stays an ordinary, editable column.
         modelBuilder.Entity<StubNorbeNorBallotData>(e =>
         {
             e.HasKey(x => x.StubNorbeNorBallotDataId);
             e.HasOne(x => x.FkStubNorbeNorBallotDataStubNorbeNorElection).WithMany().HasForeignKey(x => x.FkStubNorbeNorBallotDataStubNorbeNorElectionId);
-            e.HasOne(x => x.FkStubNorbeNorBallotDataRegistrant).WithMany()
-                .HasForeignKey(x => x.FkStubNorbeNorBallotDataRegistrantId)
-                .HasPrincipalKey(x => x.FkStubNorbeNorBallotDataRegistrantId);
+            e.HasOne(x => x.FkStubNorbeNorBallotDataRegistrant).WithMany().HasForeignKey(x => x.FkStubNorbeNorBallotDataRegistrantId);
         });
 
         modelBuilder.Entity<StubNorbeNorVoterAlert>(e =>

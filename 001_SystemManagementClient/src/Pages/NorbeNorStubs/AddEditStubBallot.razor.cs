@@ -74,7 +74,7 @@ public class AddEditStubBallot : StateComponentBase
                         _dialogService,
                         stubsRegistrantResponse =>
                         {
-                            model.RegistrantId = stubsRegistrantResponse.RegistrantId;
+                            model.RegistrantId = stubsRegistrantResponse.Id;
                             return Task.CompletedTask;
                         }
                         ));
@@ -180,11 +180,11 @@ public class AddEditStubBallot : StateComponentBase
         {
             // Closing with Ok(true) lets the caller know a save happened, so it can refresh.
             MudDialog.Close(DialogResult.Ok(true));
-            _snackBar.Add("The stub election data has been saved.", Severity.Success);
+            _snackBar.Add("The stub ballot data has been saved.", Severity.Success);
         }
         else
         {
-            _snackBar.Add("An error occurred saving the stub election .", Severity.Error);
+            _snackBar.Add("An error occurred saving the stub ballot data.", Severity.Error);
         }
         // Resets the flag after a failure too, so Save stays usable for a retry.
         _isLoading = false;

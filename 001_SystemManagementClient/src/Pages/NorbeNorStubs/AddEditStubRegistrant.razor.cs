@@ -234,6 +234,14 @@ public class AddEditStubRegistrant : StateComponentBase
                     AddGridItem(grid, 91, item => AddTextField(item, () => model.City, "City", model.City, value => model.City = value));
                     AddGridItem(grid, 100, item => AddTextField(item, () => model.State, "State", model.State, value => model.State = value));
                     AddGridItem(grid, 109, item => AddTextField(item, () => model.ZipCode, "ZipCode", model.ZipCode, value => model.ZipCode = value));
+                    AddGridItem(grid, 112, item =>
+                    {
+                        item.OpenComponent<MudDatePicker>(0);
+                        item.AddAttribute(1, "Label", "Date Of Birth");
+                        item.AddAttribute(2, "Date", model.DateOfBirth);
+                        item.AddAttribute(3, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, value => model.DateOfBirth = value));
+                        item.CloseComponent();
+                    });
                 }));
                 form.CloseComponent();
             }));
