@@ -14,6 +14,6 @@ public class RoleService(HttpClient http) : IRoleService
     public async Task<IResult<GetRoleByIdResponse>> GetById(int roleId) =>
         await http.PostRequestAsync<Result<GetRoleByIdResponse>>(new GetRoleByIdQuery(roleId));
 
-    public async Task<IResult> AddUpdate(AddUpdateRoleCommand command) =>
-        await http.PostRequestAsync<Result>(command);
+    public async Task<IResult<int>> AddUpdate(AddUpdateRoleCommand command) =>
+        await http.PostRequestAsync<Result<int>>(command);
 }

@@ -143,6 +143,12 @@ namespace SystemManagement.Client.Pages.MenuItems
             // The tracking id is fetched at save time, not at load time, so the save carries the
             // current user's id.
             model.TrackingId = await InternalAccountService.GetTrackingId();
+            // "No Parent" is listed with id 0, while the server takes a top-level item as one
+            // without a parent id.
+            if (model.ParentMenuId == 0)
+            {
+                model.ParentMenuId = null;
+            }
             var response = await MenuItemService.Save(model);
             if (response.Succeeded)
             {

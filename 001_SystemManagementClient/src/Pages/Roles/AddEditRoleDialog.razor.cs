@@ -108,11 +108,12 @@ namespace SystemManagement.Client.Pages.Roles
                 _isLoading = true;
                 // A tracking id is fetched on every save attempt and sent with the command.
                 model.TrackingId = await InternalAccountService.GetTrackingId();
-                IResult result = await RoleService.AddUpdate(model);
+                IResult<int> result = await RoleService.AddUpdate(model);
                 if (result.Succeeded)
                 {
                     // A RoleId of 0 on the model means this save created the role.
                     _snackBar.Add(model.RoleId == 0 ? "Role created!" : "Role updated", Severity.Success);
+                    model.RoleId = result.Data;
                     // Closing with Ok(true) lets the caller tell a successful save apart from a
                     // cancel.
                     MudDialog.Close(DialogResult.Ok(true));
@@ -141,6 +142,11 @@ namespace SystemManagement.Client.Pages.Roles
             // The role is saved before the permissions dialog opens, so the name and id passed
             // below reflect the current edits.
             await AddUpdate();
+            // A new role that was not saved has no id, so there are no permissions to manage.
+            if (model.RoleId == 0)
+            {
+                return;
+            }
             var parameters = new DialogParameters<AddEditRolePermissionsDialog>();
             parameters.Add(x => x.RoleId, model.RoleId);
             parameters.Add(x => x.RoleName, model.Name);

@@ -8,5 +8,5 @@ public interface IRoleService
 {
     Task<IResult<List<GetRolesBySystemResponse>>> GetBySystem(int systemId);
     Task<IResult<GetRoleByIdResponse>> GetById(int roleId);
-    Task<IResult> AddUpdate(AddUpdateRoleCommand command);
+    Task<IResult<int>> AddUpdate(AddUpdateRoleCommand command);
 }

@@ -85,6 +85,7 @@ internal class AddUpdateRoleCommandHandler : IRequestHandler<AddUpdateRoleComman
                 };
                 await _unitOfWork.Repository<SystemRole>().AddAsync(item);
                 await _unitOfWork.Commit(cancellationToken);
+                command.RoleId = item.SystemRoleId;
             }
 
             else
@@ -103,7 +104,8 @@ internal class AddUpdateRoleCommandHandler : IRequestHandler<AddUpdateRoleComman
                 await _unitOfWork.Commit(cancellationToken);
 
             }
-            return await Result.SuccessAsync();
+            // The role's id goes back with the result, so a new role can be opened for its permissions.
+            return await Result<int>.SuccessAsync(command.RoleId);
 
         }
         catch (Exception ex)
