@@ -13,7 +13,7 @@ namespace SystemManagement.Tests.Client;
 
 /// <summary>
 /// The client's sign-in page and menu, rendered with bUnit on the real ClientInfrastructure
-/// services, whose HttpClient calls the Server in process (ClientTestContext).
+/// services, whose HttpClient calls the Server in process (ClientContext).
 /// </summary>
 [Collection(ServerCollection.Name)]
 public class LoginTests(ServerFixture server)
@@ -23,7 +23,7 @@ public class LoginTests(ServerFixture server)
     [Fact]
     public async Task The_login_page_signs_the_admin_in_and_stores_the_token()
     {
-        await using var context = ClientTestContext.New(server);
+        await using var context = ClientContext.New(server);
         var password = server.Services.GetRequiredService<IConfiguration>()["SeedAdmin:Password"]!;
 
         var login = SignIn(context, server.AdminLogin, password);
@@ -38,7 +38,7 @@ public class LoginTests(ServerFixture server)
     [Fact]
     public async Task A_wrong_password_is_reported_and_nothing_is_stored()
     {
-        await using var context = ClientTestContext.New(server);
+        await using var context = ClientContext.New(server);
 
         var login = SignIn(context, server.AdminLogin, "not-the-password");
 
@@ -51,7 +51,7 @@ public class LoginTests(ServerFixture server)
     [Fact]
     public async Task The_menu_shows_the_admins_items()
     {
-        await using var context = ClientTestContext.New(server);
+        await using var context = ClientContext.New(server);
         var admin = await server.CreateAdminClientAsync();
         var token = admin.DefaultRequestHeaders.Authorization!.Parameter!;
         context.JSInterop.Setup<string>("localStorage.getItem", StorageConstants.Tokens.AuthToken).SetResult(JsonSerializer.Serialize(token));

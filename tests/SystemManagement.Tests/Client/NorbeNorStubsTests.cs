@@ -203,7 +203,7 @@ public class NorbeNorStubsTests(ServerFixture server)
     /// </summary>
     private async Task<BunitContext> SignedInAsync()
     {
-        var context = ClientTestContext.New(server);
+        var context = ClientContext.New(server);
         var token = (await server.CreateAdminClientAsync()).DefaultRequestHeaders.Authorization!.Parameter!;
         context.JSInterop.Setup<string>("localStorage.getItem", StorageConstants.Tokens.AuthToken).SetResult(JsonSerializer.Serialize(token));
         return context;

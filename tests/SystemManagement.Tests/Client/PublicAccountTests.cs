@@ -26,7 +26,7 @@ public class PublicAccountTests(ServerFixture server)
     public async Task The_register_page_refuses_an_unmatched_voter_record_and_registers_a_matching_one()
     {
         var number = await (await server.CreateAdminClientAsync()).AddStubRegistrantAsync("Ann", "Lee");
-        await using var context = ClientTestContext.New(server);
+        await using var context = ClientContext.New(server);
         var navigation = context.Services.GetRequiredService<NavigationManager>();
         var snackbar = context.Services.GetRequiredService<ISnackbar>();
         navigation.NavigateTo("/register");
@@ -58,7 +58,7 @@ public class PublicAccountTests(ServerFixture server)
     [Fact]
     public async Task The_layout_asks_nothing_of_the_server_for_a_signed_out_visitor_on_the_register_page()
     {
-        await using var context = ClientTestContext.New(server);
+        await using var context = ClientContext.New(server);
         var requests = new List<string>();
         context.Services.AddScoped(_ => server.CreateDefaultClient(new RecordingHandler(requests)));
         context.AddAuthorization();
@@ -76,7 +76,7 @@ public class PublicAccountTests(ServerFixture server)
     public async Task The_login_page_refuses_a_wrong_password_and_signs_the_public_account_in()
     {
         var account = await (await server.CreateAdminClientAsync()).RegisterPublicAccountAsync();
-        await using var context = ClientTestContext.New(server);
+        await using var context = ClientContext.New(server);
         var navigation = context.Services.GetRequiredService<NavigationManager>();
         var snackbar = context.Services.GetRequiredService<ISnackbar>();
         navigation.NavigateTo("/login");
