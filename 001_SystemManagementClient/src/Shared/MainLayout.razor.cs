@@ -68,8 +68,9 @@ namespace SystemManagement.Client.Shared
             }
             else
             {
-                // Treats the given value as local time; a null date passes through as null.
-                return TimeZoneInfo.ConvertTimeToUtc((DateTime)date, TimeZoneInfo.Local);
+                // A value not marked as UTC is taken as local time; a null date passes through
+                // as null.
+                return ((DateTime)date).ToUniversalTime();
             }
         }
 
@@ -104,13 +105,14 @@ namespace SystemManagement.Client.Shared
                     // OnParametersSetAsync runs this again on each parameter change, so the old
                     // timer is disposed first to keep only one countdown alive.
                     timerObj?.Dispose();
-                    // The timer is created stopped here; it only begins counting once
-                    // TimerInterval calls Start.
+                    // The countdown starts here, so a user who does nothing after this page
+                    // opens is still logged out.
                     timerObj = new System.Timers.Timer(interval: logoutInterval);
                     timerObj.Elapsed += new ElapsedEventHandler(UpdateTimer);
                     // AutoReset false makes the timer fire once; activity reported through
                     // TimerInterval restarts it.
                     timerObj.AutoReset = false;
+                    timerObj.Start();
 
                     Console.WriteLine($"logout timer set - {logoutInterval}");
                 }

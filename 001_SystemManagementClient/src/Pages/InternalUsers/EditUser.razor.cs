@@ -244,7 +244,9 @@ public partial class EditUser
 
         _loading = true;
         // Role ids come from the chips currently selected in the chip set, whose values are role
-        // ids.
+        // ids; the list is rebuilt on every save, so a chip unselected since the last save is
+        // dropped.
+        UpdateModel.RoleIds.Clear();
         if (selected != null && selected.Any())
         {
             foreach (var item in selected)

@@ -62,7 +62,7 @@ public class Users : ComponentBase
     /// </summary>
     private async Task GetPagePermissions()
     {
-        await PagePermissionsService.GetPagePermissions("Permissions");
+        await PagePermissionsService.GetPagePermissions("Users");
         // This assumes Permissions is populated once the awaited call returns.
         if (!PagePermissionsService.Permissions.PageIsViewable)
         {
@@ -170,7 +170,7 @@ public class Users : ComponentBase
         builder.AddAttribute(2, "Elevation", 25);
         // MudTable calls ServerReload with its current paging and sort state whenever it needs
         // data.
-        builder.AddAttribute(3, "ServerData", new Func<TableState, Task<TableData<GetAllInternalUsersPagedResponse>>>(ServerReload));
+        builder.AddAttribute(3, "ServerData", new Func<TableState, CancellationToken, Task<TableData<GetAllInternalUsersPagedResponse>>>((state, _) => ServerReload(state)));
         builder.AddAttribute(4, "Dense", true);
         builder.AddAttribute(5, "Bordered", true);
         builder.AddAttribute(6, "ToolBarContent", (RenderFragment)RenderToolBar);

@@ -38,11 +38,6 @@ internal class LoginWithYubiKeyOtpCommandHandler : IRequestHandler<LoginWithYubi
             var mfaHelper = new MfaDataHelper(user.MfaSecret);
             if (mfaHelper.Type != InternalUserMfaEnums.MfaTypes.YubiKey) return await Result<TokenResponse>.FailAsync("Invalid mfa type.");
             if (mfaHelper.HasBeenSet && !command.Otp.StartsWith(mfaHelper.KeyNumber, StringComparison.OrdinalIgnoreCase)) return await Result<TokenResponse>.FailAsync("Invalid one time password key.");
-            mfaHelper.Type = InternalUserMfaEnums.MfaTypes.YubiKey;
-            mfaHelper.HasBeenSet = true;
-            mfaHelper.Data = command.Otp.Substring(0, 12);
-            user.MfaSecret = mfaHelper.ToString();
-            await _unitOfWork.Commit(cancellationToken);
             var verifier = new YubicoClient(command.ClientId, command.ApiKey);
             var response = await verifier.VerifyAsync(command.Otp);
             if (response is null || response.Status is not YubicoResponseStatus.Ok)
@@ -53,6 +48,12 @@ internal class LoginWithYubiKeyOtpCommandHandler : IRequestHandler<LoginWithYubi
             var isCredentialsGood = PasswordHasher.ValidatePassword(command.Password.Trim(), user.PasswordHash);
             if (!isCredentialsGood) return await Result<TokenResponse>.FailAsync("Invalid Credentials.");
             if (user.PasswordExpirationDate is not null && user.PasswordExpirationDate < DateTime.UtcNow) return await Result<TokenResponse>.FailAsync("Password is expired. Go through the password reset process");
+            // The key's id is bound only once the OTP and the credentials have passed.
+            mfaHelper.Type = InternalUserMfaEnums.MfaTypes.YubiKey;
+            mfaHelper.HasBeenSet = true;
+            mfaHelper.Data = command.Otp.Substring(0, 12);
+            user.MfaSecret = mfaHelper.ToString();
+            await _unitOfWork.Commit(cancellationToken);
             return await _tokenService.GenerateTokenAsync(user);
         }
         catch (Exception e)

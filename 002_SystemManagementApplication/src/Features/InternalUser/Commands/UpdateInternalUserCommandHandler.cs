@@ -46,7 +46,7 @@ internal class UpdateInternalUserCommandHandler : IRequestHandler<UpdateInternal
             {
                 // Roles whose id is not in RoleIds are removal candidates; RemoveRoles then keeps
                 // any that belong to another system.
-                List<InternalAccountRole> rolesToRemove = user.InternalAccountRoles.Where(f => !command.RoleIds.Contains(f.InternalAccountRoleId)).ToList();
+                List<InternalAccountRole> rolesToRemove = user.InternalAccountRoles.Where(f => !command.RoleIds.Contains(f.FkInternalAccountRoleSystemRoleId ?? 0)).ToList();
                 await RemoveRoles(user, rolesToRemove, command.SelectedSystemId);
             }
 
@@ -56,7 +56,7 @@ internal class UpdateInternalUserCommandHandler : IRequestHandler<UpdateInternal
                 {
                     // A requested role the user already holds is left alone, so repeated ids in
                     // RoleIds add it only once.
-                    var updatedRole = user.InternalAccountRoles?.FirstOrDefault(f => f.InternalAccountRoleId == userRole);
+                    var updatedRole = user.InternalAccountRoles?.FirstOrDefault(f => f.FkInternalAccountRoleSystemRoleId == userRole);
                     if (updatedRole == null)
                     {
                         user.InternalAccountRoles?.Add(new InternalAccountRole
