@@ -4,20 +4,15 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
-using MudBlazor.Services;
-using SystemManagement.Client;
 using SystemManagement.Client.Shared;
-using SystemManagement.ClientInfrastructure;
 using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.Tests.Server;
-using InternalLogin = SystemManagement.Client.Pages.Authentication.Internal.Login;
 
 namespace SystemManagement.Tests.Client;
 
 /// <summary>
 /// The client's sign-in page and menu, rendered with bUnit on the real ClientInfrastructure
-/// services, whose HttpClient calls the Server in process. Local storage runs on bUnit's JS interop.
-/// Each test disposes its context asynchronously, as MudBlazor's services require.
+/// services, whose HttpClient calls the Server in process (ClientContext).
 /// </summary>
 [Collection(ServerCollection.Name)]
 public class LoginTests(ServerFixture server)
@@ -27,10 +22,10 @@ public class LoginTests(ServerFixture server)
     [Fact]
     public async Task The_login_page_signs_the_admin_in_and_stores_the_token()
     {
-        await using var context = NewContext();
+        await using var context = ClientContext.New(server);
         var password = server.Services.GetRequiredService<IConfiguration>()["SeedAdmin:Password"]!;
 
-        var login = SignIn(context, server.AdminLogin, password);
+        var login = ClientContext.SignIn(context, server.AdminLogin, password);
 
         login.WaitForAssertion(() => Assert.Single(context.JSInterop.Invocations["localStorage.setItem"]), Wait);
         var stored = context.JSInterop.Invocations["localStorage.setItem"].Single().Arguments;
@@ -42,9 +37,9 @@ public class LoginTests(ServerFixture server)
     [Fact]
     public async Task A_wrong_password_is_reported_and_nothing_is_stored()
     {
-        await using var context = NewContext();
+        await using var context = ClientContext.New(server);
 
-        var login = SignIn(context, server.AdminLogin, "not-the-password");
+        var login = ClientContext.SignIn(context, server.AdminLogin, "not-the-password");
 
         var snackbar = context.Services.GetRequiredService<ISnackbar>();
         login.WaitForAssertion(() => Assert.Contains(snackbar.ShownSnackbars, s => s.Message == "Invalid Credentials."), Wait);
@@ -55,7 +50,7 @@ public class LoginTests(ServerFixture server)
     [Fact]
     public async Task The_menu_shows_the_admins_items()
     {
-        await using var context = NewContext();
+        await using var context = ClientContext.New(server);
         var admin = await server.CreateAdminClientAsync();
         var token = admin.DefaultRequestHeaders.Authorization!.Parameter!;
         context.JSInterop.Setup<string>("localStorage.getItem", StorageConstants.Tokens.AuthToken).SetResult(JsonSerializer.Serialize(token));
@@ -68,30 +63,5 @@ public class LoginTests(ServerFixture server)
             foreach (var item in new[] { "Users", "Roles", "Permissions", "Menu Items", "Value Categories", "Stub Registrants" })
                 Assert.Contains(item, menu.Markup);
         }, Wait);
-    }
-
-    /// <summary>
-    /// The client's services as Program registers them, with the in-process Server's HttpClient.
-    /// </summary>
-    private BunitContext NewContext()
-    {
-        var context = new BunitContext();
-        context.JSInterop.Mode = JSRuntimeMode.Loose;
-        context.Services.AddClientInfrastructure(server.ClientOptions.BaseAddress.ToString());
-        context.Services.AddScoped(_ => server.CreateClient());
-        context.Services.AddServices();
-        context.Services.AddAuthorizationCore(DependencyInjection.RegisterPermissionClaims);
-        context.Services.AddMudServices();
-        return context;
-    }
-
-    private static IRenderedComponent<InternalLogin> SignIn(BunitContext context, string email, string password)
-    {
-        context.Services.GetRequiredService<NavigationManager>().NavigateTo("/admin/login");
-        var login = context.Render<InternalLogin>();
-        login.FindAll("input")[0].Change(email);
-        login.FindAll("input")[1].Change(password);
-        login.Find("form").Submit();
-        return login;
     }
 }
