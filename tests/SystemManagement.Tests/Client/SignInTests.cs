@@ -3,6 +3,7 @@ using System.Text;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
@@ -40,13 +41,13 @@ public class SignInTests(ServerFixture server)
             key = Encoding.UTF8.GetBytes(new MfaDataHelper(await MfaSecretAsync(email)).Data);
             Assert.Contains("Manual Setup Code:", first.Dialogs.Markup);
             Assert.Equal(Base32Encoding.ToString(key).TrimEnd('='), first.Dialogs.Find(".qrCodeSetupCode").TextContent.Trim());
-            first.Enter(WrongCode(key));
+            await first.EnterAsync(WrongCode(key));
             first.WaitUntilRefused("Unable to validate the google verification code.");
         }
 
         await using var second = StartSignIn(email);
         Assert.DoesNotContain("Setup QR Code:", second.Dialogs.Markup);
-        second.Enter(new Totp(key).ComputeTotp());
+        await second.EnterAsync(new Totp(key).ComputeTotp());
         second.WaitUntilSignedIn();
     }
 
@@ -58,7 +59,7 @@ public class SignInTests(ServerFixture server)
         await using var signIn = StartSignIn(email);
         Assert.StartsWith("data:image/png;base64,", signIn.Dialogs.Find(".mud-dialog img").GetAttribute("src"));
         var key = Base32Encoding.ToBytes(new MfaDataHelper(await MfaSecretAsync(email)).Data);
-        signIn.Enter(new Totp(key).ComputeTotp());
+        await signIn.EnterAsync(new Totp(key).ComputeTotp());
         signIn.WaitUntilSignedIn();
     }
 
@@ -70,26 +71,26 @@ public class SignInTests(ServerFixture server)
 
         await using (var malformed = StartSignIn(email))
         {
-            malformed.Enter(otherKey + new string('x', 32));
+            await malformed.EnterAsync(otherKey + new string('x', 32));
             malformed.WaitUntilRefused("Unable to validate the yubi key one time password.");
         }
         Assert.False(new MfaDataHelper(await MfaSecretAsync(email)).HasBeenSet);
 
         await using (var bound = StartSignIn(email))
         {
-            bound.Enter(YubiKeyOtp(firstKey));
+            await bound.EnterAsync(YubiKeyOtp(firstKey));
             bound.WaitUntilSignedIn();
         }
         Assert.Equal(firstKey, new MfaDataHelper(await MfaSecretAsync(email)).KeyNumber);
 
         await using (var other = StartSignIn(email))
         {
-            other.Enter(YubiKeyOtp(otherKey));
+            await other.EnterAsync(YubiKeyOtp(otherKey));
             other.WaitUntilRefused("Unable to validate the yubi key one time password.");
         }
 
         await using var again = StartSignIn(email);
-        again.Enter(YubiKeyOtp(firstKey));
+        await again.EnterAsync(YubiKeyOtp(firstKey));
         again.WaitUntilSignedIn();
     }
 
@@ -105,15 +106,15 @@ public class SignInTests(ServerFixture server)
         // The router hands the escaped address over unescaped.
         var page = context.Render<ChangePassword>(p => p.Add(c => c.ReturnUrl, "/Users"));
 
-        Input(page, "Current Password").Change(Password);
-        Input(page, "Password").Change(newPassword);
-        Input(page, "Confirm Password").Change(newPassword + "!");
-        page.Find("form").Submit();
+        await Input(page, "Current Password").ChangeAsync(new ChangeEventArgs { Value = Password });
+        await Input(page, "Password").ChangeAsync(new ChangeEventArgs { Value = newPassword });
+        await Input(page, "Confirm Password").ChangeAsync(new ChangeEventArgs { Value = newPassword + "!" });
+        await page.Find("form").SubmitAsync();
         page.WaitForAssertion(() => Assert.Contains("Password does not match confirm password", page.Markup), Wait);
         Assert.EndsWith("/changepassword/%2FUsers", navigation.Uri);
 
-        Input(page, "Confirm Password").Change(newPassword);
-        page.Find("form").Submit();
+        await Input(page, "Confirm Password").ChangeAsync(new ChangeEventArgs { Value = newPassword });
+        await page.Find("form").SubmitAsync();
 
         page.WaitForAssertion(() => Assert.EndsWith("/Users", navigation.Uri), Wait);
         Assert.Contains(context.Services.GetRequiredService<ISnackbar>().ShownSnackbars, s => s.Message == "Password Changed");
@@ -235,10 +236,10 @@ public class SignInTests(ServerFixture server)
         /// <summary>
         /// Types the code into the dialog and presses its Login button.
         /// </summary>
-        public void Enter(string code)
+        public async Task EnterAsync(string code)
         {
-            Dialogs.Find(".mud-dialog input").Change(code);
-            Dialogs.FindAll(".mud-dialog button").Single(b => b.TextContent.Trim() == "Login").Click();
+            await Dialogs.Find(".mud-dialog input").ChangeAsync(new ChangeEventArgs { Value = code });
+            await Dialogs.FindAll(".mud-dialog button").Single(b => b.TextContent.Trim() == "Login").ClickAsync(new MouseEventArgs());
         }
 
         public void WaitUntilSignedIn()

@@ -1,6 +1,7 @@
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
@@ -42,11 +43,14 @@ public class UserPagesTests(ServerFixture server)
 
         var page = context.Render<Users>();
         page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tbody tr")), Wait);
-        page.Find("input[placeholder=Search]").Change(tag);
+        await page.Find("input[placeholder=Search]").ChangeAsync(new ChangeEventArgs { Value = tag });
 
-        page.WaitForAssertion(() => Assert.Equal(["Al", "Bea", "Cal"], FirstNames(page)), Wait);
-        Assert.Equal("1-3 of 3", page.FindAll(".mud-table-pagination-caption").Last().TextContent.Trim());
-        page.FindAll("th").Single(th => th.TextContent.Contains("First Name")).QuerySelector(".mud-table-sort-label")!.Click();
+        page.WaitForAssertion(() =>
+        {
+            Assert.Equal(["Al", "Bea", "Cal"], FirstNames(page));
+            Assert.Equal("1-3 of 3", page.FindAll(".mud-table-pagination-caption").Last().TextContent.Trim());
+        }, Wait);
+        await page.FindAll("th").Single(th => th.TextContent.Contains("First Name")).QuerySelector(".mud-table-sort-label")!.ClickAsync(new MouseEventArgs());
         page.WaitForAssertion(() => Assert.Equal(["Cal", "Bea", "Al"], FirstNames(page)), Wait);
         Assert.EndsWith("/Users", navigation.Uri);
         Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Contains("Create"));
@@ -63,15 +67,15 @@ public class UserPagesTests(ServerFixture server)
         var page = context.Render<AddUser>();
         page.WaitForState(() => page.Instance.Model.OrganizationId != 0 && page.Instance.Systems.Count > 0, Wait);
 
-        Input(page, "First Name").Change("Nia");
-        Input(page, "Last Name").Change("Newcomer");
-        page.Find("form").Submit();
+        await Input(page, "First Name").ChangeAsync(new ChangeEventArgs { Value = "Nia" });
+        await Input(page, "Last Name").ChangeAsync(new ChangeEventArgs { Value = "Newcomer" });
+        await page.Find("form").SubmitAsync();
         page.WaitForAssertion(() => Assert.Contains("Email is required.", page.Markup), Wait);
 
-        Input(page, "Email").Change(email);
-        Pick(page, popovers, "Select a System", "system-management");
-        page.WaitForAssertion(() => page.FindAll(".mud-chip").Single(c => c.TextContent.Contains("Administrator")).Click(), Wait);
-        page.Find("form").Submit();
+        await Input(page, "Email").ChangeAsync(new ChangeEventArgs { Value = email });
+        await PickAsync(page, popovers, "Select a System", "system-management");
+        await Chip(page, "Administrator").ClickAsync(new MouseEventArgs());
+        await page.Find("form").SubmitAsync();
 
         page.WaitForAssertion(() => Assert.EndsWith("/Users", navigation.Uri), Wait);
         var snackbar = context.Services.GetRequiredService<ISnackbar>();
@@ -98,16 +102,16 @@ public class UserPagesTests(ServerFixture server)
         var page = context.Render<EditUser>(p => p.Add(e => e.Id, userId).AddCascadingValue(new MainLayout()));
         page.WaitForAssertion(() => Assert.Equal("Eve", Input(page, "First Name").GetAttribute("value")), Wait);
 
-        Input(page, "First Name").Change("Evelyn");
-        Switch(page, "Enable Multifactor Authentication (MFA)").Change(true);
-        Pick(page, popovers, "Mfa Service", "Google Authenticator");
-        Switch(page, "Account Disabled").Change(true);
-        Pick(page, popovers, "Select a System", "system-management");
+        await Input(page, "First Name").ChangeAsync(new ChangeEventArgs { Value = "Evelyn" });
+        await Switch(page, "Enable Multifactor Authentication (MFA)").ChangeAsync(new ChangeEventArgs { Value = true });
+        await PickAsync(page, popovers, "Mfa Service", "Google Authenticator");
+        await Switch(page, "Account Disabled").ChangeAsync(new ChangeEventArgs { Value = true });
+        await PickAsync(page, popovers, "Select a System", "system-management");
         // The user's Administrator chip comes selected; it is swapped for the clerk's.
-        page.WaitForAssertion(() => Assert.Contains("mud-chip-selected", Chip(page, "Administrator").ClassName), Wait);
-        Chip(page, "Administrator").Click();
-        Chip(page, $"Clerk {tag}").Click();
-        page.Find("form").Submit();
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll(".mud-chip-selected"), c => c.TextContent.Trim() == "Administrator"), Wait);
+        await Chip(page, "Administrator").ClickAsync(new MouseEventArgs());
+        await Chip(page, $"Clerk {tag}").ClickAsync(new MouseEventArgs());
+        await page.Find("form").SubmitAsync();
 
         var snackbar = context.Services.GetRequiredService<ISnackbar>();
         page.WaitForAssertion(() => Assert.Contains(snackbar.ShownSnackbars, s => s.Message == "User Updated"), Wait);
@@ -167,16 +171,27 @@ public class UserPagesTests(ServerFixture server)
     private static IElement Switch<T>(IRenderedComponent<T> page, string label) where T : IComponent =>
         page.FindAll(".mud-switch").Single(s => s.TextContent.Trim() == label).QuerySelector("input")!;
 
-    private static IElement Chip<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
-        page.FindAll(".mud-chip").Single(c => c.TextContent.Trim() == text);
+    /// <summary>
+    /// The role's chip, once the chosen system's roles have loaded.
+    /// </summary>
+    private static IElement Chip<T>(IRenderedComponent<T> page, string text) where T : IComponent
+    {
+        page.WaitForAssertion(() => Assert.Single(page.FindAll(".mud-chip"), c => c.TextContent.Trim() == text), Wait);
+        return page.FindAll(".mud-chip").Single(c => c.TextContent.Trim() == text);
+    }
 
     /// <summary>
     /// Opens the labelled select and clicks the item, as a user does; the list shows in the popover
     /// provider.
     /// </summary>
-    private static void Pick<T>(IRenderedComponent<T> page, IRenderedComponent<MudPopoverProvider> popovers, string label, string item) where T : IComponent
+    private static async Task PickAsync<T>(IRenderedComponent<T> page, IRenderedComponent<MudPopoverProvider> popovers, string label, string item) where T : IComponent
     {
-        page.WaitForAssertion(() => Field(page, label).Click(), Wait);
-        popovers.WaitForAssertion(() => popovers.FindAll(".mud-popover-open .mud-list-item").Single(i => i.TextContent.Trim() == item).Click(), Wait);
+        page.WaitForAssertion(() => Field(page, label), Wait);
+        await Field(page, label).ClickAsync(new MouseEventArgs());
+        popovers.WaitForAssertion(() => Item(popovers, item), Wait);
+        await Item(popovers, item).ClickAsync(new MouseEventArgs());
     }
+
+    private static IElement Item(IRenderedComponent<MudPopoverProvider> popovers, string text) =>
+        popovers.FindAll(".mud-popover-open .mud-list-item").Single(i => i.TextContent.Trim() == text);
 }
