@@ -1,9 +1,11 @@
 using System.Text.Json;
 using AngleSharp.Dom;
 using Bunit;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using MudBlazor;
 using MudBlazor.Services;
 using SystemManagement.Application.Responses.System;
@@ -12,6 +14,7 @@ using SystemManagement.ClientInfrastructure;
 using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
 using SystemManagement.Tests.Server;
+using InternalLogin = SystemManagement.Client.Pages.Authentication.Internal.Login;
 
 namespace SystemManagement.Tests.Client;
 
@@ -31,8 +34,34 @@ internal static class ClientContext
         context.Services.AddScoped(_ => server.CreateClient());
         context.Services.AddServices();
         context.Services.AddAuthorizationCore(DependencyInjection.RegisterPermissionClaims);
+        // bUnit puts a placeholder in first, which AddAuthorizationCore leaves; pages that check
+        // a policy need the real service.
+        context.Services.Replace(ServiceDescriptor.Transient<IAuthorizationService, DefaultAuthorizationService>());
         context.Services.AddMudServices();
         return context;
+    }
+
+    /// <summary>
+    /// A context whose local storage holds the token, so its user is signed in.
+    /// </summary>
+    public static BunitContext SignedIn(ServerFixture server, string token)
+    {
+        var context = New(server);
+        context.JSInterop.Setup<string>("localStorage.getItem", StorageConstants.Tokens.AuthToken).SetResult(JsonSerializer.Serialize(token));
+        return context;
+    }
+
+    /// <summary>
+    /// Fills the sign-in page's email and password and submits it.
+    /// </summary>
+    public static IRenderedComponent<InternalLogin> SignIn(BunitContext context, string email, string password)
+    {
+        context.Services.GetRequiredService<NavigationManager>().NavigateTo("/admin/login");
+        var login = context.Render<InternalLogin>();
+        login.FindAll("input")[0].Change(email);
+        login.FindAll("input")[1].Change(password);
+        login.Find("form").Submit();
+        return login;
     }
 
     /// <summary>
@@ -41,10 +70,8 @@ internal static class ClientContext
     /// </summary>
     public static async Task<BunitContext> NewAdminAsync(ServerFixture server)
     {
-        var context = New(server);
         var admin = await server.CreateAdminClientAsync();
-        context.JSInterop.Setup<string>("localStorage.getItem", StorageConstants.Tokens.AuthToken)
-            .SetResult(JsonSerializer.Serialize(admin.DefaultRequestHeaders.Authorization!.Parameter!));
+        var context = SignedIn(server, admin.DefaultRequestHeaders.Authorization!.Parameter!);
         await context.Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync();
         return context;
     }

@@ -7,7 +7,6 @@ using MudBlazor;
 using SystemManagement.Client.Shared;
 using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.Tests.Server;
-using InternalLogin = SystemManagement.Client.Pages.Authentication.Internal.Login;
 
 namespace SystemManagement.Tests.Client;
 
@@ -26,7 +25,7 @@ public class LoginTests(ServerFixture server)
         await using var context = ClientContext.New(server);
         var password = server.Services.GetRequiredService<IConfiguration>()["SeedAdmin:Password"]!;
 
-        var login = SignIn(context, server.AdminLogin, password);
+        var login = ClientContext.SignIn(context, server.AdminLogin, password);
 
         login.WaitForAssertion(() => Assert.Single(context.JSInterop.Invocations["localStorage.setItem"]), Wait);
         var stored = context.JSInterop.Invocations["localStorage.setItem"].Single().Arguments;
@@ -40,7 +39,7 @@ public class LoginTests(ServerFixture server)
     {
         await using var context = ClientContext.New(server);
 
-        var login = SignIn(context, server.AdminLogin, "not-the-password");
+        var login = ClientContext.SignIn(context, server.AdminLogin, "not-the-password");
 
         var snackbar = context.Services.GetRequiredService<ISnackbar>();
         login.WaitForAssertion(() => Assert.Contains(snackbar.ShownSnackbars, s => s.Message == "Invalid Credentials."), Wait);
@@ -64,15 +63,5 @@ public class LoginTests(ServerFixture server)
             foreach (var item in new[] { "Users", "Roles", "Permissions", "Menu Items", "Value Categories", "Stub Registrants" })
                 Assert.Contains(item, menu.Markup);
         }, Wait);
-    }
-
-    private static IRenderedComponent<InternalLogin> SignIn(BunitContext context, string email, string password)
-    {
-        context.Services.GetRequiredService<NavigationManager>().NavigateTo("/admin/login");
-        var login = context.Render<InternalLogin>();
-        login.FindAll("input")[0].Change(email);
-        login.FindAll("input")[1].Change(password);
-        login.Find("form").Submit();
-        return login;
     }
 }
