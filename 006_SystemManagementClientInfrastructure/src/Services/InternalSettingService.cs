@@ -11,6 +11,9 @@ public class InternalSettingService(HttpClient http) : IInternalSettingService
     public async Task<IResult<GetInternalSettingsResponse>> GetById(int settingId) =>
         await http.PostRequestAsync<Result<GetInternalSettingsResponse>>(new GetInternalSettingByIdQuery(settingId));
 
+    public async Task<IResult<List<GetInternalSettingsResponse>>> GetBySystemId(int systemId) =>
+        await http.PostRequestAsync<Result<List<GetInternalSettingsResponse>>>(new GetInternalSettingsBySystemIdQuery(systemId));
+
     public async Task<IResult> Save(AddUpdateInternalSettingsCommand command) =>
         await http.PostRequestAsync<Result>(command);
 }

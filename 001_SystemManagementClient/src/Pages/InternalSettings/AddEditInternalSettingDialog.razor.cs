@@ -41,7 +41,7 @@ namespace SystemManagement.Client.Pages.InternalSettings
 
         private FluentValidationValidator _fluentValidationValidator;
 
-        private List<GetValueTypeResponse> DataTypes { get; set; }
+        private List<GetValueTypeResponse> DataTypes { get; set; } = new();
 
         private AddUpdateInternalSettingsCommand model = new AddUpdateInternalSettingsCommand(0, string.Empty, string.Empty, 0, null, true, true, null);
 

@@ -213,9 +213,9 @@ public class AddEditSettingDialog : ComponentBase
         model.Type = SelectedDataType.GetByDisplayName(SystemSettingsEnums.DataTypes.Varchar);
         if (model.Type == SystemSettingsEnums.DataTypes.Boolean)
         {
-            // The switch writes "on" when checked; any other value, including an empty one, is
-            // saved as "False". For example, "on" becomes "True".
-            if (model.Value == "on")
+            // The switch writes "on" when checked, and a loaded true setting keeps "True" until the
+            // switch is touched; any other value, including an empty one, is saved as "False".
+            if (model.Value == "on" || model.Value == true.ToString())
             {
                 model.Value = true.ToString();
             }
@@ -458,7 +458,7 @@ public class AddEditSettingDialog : ComponentBase
                 return "desktop_icon";
 
             case SystemSettingsEnums.DataTypes.TaskbarShortcutIcon:
-                return "apple_touch_icon";
+                return "taskbar_icon";
 
             case SystemSettingsEnums.DataTypes.BackgroundImage:
                 return "background_image";

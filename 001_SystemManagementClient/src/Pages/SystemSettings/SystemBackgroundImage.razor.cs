@@ -207,7 +207,6 @@ namespace SystemManagement.Client.Pages.SystemSettings
                 content.AddAttribute(21, "ActivatorContent", (RenderFragment)(button =>
                 {
                     button.OpenComponent<MudButton>(22);
-                    button.AddAttribute(23, "HtmlTag", "label");
                     button.AddAttribute(24, "Variant", Variant.Filled);
                     button.AddAttribute(25, "Color", Color.Primary);
                     button.AddAttribute(26, "StartIcon", UploadIcon);

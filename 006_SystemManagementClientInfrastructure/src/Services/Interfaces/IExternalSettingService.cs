@@ -10,5 +10,6 @@ namespace SystemManagement.ClientInfrastructure.Services.Interfaces;
 public interface IExternalSettingService
 {
     Task<IResult<GetExternalSettingsResponse>> GetById(int settingId);
+    Task<IResult<List<GetExternalSettingsResponse>>> GetBySystemId(int systemId);
     Task<IResult> Save(AddUpdateExternalSettingsCommand command);
 }

@@ -7,5 +7,6 @@ namespace SystemManagement.ClientInfrastructure.Services.Interfaces;
 public interface IInternalSettingService
 {
     Task<IResult<GetInternalSettingsResponse>> GetById(int settingId);
+    Task<IResult<List<GetInternalSettingsResponse>>> GetBySystemId(int systemId);
     Task<IResult> Save(AddUpdateInternalSettingsCommand command);
 }
