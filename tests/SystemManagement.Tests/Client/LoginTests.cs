@@ -4,10 +4,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
-using MudBlazor.Services;
-using SystemManagement.Client;
 using SystemManagement.Client.Shared;
-using SystemManagement.ClientInfrastructure;
 using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.Tests.Server;
 using InternalLogin = SystemManagement.Client.Pages.Authentication.Internal.Login;
@@ -27,7 +24,7 @@ public class LoginTests(ServerFixture server)
     [Fact]
     public async Task The_login_page_signs_the_admin_in_and_stores_the_token()
     {
-        await using var context = NewContext();
+        await using var context = server.NewClientContext();
         var password = server.Services.GetRequiredService<IConfiguration>()["SeedAdmin:Password"]!;
 
         var login = SignIn(context, server.AdminLogin, password);
@@ -42,7 +39,7 @@ public class LoginTests(ServerFixture server)
     [Fact]
     public async Task A_wrong_password_is_reported_and_nothing_is_stored()
     {
-        await using var context = NewContext();
+        await using var context = server.NewClientContext();
 
         var login = SignIn(context, server.AdminLogin, "not-the-password");
 
@@ -55,7 +52,7 @@ public class LoginTests(ServerFixture server)
     [Fact]
     public async Task The_menu_shows_the_admins_items()
     {
-        await using var context = NewContext();
+        await using var context = server.NewClientContext();
         var admin = await server.CreateAdminClientAsync();
         var token = admin.DefaultRequestHeaders.Authorization!.Parameter!;
         context.JSInterop.Setup<string>("localStorage.getItem", StorageConstants.Tokens.AuthToken).SetResult(JsonSerializer.Serialize(token));
@@ -68,21 +65,6 @@ public class LoginTests(ServerFixture server)
             foreach (var item in new[] { "Users", "Roles", "Permissions", "Menu Items", "Value Categories", "Stub Registrants" })
                 Assert.Contains(item, menu.Markup);
         }, Wait);
-    }
-
-    /// <summary>
-    /// The client's services as Program registers them, with the in-process Server's HttpClient.
-    /// </summary>
-    private BunitContext NewContext()
-    {
-        var context = new BunitContext();
-        context.JSInterop.Mode = JSRuntimeMode.Loose;
-        context.Services.AddClientInfrastructure(server.ClientOptions.BaseAddress.ToString());
-        context.Services.AddScoped(_ => server.CreateClient());
-        context.Services.AddServices();
-        context.Services.AddAuthorizationCore(DependencyInjection.RegisterPermissionClaims);
-        context.Services.AddMudServices();
-        return context;
     }
 
     private static IRenderedComponent<InternalLogin> SignIn(BunitContext context, string email, string password)
