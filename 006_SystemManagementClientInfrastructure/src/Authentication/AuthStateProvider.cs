@@ -17,19 +17,6 @@ public class AuthStateProvider(HttpClient httpClient, ILocalStorageService local
 {
     private static readonly AuthenticationState Anonymous = new(new ClaimsPrincipal(new ClaimsIdentity()));
 
-    /// <summary>
-    /// The short JWT names a token handler may write for the ClaimTypes the client reads.
-    /// </summary>
-    private static readonly Dictionary<string, string> ShortClaimTypes = new()
-    {
-        ["nameid"] = ClaimTypes.NameIdentifier,
-        ["email"] = ClaimTypes.Email,
-        ["unique_name"] = ClaimTypes.Name,
-        ["given_name"] = ClaimTypes.GivenName,
-        ["family_name"] = ClaimTypes.Surname,
-        ["role"] = ClaimTypes.Role,
-    };
-
     public override async Task<AuthenticationState> GetAuthenticationStateAsync()
     {
         var token = await localStorage.GetItemAsync<string>(StorageConstants.Tokens.AuthToken);
@@ -68,7 +55,7 @@ public class AuthStateProvider(HttpClient httpClient, ILocalStorageService local
             using var payload = JsonDocument.Parse(Base64Url.DecodeFromChars(parts[1]));
             var claims = payload.RootElement.EnumerateObject()
                 .SelectMany(p => (p.Value.ValueKind == JsonValueKind.Array ? p.Value.EnumerateArray().ToArray() : [p.Value])
-                    .Select(v => new Claim(ShortClaimTypes.GetValueOrDefault(p.Name, p.Name), v.ValueKind == JsonValueKind.String ? v.GetString()! : v.GetRawText())))
+                    .Select(v => new Claim(p.Name, v.ValueKind == JsonValueKind.String ? v.GetString()! : v.GetRawText())))
                 .ToList();
             var exp = claims.Find(c => c.Type == "exp");
             return exp is not null && long.TryParse(exp.Value, out var seconds) && DateTimeOffset.FromUnixTimeSeconds(seconds) <= DateTimeOffset.UtcNow ? null : claims;
