@@ -175,8 +175,12 @@ public class NorbeNorStubsTests(ServerFixture server)
 
         Create(page);
         dialogs.WaitForElement(".mud-dialog");
-        Button(dialogs, "Save").Click();
-        dialogs.WaitForAssertion(() => Assert.Contains("Registrant is required.", dialogs.Markup), Wait);
+        // Saved again until the dialog has loaded and its validator answers.
+        dialogs.WaitForAssertion(() =>
+        {
+            Button(dialogs, "Save").Click();
+            Assert.Contains("Registrant is required.", dialogs.Markup);
+        }, Wait);
         Assert.Contains("Alert trigger is required.", dialogs.Markup);
 
         Pick(dialogs, dialogs.Find(".mud-dialog button[aria-label='filter by registrant']"), last);
