@@ -92,9 +92,9 @@ namespace SystemManagement.Client.Shared
 
         private async Task SetupLogout()
         {
-            // Pages whose address contains "login" or "register" (the signed-out pages) get no
-            // idle logout.
-            if (!NavigationManager.Uri.Contains("login") && !NavigationManager.Uri.Contains("register"))
+            // Pages whose address contains "login", "register" or "ResetPassword" (the signed-out
+            // pages) get no idle logout.
+            if (!NavigationManager.Uri.Contains("login") && !NavigationManager.Uri.Contains("register") && !NavigationManager.Uri.Contains("ResetPassword"))
             {
                 var logoutMinutes = await SettingService.GetBySystemIdAndInternalName(1, "logout_minutes");
                 if (logoutMinutes.Succeeded && logoutMinutes.Data != null)

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components.Authorization;
 using SystemManagement.Application.Features.InternalUser.Commands;
 using SystemManagement.Application.Features.InternalUser.Queries;
 using SystemManagement.Application.Features.Tracking.Queries;
+using SystemManagement.Application.Requests;
 using SystemManagement.Application.Requests.Authentication;
 using SystemManagement.Application.Responses.Identity;
 using SystemManagement.Application.Responses.InternalSettings;
@@ -77,6 +78,9 @@ public class InternalAccountService(HttpClient http, AuthenticationStateProvider
 
     public async Task<IResult> ChangePassword(ChangePasswordRequest request) =>
         await http.PostRequestAsync<Result>(new ChangeInternalUserPasswordCommand(request));
+
+    public async Task<IResult> ResetPassword(ResetPasswordRequest request) =>
+        await http.PostRequestAsync<Result>(new ResetInternalUserPasswordCommand(request));
 
     private static string? TokenOf(IResult<TokenResponse> result) => result.Succeeded ? result.Data?.Token : null;
 }

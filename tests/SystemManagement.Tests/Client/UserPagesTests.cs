@@ -6,12 +6,14 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using SystemManagement.Application.Features.InternalUser;
+using SystemManagement.Application.Features.InternalUser.Commands;
 using SystemManagement.Application.Features.InternalUser.Queries;
 using SystemManagement.Application.Features.Permissions.Queries;
 using SystemManagement.Application.Features.Role.Commands;
 using SystemManagement.Application.Features.Role.Queries;
 using SystemManagement.Application.Features.RolePermissions.Commands;
 using SystemManagement.Client.Components;
+using SystemManagement.Client.Pages.Authentication;
 using SystemManagement.Client.Pages.InternalUsers;
 using SystemManagement.Client.Shared;
 using SystemManagement.Tests.Server;
@@ -87,6 +89,32 @@ public class UserPagesTests(ServerFixture server)
         var mail = Directory.GetFiles(server.MailFolder).Select(File.ReadAllText).Single(text => text.Contains($"<{email}>"));
         Assert.Contains("Subject: Create Your Password", mail);
         Assert.Contains($"/ResetPassword?type=1&id=", mail);
+    }
+
+    [Fact]
+    public async Task An_added_user_sets_a_password_on_the_mails_reset_page_and_signs_in_with_it()
+    {
+        var email = $"rae.{Tag()}@example.org";
+        var added = await StaffAccounts.SendAsync(server, new AddInternalUserCommand { Email = email, FirstName = "Rae", LastName = "Reset", OrganizationId = 1 });
+        Assert.True(added.Succeeded, string.Join("; ", added.Messages));
+        await using var context = ClientContext.New(server);
+        var navigation = context.Services.GetRequiredService<NavigationManager>();
+        navigation.NavigateTo($"/ResetPassword?type=1&id={Guid.NewGuid()}&email={email}");
+        var page = context.Render<ResetPassword>();
+
+        await page.Field("New Password").ChangeAsync(new ChangeEventArgs { Value = Password });
+        await page.Field("Repeat Password").ChangeAsync(new ChangeEventArgs { Value = Password + "x" });
+        await page.Find("form").SubmitAsync();
+        page.WaitForAssertion(() => Assert.Contains("Passwords must match.", page.Markup), Wait);
+        Assert.Contains("/ResetPassword?", navigation.Uri);
+
+        await page.Field("Repeat Password").ChangeAsync(new ChangeEventArgs { Value = Password });
+        await page.Find("form").SubmitAsync();
+        page.WaitForAssertion(() => Assert.EndsWith("/admin/login", navigation.Uri), Wait);
+        Assert.Contains(context.Snackbar().ShownSnackbars, s => s.Message == "Password Reset");
+
+        var login = ClientContext.SignIn(context, email, Password);
+        login.WaitForAssertion(() => Assert.Equal("http://localhost/", navigation.Uri), Wait);
     }
 
     [Fact]

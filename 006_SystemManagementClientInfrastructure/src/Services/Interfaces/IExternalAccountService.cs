@@ -1,4 +1,5 @@
 using SystemManagement.Application.Features.ExternalUser.Commands;
+using SystemManagement.Application.Requests;
 using SystemManagement.Application.Responses.Identity;
 using SystemManagement.Shared.Wrapper;
 
@@ -11,4 +12,5 @@ public interface IExternalAccountService
 {
     Task<IResult<TokenResponse>> Login(LoginExternalUserCommand command);
     Task<IResult<TokenResponse>> Register(RegisterExternalUserCommand command);
+    Task<IResult> ResetPassword(ResetPasswordRequest request);
 }

@@ -1,6 +1,7 @@
 using System.Security.Claims;
 using SystemManagement.Application.Features.InternalUser.Commands;
 using SystemManagement.Application.Features.InternalUser.Queries;
+using SystemManagement.Application.Requests;
 using SystemManagement.Application.Requests.Authentication;
 using SystemManagement.Application.Responses.Identity;
 using SystemManagement.Application.Responses.InternalSettings;
@@ -30,4 +31,5 @@ public interface IInternalAccountService
     Task<IResult> UpdateUser(UpdateInternalUserCommand command);
     Task<IResult<bool>> SendCreatePasswordEmail(int userId);
     Task<IResult> ChangePassword(ChangePasswordRequest request);
+    Task<IResult> ResetPassword(ResetPasswordRequest request);
 }
