@@ -1,5 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
+using SystemManagement.Application.Features.ExternalSettings.Commands;
 using SystemManagement.Application.Features.Images.Commands;
+using SystemManagement.Application.Features.InternalSettings.Commands;
 using SystemManagement.Application.Features.Images.Queries;
 using SystemManagement.Application.Features.InternalUser.Commands;
 using SystemManagement.Application.Features.InternalUser.Queries;
@@ -9,6 +11,7 @@ using SystemManagement.Application.Features.Role.Queries;
 using SystemManagement.Application.Features.System.Queries;
 using SystemManagement.Application.Features.SystemSettings;
 using SystemManagement.Application.Features.SystemSettings.Commands;
+using SystemManagement.Application.Features.StubElections.Commands;
 using SystemManagement.Application.Features.SystemValues.Queries;
 using SystemManagement.Application.Features.Tracking.Queries;
 using SystemManagement.Application.Features.ValueCategories.Commands;
@@ -38,6 +41,23 @@ namespace SystemManagement.Tests.Server;
 [Collection(ServerCollection.Name)]
 public class AdminApiJobTests(ServerFixture server)
 {
+    [Fact]
+    public async Task Internal_and_public_settings_and_stub_elections_without_their_names_are_refused()
+    {
+        var admin = await server.CreateAdminClientAsync();
+
+        var internalSetting = await admin.PostAsync<Result>("api/InternalSettings/AddUpdateInternalSettingsCommand",
+            new AddUpdateInternalSettingsCommand(0, "", "Nameless", 1, null, true, true, null));
+        var publicSetting = await admin.PostAsync<Result>("api/ExternalSettings/AddUpdateExternalSettingsCommand",
+            new AddUpdateExternalSettingsCommand(0, "nameless", "", 1, null, true, true, null));
+        var election = await admin.PostAsync<Result>("api/StubElections/AddUpdateStubsElectionsCommand",
+            new AddUpdateStubsElectionsCommand(0, 1, "", "General", DateTime.Today, 0, DateTime.Today, DateTime.Today));
+
+        Assert.Equal(["Internal setting name is required."], internalSetting.Messages);
+        Assert.Equal(["External setting name is required."], publicSetting.Messages);
+        Assert.Equal(["Election name is required."], election.Messages);
+    }
+
     [Fact]
     public async Task A_new_staff_user_is_found_by_login_and_signs_in_after_a_password_reset()
     {
