@@ -39,20 +39,25 @@ public class SystemManagementContext : DbContext
 
     /// <summary>
     /// Columns are timestamptz, which takes only UTC; a date without a kind (as the client sends
-    /// it) is stored as UTC.
+    /// it) is stored as UTC. Text columns are citext, so comparisons, searches and sorts ignore
+    /// case, as the specifications expect of the database collation.
     /// </summary>
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
         configurationBuilder.Properties<DateTime>().HaveConversion<UtcConverter>();
+        configurationBuilder.Properties<string>().HaveColumnType("citext");
     }
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
+        modelBuilder.HasPostgresExtension("citext");
         modelBuilder.Entity<AccountOrg>().HasKey(e => e.AccountOrgId);
 
         modelBuilder.Entity<InternalAccount>(e =>
         {
             e.HasKey(x => x.InternalAccountId);
+            // A new account without MFA stores false, which sorts below true as the list expects.
+            e.Property(x => x.IsMfaEnabled).HasDefaultValue(false);
             e.HasOne(x => x.FkInternalAccountAccountOrg).WithMany().HasForeignKey(x => x.FkInternalAccountAccountOrgId);
             e.HasMany(x => x.InternalAccountRoles).WithOne().HasForeignKey(x => x.FkInternalAccountRoleInternalAccountId);
         });

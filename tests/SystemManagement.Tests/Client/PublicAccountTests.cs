@@ -73,7 +73,7 @@ public class PublicAccountTests(ServerFixture server)
     }
 
     [Fact]
-    public async Task The_login_page_refuses_a_wrong_password_and_signs_the_public_account_in()
+    public async Task The_login_page_refuses_a_wrong_password_and_signs_the_public_account_in_with_its_email_in_capitals()
     {
         var account = await (await server.CreateAdminClientAsync()).RegisterPublicAccountAsync();
         await using var context = ClientContext.New(server);
@@ -89,6 +89,8 @@ public class PublicAccountTests(ServerFixture server)
         Assert.Empty(context.JSInterop.Invocations["localStorage.setItem"]);
         Assert.EndsWith("/login", navigation.Uri);
 
+        // The email typed in capitals finds the account: text comparisons ignore case.
+        page.FindAll("input")[0].Change(account.Email.ToUpperInvariant());
         page.FindAll("input")[1].Change(account.Password);
         page.Find("form").Submit();
         page.WaitForAssertion(() => Assert.Single(context.JSInterop.Invocations["localStorage.setItem"]), Wait);

@@ -59,6 +59,39 @@ public class UserPagesTests(ServerFixture server)
     }
 
     [Fact]
+    public async Task Page_two_of_a_search_shows_its_own_rows_and_a_new_search_starts_on_page_one()
+    {
+        var tag = Tag();
+        for (var i = 1; i <= 12; i++)
+        {
+            var added = await StaffAccounts.SendAsync(server, new AddInternalUserCommand
+            {
+                Email = $"p{i:00}.{tag}@example.org", FirstName = $"P{i:00}", LastName = "Pager", OrganizationId = 1
+            });
+            Assert.True(added.Succeeded, string.Join("; ", added.Messages));
+        }
+        await using var context = ClientContext.SignedIn(server, await AdminTokenAsync());
+        context.Services.GetRequiredService<NavigationManager>().NavigateTo("/Users");
+        context.Render<MudPopoverProvider>();
+        var page = context.Render<Users>();
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tbody tr")), Wait);
+        await page.Find("input[placeholder=Search]").ChangeAsync(new ChangeEventArgs { Value = tag });
+        page.WaitForAssertion(() => Assert.Equal("1-10 of 12", Caption(page)), Wait);
+
+        await page.Find("button[aria-label='Next page']").ClickAsync(new MouseEventArgs());
+        page.WaitForAssertion(() => Assert.Equal(["P11", "P12"], FirstNames(page)), Wait);
+        Assert.Equal("11-12 of 12", Caption(page));
+
+        // The same users in capitals: a new search, which the database matches without regard to case.
+        await page.Find("input[placeholder=Search]").ChangeAsync(new ChangeEventArgs { Value = tag.ToUpperInvariant() });
+        page.WaitForAssertion(() =>
+        {
+            Assert.Equal("1-10 of 12", Caption(page));
+            Assert.Equal("P01", FirstNames(page)[0]);
+        }, Wait);
+    }
+
+    [Fact]
     public async Task Adding_a_user_refuses_a_blank_email_then_creates_the_account_with_its_role_and_mails_the_create_password_link()
     {
         var email = $"nia.{Tag()}@example.org";
@@ -186,6 +219,9 @@ public class UserPagesTests(ServerFixture server)
         Assert.True((await StaffAccounts.SendAsync(server, new SaveRolePermissionCommand(roleId, permissionId, 0, true))).Succeeded);
         return roleId;
     }
+
+    private static string Caption(IRenderedComponent<Users> page) =>
+        page.FindAll(".mud-table-pagination-caption").Last().TextContent.Trim();
 
     private static string[] FirstNames(IRenderedComponent<Users> page) =>
         page.FindAll("tbody tr").Select(row => row.QuerySelector("td")!.TextContent.Trim()).ToArray();

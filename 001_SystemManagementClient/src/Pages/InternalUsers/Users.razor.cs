@@ -78,14 +78,6 @@ public class Users : ComponentBase
 
     private async Task<TableData<GetAllInternalUsersPagedResponse>> ServerReload(TableState state)
     {
-        if (!string.IsNullOrWhiteSpace(_searchString))
-        {
-            // While any search text is set, every reload goes to the first page, so paging or
-            // sorting during a search also returns to page one; the page index only holds once the
-            // search box is cleared.
-            state.Page = 0;
-        }
-
         await LoadData(state.Page, state.PageSize, state);
         // TotalItems drives the pager's page count, so it must be the full matching count from the
         // server, not the size of this page.
@@ -130,8 +122,10 @@ public class Users : ComponentBase
     {
         _searchString = text;
         // _table is only set once the table has rendered and captured its reference, so this must
-        // not run before the first render.
-        _table.ReloadServerData();
+        // not run before the first render. A new search starts on the first page: moving the pager
+        // there reloads the data; paging and sorting within one search keep the pager's page.
+        if (_table.CurrentPage > 0) _table.NavigateTo(0);
+        else _table.ReloadServerData();
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
