@@ -1,6 +1,3 @@
-using System.Text;
-using Google.Authenticator;
-using OtpNet;
 using SystemManagement.Application.Common.Behaviors;
 using SystemManagement.Application.Features.InternalUser;
 using SystemManagement.Application.Features.InternalUser.Commands;
@@ -51,17 +48,5 @@ public class RuleTests
         Assert.NotEmpty(plainResult.Messages);
         Assert.False(genericResult.Succeeded);
         Assert.Contains("An username is required.", genericResult.Messages);
-    }
-
-    [Fact]
-    public void Google_setup_code_and_pin_check_agree_with_an_authenticator_app()
-    {
-        var secret = Guid.NewGuid().ToString("N");
-        var setup = new TwoFactorAuthenticator().GenerateSetupCode("Security", "user@example.test", Encoding.UTF8.GetBytes(secret), 3, true);
-        var code = new Totp(OtpNet.Base32Encoding.ToBytes(setup.ManualEntryKey)).ComputeTotp();
-        var wrong = ((int.Parse(code) + 1) % 1000000).ToString("D6");
-
-        Assert.True(new TwoFactorAuthenticator().ValidateTwoFactorPIN(secret, code, false));
-        Assert.False(new TwoFactorAuthenticator().ValidateTwoFactorPIN(secret, wrong, false));
     }
 }

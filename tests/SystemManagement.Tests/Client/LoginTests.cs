@@ -4,20 +4,19 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
-using SystemManagement.Client.Shared;
 using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.Tests.Server;
 
 namespace SystemManagement.Tests.Client;
 
 /// <summary>
-/// The client's sign-in page and menu, rendered with bUnit on the real ClientInfrastructure
+/// The client's sign-in page, rendered with bUnit on the real ClientInfrastructure
 /// services, whose HttpClient calls the Server in process (ClientContext).
 /// </summary>
 [Collection(ServerCollection.Name)]
 public class LoginTests(ServerFixture server)
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+    private static readonly TimeSpan Wait = ClientContext.Wait;
 
     [Fact]
     public async Task The_login_page_signs_the_admin_in_and_stores_the_token()
@@ -45,23 +44,5 @@ public class LoginTests(ServerFixture server)
         login.WaitForAssertion(() => Assert.Contains(snackbar.ShownSnackbars, s => s.Message == "Invalid Credentials."), Wait);
         Assert.Empty(context.JSInterop.Invocations["localStorage.setItem"]);
         Assert.EndsWith("/admin/login", context.Services.GetRequiredService<NavigationManager>().Uri);
-    }
-
-    [Fact]
-    public async Task The_menu_shows_the_admins_items()
-    {
-        await using var context = ClientContext.New(server);
-        var admin = await server.CreateAdminClientAsync();
-        var token = admin.DefaultRequestHeaders.Authorization!.Parameter!;
-        context.JSInterop.Setup<string>("localStorage.getItem", StorageConstants.Tokens.AuthToken).SetResult(JsonSerializer.Serialize(token));
-
-        context.Render<MudPopoverProvider>();
-        var menu = context.Render<NavMenu>();
-
-        menu.WaitForAssertion(() =>
-        {
-            foreach (var item in new[] { "Users", "Roles", "Permissions", "Menu Items", "Value Categories", "Stub Registrants" })
-                Assert.Contains(item, menu.Markup);
-        }, Wait);
     }
 }

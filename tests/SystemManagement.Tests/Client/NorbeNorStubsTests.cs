@@ -1,18 +1,14 @@
 using System.Net.Http.Json;
-using System.Text.Json;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
-using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using SystemManagement.Application.Features.StubElections.Commands;
 using SystemManagement.Application.Features.StubsBallotData.Commands;
-using SystemManagement.Application.Features.StubsRegistrants.Commands;
 using SystemManagement.Application.Responses.StubsBallotData;
 using SystemManagement.Application.Responses.StubsElections;
 using SystemManagement.Application.Responses.StubsRegistrants;
 using SystemManagement.Client.Pages.NorbeNorStubs;
-using SystemManagement.ClientInfrastructure.Constants;
 using SystemManagement.Shared.Wrapper;
 using SystemManagement.Tests.Server;
 
@@ -26,39 +22,39 @@ namespace SystemManagement.Tests.Client;
 [Collection(ServerCollection.Name)]
 public class NorbeNorStubsTests(ServerFixture server)
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+    private static readonly TimeSpan Wait = ClientContext.Wait;
 
     [Fact]
     public async Task The_registrants_page_adds_a_registrant_with_a_new_number_and_a_county_and_edits_it()
     {
         var last = Unique("Lee");
-        await using var context = await SignedInAsync();
+        await using var context = await ClientContext.NewAdminAsync(server);
         var (popovers, dialogs) = Providers(context);
         var page = context.Render<NorbeNorStubs>();
 
         Create(page);
-        dialogs.WaitForAssertion(() => Assert.Matches("^[0-9]{7}$", Field(dialogs, "Registrant Id").GetAttribute("value")), Wait);
-        var number = Field(dialogs, "Registrant Id").GetAttribute("value");
-        Field(dialogs, "First Name").Change("Ann");
-        Button(dialogs, "Save").Click();
+        dialogs.WaitForAssertion(() => Assert.Matches("^[0-9]{7}$", dialogs.Field("Registrant Id").GetAttribute("value")), Wait);
+        var number = dialogs.Field("Registrant Id").GetAttribute("value");
+        dialogs.Field("First Name").Change("Ann");
+        dialogs.Button("Save").Click();
         dialogs.WaitForAssertion(() => Assert.Contains("Last name is required.", dialogs.Markup), Wait);
 
-        Field(dialogs, "Last Name").Change(last);
-        Field(dialogs, "City").Change("Dover");
-        Field(dialogs, "Date Of Birth").Click();
+        dialogs.Field("Last Name").Change(last);
+        dialogs.Field("City").Change("Dover");
+        dialogs.Field("Date Of Birth").Click();
         popovers.WaitForElement("button.mud-picker-calendar-day");
         popovers.FindAll("button.mud-picker-calendar-day").First(d => d.TextContent.Trim() == "15").Click();
-        Button(dialogs, "Save").Click();
+        dialogs.Button("Save").Click();
         var row = Row(page, last);
         Assert.Contains(number!, row.TextContent);
         Assert.Contains("Adams County", row.TextContent);
         Assert.Contains("Dover", row.TextContent);
 
         row.QuerySelector("button[aria-label=edit]")!.Click();
-        dialogs.WaitForAssertion(() => Assert.Equal(last, Field(dialogs, "Last Name").GetAttribute("value")), Wait);
-        Assert.Contains("/15/", Field(dialogs, "Date Of Birth").GetAttribute("value"));
-        Field(dialogs, "City").Change("Smyrna");
-        Button(dialogs, "Save").Click();
+        dialogs.WaitForAssertion(() => Assert.Equal(last, dialogs.Field("Last Name").GetAttribute("value")), Wait);
+        Assert.Contains("/15/", dialogs.Field("Date Of Birth").GetAttribute("value"));
+        dialogs.Field("City").Change("Smyrna");
+        dialogs.Button("Save").Click();
         page.WaitForAssertion(() => Assert.Contains("Smyrna", Row(page, last).TextContent), Wait);
         Assert.Contains(number!, Row(page, last).TextContent);
     }
@@ -67,24 +63,24 @@ public class NorbeNorStubsTests(ServerFixture server)
     public async Task The_elections_page_adds_an_election_with_a_new_id_and_edits_it()
     {
         var name = Unique("General");
-        await using var context = await SignedInAsync();
+        await using var context = await ClientContext.NewAdminAsync(server);
         var (_, dialogs) = Providers(context);
         var page = context.Render<NorbeNorStubsElections>();
 
         Create(page);
-        dialogs.WaitForAssertion(() => Assert.Matches("^[0-9]{4,5}$", Field(dialogs, "Election Id").GetAttribute("value")), Wait);
-        var electionId = Field(dialogs, "Election Id").GetAttribute("value");
-        Field(dialogs, "Name").Change(name);
-        Field(dialogs, "Type").Change("General");
-        Button(dialogs, "Save").Click();
+        dialogs.WaitForAssertion(() => Assert.Matches("^[0-9]{4,5}$", dialogs.Field("Election Id").GetAttribute("value")), Wait);
+        var electionId = dialogs.Field("Election Id").GetAttribute("value");
+        dialogs.Field("Name").Change(name);
+        dialogs.Field("Type").Change("General");
+        dialogs.Button("Save").Click();
         var row = Row(page, name);
         Assert.Contains(electionId!, row.TextContent);
         Assert.Contains(DateTime.Today.ToString("MM/dd/yyyy"), row.TextContent);
 
         row.QuerySelector("button[aria-label=edit]")!.Click();
-        dialogs.WaitForAssertion(() => Assert.Equal(name, Field(dialogs, "Name").GetAttribute("value")), Wait);
-        Field(dialogs, "Type").Change("Special");
-        Button(dialogs, "Save").Click();
+        dialogs.WaitForAssertion(() => Assert.Equal(name, dialogs.Field("Name").GetAttribute("value")), Wait);
+        dialogs.Field("Type").Change("Special");
+        dialogs.Button("Save").Click();
         page.WaitForAssertion(() => Assert.Contains("Special", Row(page, name).TextContent), Wait);
     }
 
@@ -94,31 +90,31 @@ public class NorbeNorStubsTests(ServerFixture server)
         var admin = await server.CreateAdminClientAsync();
         var (last, registrant) = await AddRegistrantAsync(admin, "Clark County");
         var (name, _) = await AddElectionAsync(admin);
-        await using var context = await SignedInAsync();
+        await using var context = await ClientContext.NewAdminAsync(server);
         var (_, dialogs) = Providers(context);
         var page = context.Render<NorbeNorStubsBallots>();
 
         Create(page);
-        dialogs.WaitForAssertion(() => Assert.Equal("Select A Registrant", Field(dialogs, "Registrant").GetAttribute("value")), Wait);
+        dialogs.WaitForAssertion(() => Assert.Equal("Select A Registrant", dialogs.Field("Registrant").GetAttribute("value")), Wait);
         Pick(dialogs, dialogs.FindAll(".mud-dialog button.mud-icon-button")[0], last);
         Pick(dialogs, dialogs.FindAll(".mud-dialog button.mud-icon-button")[1], name);
-        dialogs.WaitForAssertion(() => Assert.Equal(name, Field(dialogs, "Election").GetAttribute("value")), Wait);
-        Assert.Equal($"{last}, Ann", Field(dialogs, "Registrant").GetAttribute("value"));
-        Field(dialogs, "Ballot Id").Change("9001");
-        Field(dialogs, "Status Reason").Change("Signature verified");
-        Button(dialogs, "Save").Click();
+        dialogs.WaitForAssertion(() => Assert.Equal(name, dialogs.Field("Election").GetAttribute("value")), Wait);
+        Assert.Equal($"{last}, Ann", dialogs.Field("Registrant").GetAttribute("value"));
+        dialogs.Field("Ballot Id").Change("9001");
+        dialogs.Field("Status Reason").Change("Signature verified");
+        dialogs.Button("Save").Click();
         dialogs.WaitForAssertion(() => Assert.Contains("A status is required.", dialogs.Markup), Wait);
 
-        Field(dialogs, "Status").Change("Accepted");
-        Button(dialogs, "Save").Click();
+        dialogs.Field("Status").Change("Accepted");
+        dialogs.Button("Save").Click();
         var row = Row(page, last);
         Assert.Equal(new[] { $"{last}, Ann", name, "9001", "Accepted", "Signature verified" }, row.QuerySelectorAll("td").Take(5).Select(td => td.TextContent.Trim()));
 
         row.QuerySelector("button[aria-label=select]")!.Click();
-        dialogs.WaitForAssertion(() => Assert.Equal("Accepted", Field(dialogs, "Status").GetAttribute("value")), Wait);
-        Assert.Equal($"{last}, Ann", Field(dialogs, "Registrant").GetAttribute("value"));
-        Field(dialogs, "Status").Change("Cured");
-        Button(dialogs, "Save").Click();
+        dialogs.WaitForAssertion(() => Assert.Equal("Accepted", dialogs.Field("Status").GetAttribute("value")), Wait);
+        Assert.Equal($"{last}, Ann", dialogs.Field("Registrant").GetAttribute("value"));
+        dialogs.Field("Status").Change("Cured");
+        dialogs.Button("Save").Click();
         page.WaitForAssertion(() => Assert.Contains("Cured", Row(page, last).TextContent), Wait);
         var saved = await admin.PostAsJsonAsync("api/StubsBallotData/GetStubsBallotDataByRegistrantIdQuery", new { Id = registrant });
         Assert.Single((await saved.Content.ReadFromJsonAsync<Result<List<StubsBallotDataResponse>>>())!.Data);
@@ -139,7 +135,7 @@ public class NorbeNorStubsTests(ServerFixture server)
         await AddBallotAsync(admin, leeId, generalId, 1);
         await AddBallotAsync(admin, leeId, primaryId, 2);
         await AddBallotAsync(admin, rayId, primaryId, 3);
-        await using var context = await SignedInAsync();
+        await using var context = await ClientContext.NewAdminAsync(server);
         var (_, dialogs) = Providers(context);
         var page = context.Render<NorbeNorStubsBallots>();
         IElement FilterButton(int index) => page.WaitForElements("button.mud-icon-button")[index];
@@ -169,7 +165,7 @@ public class NorbeNorStubsTests(ServerFixture server)
     {
         var admin = await server.CreateAdminClientAsync();
         var (last, _) = await AddRegistrantAsync(admin, "Baker County");
-        await using var context = await SignedInAsync();
+        await using var context = await ClientContext.NewAdminAsync(server);
         var (_, dialogs) = Providers(context);
         var page = context.Render<NorbeNorStubsVoterAlerts>();
 
@@ -178,40 +174,29 @@ public class NorbeNorStubsTests(ServerFixture server)
         // Saved again until the dialog has loaded and its validator answers.
         dialogs.WaitForAssertion(() =>
         {
-            Button(dialogs, "Save").Click();
+            dialogs.Button("Save").Click();
             Assert.Contains("Registrant is required.", dialogs.Markup);
         }, Wait);
         Assert.Contains("Alert trigger is required.", dialogs.Markup);
 
         Pick(dialogs, dialogs.Find(".mud-dialog button[aria-label='filter by registrant']"), last);
-        dialogs.WaitForAssertion(() => Assert.Equal("Baker County", Field(dialogs, "County").GetAttribute("value")), Wait);
-        Field(dialogs, "Alert Trigger").Change("Address change");
-        Button(dialogs, "Save").Click();
+        dialogs.WaitForAssertion(() => Assert.Equal("Baker County", dialogs.Field("County").GetAttribute("value")), Wait);
+        dialogs.Field("Alert Trigger").Change("Address change");
+        dialogs.Button("Save").Click();
         var row = Row(page, last);
         var cells = row.QuerySelectorAll("td").Select(td => td.TextContent.Trim()).ToArray();
         Assert.Equal(new[] { $"{last}, Ann", "Baker County", "Address change" }, cells[1..4]);
         Assert.True(Guid.TryParse(cells[4], out _));
 
         row.QuerySelector("button[aria-label=edit]")!.Click();
-        dialogs.WaitForAssertion(() => Assert.Equal("Address change", Field(dialogs, "Alert Trigger").GetAttribute("value")), Wait);
-        Field(dialogs, "Alert Trigger").Change("Ballot rejected");
-        Button(dialogs, "Save").Click();
+        dialogs.WaitForAssertion(() => Assert.Equal("Address change", dialogs.Field("Alert Trigger").GetAttribute("value")), Wait);
+        dialogs.Field("Alert Trigger").Change("Ballot rejected");
+        dialogs.Button("Save").Click();
         page.WaitForAssertion(() => Assert.Contains("Ballot rejected", Row(page, last).TextContent), Wait);
         Assert.Contains(cells[4], Row(page, last).TextContent);
     }
 
     private static string Unique(string name) => $"{name}{Guid.NewGuid().ToString("N")[..8]}";
-
-    /// <summary>
-    /// The client's services with the admin's token in local storage.
-    /// </summary>
-    private async Task<BunitContext> SignedInAsync()
-    {
-        var context = ClientContext.New(server);
-        var token = (await server.CreateAdminClientAsync()).DefaultRequestHeaders.Authorization!.Parameter!;
-        context.JSInterop.Setup<string>("localStorage.getItem", StorageConstants.Tokens.AuthToken).SetResult(JsonSerializer.Serialize(token));
-        return context;
-    }
 
     /// <summary>
     /// The popover provider (selects, date pickers, tooltips) and the dialog provider the pages'
@@ -220,23 +205,11 @@ public class NorbeNorStubsTests(ServerFixture server)
     private static (IRenderedComponent<MudPopoverProvider>, IRenderedComponent<MudDialogProvider>) Providers(BunitContext context) =>
         (context.Render<MudPopoverProvider>(), context.Render<MudDialogProvider>());
 
-    /// <summary>
-    /// The input a label names, in the topmost dialog that has it.
-    /// </summary>
-    private static IElement Field(IRenderedComponent<MudDialogProvider> dialogs, string label)
-    {
-        var labelElement = dialogs.FindAll("label").Last(l => l.TextContent.Trim() == label);
-        return dialogs.Find($"[id='{labelElement.GetAttribute("for")}']");
-    }
-
     private static void Create<TPage>(IRenderedComponent<TPage> page) where TPage : class, IComponent
     {
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "Create"), Wait);
         page.FindAll("button").First(b => b.TextContent.Trim() == "Create").Click();
     }
-
-    private static IElement Button(IRenderedComponent<MudDialogProvider> dialogs, string text) =>
-        dialogs.FindAll("button").Last(b => b.TextContent.Trim() == text);
 
     /// <summary>
     /// Opens a picker with its button, searches it for the text and selects that row.
@@ -271,32 +244,22 @@ public class NorbeNorStubsTests(ServerFixture server)
     private static async Task<(string LastName, int Id)> AddRegistrantAsync(HttpClient admin, string county)
     {
         var last = Unique("Lee");
-        var number = await PostAsync<Result<int>>(admin, "api/StubsRegistrants/GetNewRegistrantIdQuery", new { });
-        await PostAsync<Result>(admin, "api/StubsRegistrants/AddUpdateStubsRegistrantsCommand", new AddUpdateStubsRegistrantsCommand(
-            0, number.Data, "Ann", null, last, county, "1 Main St", null, "Dover", "DE", "19901", new DateTime(1980, 5, 17)));
-        var all = await PostAsync<Result<List<StubsRegistrantResponse>>>(admin, "api/StubsRegistrants/GetAllStubsRegistrantsQuery", new { });
+        await admin.AddStubRegistrantAsync("Ann", last, county);
+        var all = await admin.PostAsync<Result<List<StubsRegistrantResponse>>>("api/StubsRegistrants/GetAllStubsRegistrantsQuery", new { });
         return (last, all.Data.Single(r => r.LastName == last).Id);
     }
 
     private static async Task<(string Name, int Id)> AddElectionAsync(HttpClient admin)
     {
         var name = Unique("Election");
-        var id = await PostAsync<Result<int>>(admin, "api/StubsElections/GetNewElectionIdQuery", new { });
-        await PostAsync<Result>(admin, "api/StubElections/AddUpdateStubsElectionsCommand", new AddUpdateStubsElectionsCommand(
+        var id = await admin.PostAsync<Result<int>>("api/StubsElections/GetNewElectionIdQuery", new { });
+        await admin.PostAsync<Result>("api/StubElections/AddUpdateStubsElectionsCommand", new AddUpdateStubsElectionsCommand(
             0, id.Data, name, "General", DateTime.Today, 0, DateTime.Today, DateTime.Today));
-        var all = await PostAsync<Result<List<StubsElectionsResponse>>>(admin, "api/StubElections/GetAllStubsElectionsQuery", new { });
+        var all = await admin.PostAsync<Result<List<StubsElectionsResponse>>>("api/StubElections/GetAllStubsElectionsQuery", new { });
         return (name, all.Data.Single(e => e.Name == name).Id);
     }
 
     private static Task AddBallotAsync(HttpClient admin, int registrantId, int electionId, int dataId) =>
-        PostAsync<Result>(admin, "api/StubsBallotData/AddUpdateStubsBallotDataCommand",
+        admin.PostAsync<Result>("api/StubsBallotData/AddUpdateStubsBallotDataCommand",
             new AddUpdateStubsBallotDataCommand(0, electionId, registrantId, dataId, "Accepted", "Verified"));
-
-    private static async Task<T> PostAsync<T>(HttpClient client, string route, object body) where T : Result
-    {
-        var response = await client.PostAsJsonAsync(route, body);
-        var result = (await response.Content.ReadFromJsonAsync<T>())!;
-        Assert.True(result.Succeeded, string.Join("; ", result.Messages));
-        return result;
-    }
 }

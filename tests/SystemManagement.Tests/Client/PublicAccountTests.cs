@@ -20,7 +20,7 @@ namespace SystemManagement.Tests.Client;
 [Collection(ServerCollection.Name)]
 public class PublicAccountTests(ServerFixture server)
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+    private static readonly TimeSpan Wait = ClientContext.Wait;
 
     [Fact]
     public async Task The_register_page_refuses_an_unmatched_voter_record_and_registers_a_matching_one()

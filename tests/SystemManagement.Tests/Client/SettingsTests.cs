@@ -25,7 +25,7 @@ namespace SystemManagement.Tests.Client;
 public class SettingsTests(ServerFixture server)
 {
     private const string SystemName = "tests-settings";
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+    private static readonly TimeSpan Wait = ClientContext.Wait;
 
     [Fact]
     public async Task System_settings_of_text_integer_and_boolean_are_added_and_edited()
@@ -38,7 +38,7 @@ public class SettingsTests(ServerFixture server)
         await screen.Create("Max Items", "max_items", "Integer", value: "12a");
         await screen.Save();
         screen.Dialogs.WaitForAssertion(() => Assert.Contains("Unable to save the value. It is an integer type but the value contains text values.", screen.Snackbars), Wait);
-        await screen.Input("Value").ChangeAsync(new ChangeEventArgs { Value = "25" });
+        await screen.Dialogs.Field("Value").ChangeAsync(new ChangeEventArgs { Value = "25" });
         await screen.SaveAndWaitClosed();
         await screen.Create("Maintenance Mode", "maintenance_mode", "Boolean", on: true);
         await screen.SaveAndWaitClosed();
@@ -47,15 +47,15 @@ public class SettingsTests(ServerFixture server)
         screen.AssertRow("Maintenance Mode maintenance_mode Boolean True Yes");
 
         await screen.Edit("welcome_text");
-        await screen.Input("Value").ChangeAsync(new ChangeEventArgs { Value = "Hello again" });
+        await screen.Dialogs.Field("Value").ChangeAsync(new ChangeEventArgs { Value = "Hello again" });
         await screen.Switch("Enabled").ChangeAsync(new ChangeEventArgs { Value = false });
         await screen.SaveAndWaitClosed();
         await screen.Edit("max_items");
-        await screen.Input("Value").ChangeAsync(new ChangeEventArgs { Value = "40" });
+        await screen.Dialogs.Field("Value").ChangeAsync(new ChangeEventArgs { Value = "40" });
         await screen.SaveAndWaitClosed();
         // A true boolean saved again with its switch untouched stays true.
         await screen.Edit("maintenance_mode");
-        await screen.Input("External Name").ChangeAsync(new ChangeEventArgs { Value = "Maintenance" });
+        await screen.Dialogs.Field("External Name").ChangeAsync(new ChangeEventArgs { Value = "Maintenance" });
         await screen.SaveAndWaitClosed();
 
         screen.AssertRow("Welcome Text welcome_text Varchar Hello again No");
@@ -80,7 +80,7 @@ public class SettingsTests(ServerFixture server)
         foreach (var image in images)
         {
             await screen.Create(image.Type, type: image.Type);
-            Assert.Equal(image.InternalName, screen.Input("Internal Name").GetAttribute("value"));
+            Assert.Equal(image.InternalName, screen.Dialogs.Field("Internal Name").GetAttribute("value"));
             // The upload button opens the browser's file picker once.
             var pickers = context.JSInterop.Invocations["mudFileUpload.openFilePicker"].Count;
             await Click(screen.Dialogs, () => screen.Dialogs.Find(".mud-file-upload button"));
@@ -133,7 +133,7 @@ public class SettingsTests(ServerFixture server)
         screen.AssertRow($"Theme {internalName} Text (varchar) No Yes");
 
         await screen.Edit(internalName);
-        await screen.Input("External Name").ChangeAsync(new ChangeEventArgs { Value = "Colour Theme" });
+        await screen.Dialogs.Field("External Name").ChangeAsync(new ChangeEventArgs { Value = "Colour Theme" });
         await screen.Pick(screen.Dialogs, ".mud-dialog .mud-select", "Number (int)");
         await screen.Switch("User Editable").ChangeAsync(new ChangeEventArgs { Value = true });
         await screen.Switch("Enabled").ChangeAsync(new ChangeEventArgs { Value = false });
@@ -199,13 +199,13 @@ public class SettingsTests(ServerFixture server)
         {
             await Click(Page, () => Page.FindAll("button").Single(b => b.TextContent.Contains("Create")));
             WaitLoaded();
-            await Input("External Name").ChangeAsync(new ChangeEventArgs { Value = externalName });
+            await Dialogs.Field("External Name").ChangeAsync(new ChangeEventArgs { Value = externalName });
             if (type != null)
                 await Pick(Dialogs, ".mud-dialog .mud-select", type);
             if (internalName != null)
-                await Input("Internal Name").ChangeAsync(new ChangeEventArgs { Value = internalName });
+                await Dialogs.Field("Internal Name").ChangeAsync(new ChangeEventArgs { Value = internalName });
             if (value != null)
-                await Input("Value").ChangeAsync(new ChangeEventArgs { Value = value });
+                await Dialogs.Field("Value").ChangeAsync(new ChangeEventArgs { Value = value });
             if (on != null)
                 await Switch("Value").ChangeAsync(new ChangeEventArgs { Value = on.Value });
         }
@@ -238,9 +238,6 @@ public class SettingsTests(ServerFixture server)
             Dialogs.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(data, name));
             Dialogs.WaitForAssertion(() => Assert.Equal(name, Dialogs.Find(".mud-dialog img").GetAttribute("alt")), Wait);
         }
-
-        public IElement Input(string label) =>
-            Dialogs.FindAll(".mud-dialog .mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input")!;
 
         public IElement Switch(string label) =>
             Dialogs.FindAll(".mud-dialog .mud-switch").First(s => s.TextContent.Trim() == label).QuerySelector("input")!;

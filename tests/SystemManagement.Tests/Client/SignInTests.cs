@@ -26,7 +26,7 @@ namespace SystemManagement.Tests.Client;
 [Collection(ServerCollection.Name)]
 public class SignInTests(ServerFixture server)
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+    private static readonly TimeSpan Wait = ClientContext.Wait;
     private const string Password = "Staff#Pass2024";
 
     [Fact]
@@ -106,14 +106,14 @@ public class SignInTests(ServerFixture server)
         // The router hands the escaped address over unescaped.
         var page = context.Render<ChangePassword>(p => p.Add(c => c.ReturnUrl, "/Users"));
 
-        await Input(page, "Current Password").ChangeAsync(new ChangeEventArgs { Value = Password });
-        await Input(page, "Password").ChangeAsync(new ChangeEventArgs { Value = newPassword });
-        await Input(page, "Confirm Password").ChangeAsync(new ChangeEventArgs { Value = newPassword + "!" });
+        await page.Field("Current Password").ChangeAsync(new ChangeEventArgs { Value = Password });
+        await page.Field("Password").ChangeAsync(new ChangeEventArgs { Value = newPassword });
+        await page.Field("Confirm Password").ChangeAsync(new ChangeEventArgs { Value = newPassword + "!" });
         await page.Find("form").SubmitAsync();
         page.WaitForAssertion(() => Assert.Contains("Password does not match confirm password", page.Markup), Wait);
         Assert.EndsWith("/changepassword/%2FUsers", navigation.Uri);
 
-        await Input(page, "Confirm Password").ChangeAsync(new ChangeEventArgs { Value = newPassword });
+        await page.Field("Confirm Password").ChangeAsync(new ChangeEventArgs { Value = newPassword });
         await page.Find("form").SubmitAsync();
 
         page.WaitForAssertion(() => Assert.EndsWith("/Users", navigation.Uri), Wait);
@@ -215,9 +215,6 @@ public class SignInTests(ServerFixture server)
     /// </summary>
     private static string YubiKeyOtp(string keyId) =>
         keyId + string.Concat(Enumerable.Range(0, 32).Select(_ => "cbdefghijklnrtuv"[Random.Shared.Next(16)]));
-
-    private static IElement Input<T>(IRenderedComponent<T> page, string label) where T : IComponent =>
-        page.FindAll(".mud-input-control").Single(c => c.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input")!;
 
     /// <summary>
     /// Signs in on the login page with the account's password and waits for the MFA dialog.

@@ -27,7 +27,7 @@ namespace SystemManagement.Tests.Client;
 [Collection(ServerCollection.Name)]
 public class UserPagesTests(ServerFixture server)
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+    private static readonly TimeSpan Wait = ClientContext.Wait;
     private const string Password = "Staff#Pass2024";
 
     [Fact]
@@ -102,12 +102,12 @@ public class UserPagesTests(ServerFixture server)
         var page = context.Render<AddUser>();
         page.WaitForState(() => page.Instance.Model.OrganizationId != 0 && page.Instance.Systems.Count > 0, Wait);
 
-        await Input(page, "First Name").ChangeAsync(new ChangeEventArgs { Value = "Nia" });
-        await Input(page, "Last Name").ChangeAsync(new ChangeEventArgs { Value = "Newcomer" });
+        await page.Field("First Name").ChangeAsync(new ChangeEventArgs { Value = "Nia" });
+        await page.Field("Last Name").ChangeAsync(new ChangeEventArgs { Value = "Newcomer" });
         await page.Find("form").SubmitAsync();
         page.WaitForAssertion(() => Assert.Contains("Email is required.", page.Markup), Wait);
 
-        await Input(page, "Email").ChangeAsync(new ChangeEventArgs { Value = email });
+        await page.Field("Email").ChangeAsync(new ChangeEventArgs { Value = email });
         await PickAsync(page, popovers, "Select a System", "system-management");
         await Chip(page, "Administrator").ClickAsync(new MouseEventArgs());
         await page.Find("form").SubmitAsync();
@@ -161,9 +161,9 @@ public class UserPagesTests(ServerFixture server)
         context.Services.GetRequiredService<NavigationManager>().NavigateTo($"/Users/{userId}");
         var popovers = context.Render<MudPopoverProvider>();
         var page = context.Render<EditUser>(p => p.Add(e => e.Id, userId).AddCascadingValue(new MainLayout()));
-        page.WaitForAssertion(() => Assert.Equal("Eve", Input(page, "First Name").GetAttribute("value")), Wait);
+        page.WaitForAssertion(() => Assert.Equal("Eve", page.Field("First Name").GetAttribute("value")), Wait);
 
-        await Input(page, "First Name").ChangeAsync(new ChangeEventArgs { Value = "Evelyn" });
+        await page.Field("First Name").ChangeAsync(new ChangeEventArgs { Value = "Evelyn" });
         await Switch(page, "Enable Multifactor Authentication (MFA)").ChangeAsync(new ChangeEventArgs { Value = true });
         await PickAsync(page, popovers, "Mfa Service", "Google Authenticator");
         await Switch(page, "Account Disabled").ChangeAsync(new ChangeEventArgs { Value = true });
@@ -226,12 +226,6 @@ public class UserPagesTests(ServerFixture server)
     private static string[] FirstNames(IRenderedComponent<Users> page) =>
         page.FindAll("tbody tr").Select(row => row.QuerySelector("td")!.TextContent.Trim()).ToArray();
 
-    private static IElement Field<T>(IRenderedComponent<T> page, string label) where T : IComponent =>
-        page.FindAll(".mud-input-control").Single(c => c.QuerySelector("label")?.TextContent.Trim() == label);
-
-    private static IElement Input<T>(IRenderedComponent<T> page, string label) where T : IComponent =>
-        Field(page, label).QuerySelector("input")!;
-
     private static IElement Switch<T>(IRenderedComponent<T> page, string label) where T : IComponent =>
         page.FindAll(".mud-switch").Single(s => s.TextContent.Trim() == label).QuerySelector("input")!;
 
@@ -250,8 +244,8 @@ public class UserPagesTests(ServerFixture server)
     /// </summary>
     private static async Task PickAsync<T>(IRenderedComponent<T> page, IRenderedComponent<MudPopoverProvider> popovers, string label, string item) where T : IComponent
     {
-        page.WaitForAssertion(() => Field(page, label), Wait);
-        await Field(page, label).ClickAsync(new MouseEventArgs());
+        page.WaitForAssertion(() => page.Field(label), Wait);
+        await page.Field(label).ClickAsync(new MouseEventArgs());
         popovers.WaitForAssertion(() => Item(popovers, item), Wait);
         await Item(popovers, item).ClickAsync(new MouseEventArgs());
     }

@@ -26,14 +26,14 @@ internal static class ApiCalls
     }
 
     /// <summary>
-    /// Adds a NorbeNor stub registrant of Adams County born 1980-05-17 and returns its registrant
-    /// number.
+    /// Adds a NorbeNor stub registrant of the county (Adams County unless named) born 1980-05-17
+    /// and returns its registrant number.
     /// </summary>
-    public static async Task<int> AddStubRegistrantAsync(this HttpClient admin, string firstName = "Ann", string lastName = "Lee")
+    public static async Task<int> AddStubRegistrantAsync(this HttpClient admin, string firstName = "Ann", string lastName = "Lee", string county = "Adams County")
     {
         var number = await admin.PostAsync<Result<int>>("api/StubsRegistrants/GetNewRegistrantIdQuery", new { });
         var saved = await admin.PostAsync<Result>("api/StubsRegistrants/AddUpdateStubsRegistrantsCommand", new AddUpdateStubsRegistrantsCommand(
-            0, number.Data, firstName, null, lastName, "Adams County", "1 Main St", null, "Adamsville", "ST", "12345", new DateTime(1980, 5, 17)));
+            0, number.Data, firstName, null, lastName, county, "1 Main St", null, "Adamsville", "ST", "12345", new DateTime(1980, 5, 17)));
         Assert.True(saved.Succeeded, string.Join("; ", saved.Messages));
         return number.Data;
     }
