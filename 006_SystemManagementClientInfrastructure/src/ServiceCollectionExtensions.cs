@@ -14,16 +14,16 @@ public static class ServiceCollectionExtensions
     /// Registers the shared HttpClient (on baseAddress, through the 401 interceptor), local storage,
     /// AuthStateProvider as itself and as AuthenticationStateProvider, IHttpInterceptorManager and
     /// IDictionaryCultureService. The 18 API services are registered by the client's own
-    /// AddServices(). innerHandler replaces the network handler, e.g. a test server's handler.
+    /// AddServices().
     /// </summary>
-    public static IServiceCollection AddClientInfrastructure(this IServiceCollection services, string baseAddress, Func<HttpMessageHandler>? innerHandler = null)
+    public static IServiceCollection AddClientInfrastructure(this IServiceCollection services, string baseAddress)
     {
         services.AddBlazoredLocalStorage();
         services.AddScoped<HttpInterceptorManager>();
         services.AddScoped<IHttpInterceptorManager>(sp => sp.GetRequiredService<HttpInterceptorManager>());
         services.AddScoped(sp => new HttpClient(new HttpInterceptorHandler(sp.GetRequiredService<HttpInterceptorManager>())
         {
-            InnerHandler = innerHandler?.Invoke() ?? new HttpClientHandler()
+            InnerHandler = new HttpClientHandler()
         })
         {
             BaseAddress = new Uri(baseAddress)

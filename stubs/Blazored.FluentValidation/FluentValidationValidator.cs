@@ -1,6 +1,5 @@
 // Stand-in for the Blazored.FluentValidation package, which is not served here: placed inside an EditForm, it
 // validates the form's model with its FluentValidation validator and puts the messages on the EditContext.
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Reflection;
 using FluentValidation;
@@ -157,8 +156,8 @@ public class FluentValidationValidator : ComponentBase, IDisposable
         }
     }
 
-    // Maps a FluentValidation property path ("Name", "Address.Street", "Items[0].Name") to the object and
-    // property the form's inputs use; a path that cannot be followed stays on the root model.
+    // Maps a FluentValidation property path ("Name", "Request.NewPassword") to the object and property the
+    // form's inputs use; a path that cannot be followed stays on the root model.
     private static FieldIdentifier ToFieldIdentifier(object model, string propertyPath)
     {
         if (string.IsNullOrEmpty(propertyPath))
@@ -168,39 +167,12 @@ public class FluentValidationValidator : ComponentBase, IDisposable
         var segments = propertyPath.Split('.');
         for (var i = 0; i < segments.Length - 1; i++)
         {
-            var next = Step(owner, segments[i]);
+            var next = owner.GetType().GetProperty(segments[i], BindingFlags.Public | BindingFlags.Instance)?.GetValue(owner);
             if (next is null)
                 return new FieldIdentifier(model, propertyPath);
             owner = next;
         }
 
-        var last = segments[^1];
-        var bracket = last.IndexOf('[');
-        if (bracket >= 0)
-        {
-            // "Items[0]" as the last segment: the message belongs to the collection property.
-            return new FieldIdentifier(owner, last[..bracket]);
-        }
-
-        return new FieldIdentifier(owner, last);
-    }
-
-    // Follows one segment: a property, optionally followed by an index ("Items[2]" or "Map[key]").
-    private static object? Step(object owner, string segment)
-    {
-        var bracket = segment.IndexOf('[');
-        var name = bracket >= 0 ? segment[..bracket] : segment;
-        var value = owner.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(owner);
-        if (value is null || bracket < 0)
-            return value;
-
-        var key = segment[(bracket + 1)..].TrimEnd(']');
-        if (value is IList list && int.TryParse(key, out var index))
-            return index >= 0 && index < list.Count ? list[index] : null;
-        if (value is IDictionary dictionary)
-            return dictionary.Contains(key) ? dictionary[key] : null;
-        if (value is IEnumerable items && int.TryParse(key, out var position))
-            return items.Cast<object?>().ElementAtOrDefault(position);
-        return null;
+        return new FieldIdentifier(owner, segments[^1]);
     }
 }

@@ -1,15 +1,14 @@
 // Stand-in for the SendGrid mail service (v3 Web API), which is not reached here: takes POST /v3/mail/send as
-// the SendGrid client sends it and writes each message as one text file into the folder `MailFolder`.
+// the SendGrid client sends it and writes each message as one text file into the folder `MailFolder`
+// (start.sh passes it, and --urls).
 using System.Text;
 using System.Text.Json;
 
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
-if (string.IsNullOrEmpty(builder.Configuration["urls"]))
-    builder.WebHost.UseUrls("http://127.0.0.1:5025");
 
 var app = builder.Build();
-var mailFolder = Path.GetFullPath(app.Configuration["MailFolder"] is { Length: > 0 } folder ? folder : "mail");
+var mailFolder = app.Configuration["MailFolder"]!;
 Directory.CreateDirectory(mailFolder);
 
 app.MapPost("/v3/mail/send", async (HttpRequest request, ILogger<Program> logger) =>

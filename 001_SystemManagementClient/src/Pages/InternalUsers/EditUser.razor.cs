@@ -244,8 +244,7 @@ public partial class EditUser
 
         _loading = true;
         // Role ids come from the chips currently selected in the chip set, whose values are role
-        // ids; the list is rebuilt on every save, so a chip unselected since the last save is
-        // dropped.
+        // ids.
         UpdateModel.RoleIds.Clear();
         if (selected != null && selected.Any())
         {

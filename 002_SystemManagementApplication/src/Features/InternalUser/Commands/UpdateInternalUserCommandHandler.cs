@@ -30,8 +30,7 @@ internal class UpdateInternalUserCommandHandler : IRequestHandler<UpdateInternal
 	{
         try
         {
-            // The update-flavoured spec is used so the roles collection is loaded and changes to
-            // the entity are tracked for the commit.
+            // The user comes with its roles, and changes to it are tracked for the commit.
             InternalAccount user = await _unitOfWork.Repository<InternalAccount>().WithSpecAsync(new InternalUserByIdSpec(command.UserId, includeRoles: true));
             if (user == null) return Result.Fail("User not found");
 

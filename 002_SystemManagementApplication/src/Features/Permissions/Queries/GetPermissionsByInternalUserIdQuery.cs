@@ -39,7 +39,6 @@ internal class GetPermissionsByInternalUserIdQueryHandler : IRequestHandler<GetP
     {
         try
         {
-            // Tracking is enabled here even though the account is only read.
             var internalUser = await _unitOfWork.Repository<InternalAccount>()
                 .WithSpecAsync(
                     new InternalUserByIdSpec(request.UserId, includeRoles: true));

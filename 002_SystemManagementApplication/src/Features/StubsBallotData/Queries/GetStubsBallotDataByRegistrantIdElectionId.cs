@@ -38,8 +38,6 @@ namespace SystemManagement.Application.Features.StubsBallotData.Queries
         {
             try
             {
-                // The request property is named RegistrantIdId and is passed to the spec under
-                // that same name.
                 var stubsBallotDataResponse = await _unitOfWork.Repository<StubNorbeNorBallotData>().WithSpecAsync<StubsBallotDataResponse>(
                     new StubsBallotDataByRegistrantIdElectionIdSpec(registrantId: request.RegistrantIdId, electionId:request.ElectionId));
 
