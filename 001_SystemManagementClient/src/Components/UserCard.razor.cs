@@ -49,7 +49,7 @@ public partial class UserCard
 		AuthenticationState authState = await _stateProvider.GetAuthenticationStateAsync();
 		ClaimsPrincipal user = authState.User;
 
-		Email = user.GetEmail().Replace(".com", string.Empty);
+		Email = user.GetEmail()?.Replace(".com", string.Empty) ?? string.Empty;
 		FirstName = user.GetFirstName() ?? string.Empty;
 		SecondName = user.GetLastName() ?? string.Empty;
 		Organization = user.GetOrganization() ?? string.Empty;

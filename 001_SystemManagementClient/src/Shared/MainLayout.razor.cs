@@ -41,6 +41,7 @@ namespace SystemManagement.Client.Shared
 
         int logoutInterval = 0;
         System.Timers.Timer timerObj;
+        DotNetObjectReference<MainLayout> _timeOutCallReference;
 
         /// <summary>
         /// User data is loaded after the first render only, and only once while CurrentUserId is
@@ -184,9 +185,10 @@ namespace SystemManagement.Client.Shared
             _currentTheme = Settings.ManagementTheme.DefaultTheme;
             _interceptor.RegisterEvent();
 
+            _timeOutCallReference = DotNetObjectReference.Create(this);
             await JSRuntime.InvokeVoidAsync(
                 "timeOutCall",
-                DotNetObjectReference.Create(this));
+                _timeOutCallReference);
         }
 
         private async Task DarkMode()
@@ -195,10 +197,15 @@ namespace SystemManagement.Client.Shared
         }
 
         /// <summary>
-        /// Pairs with RegisterEvent in OnInitializedAsync so the interceptor handler does not
-        /// outlive the layout.
+        /// Pairs with RegisterEvent in OnInitializedAsync so the interceptor handler, the logout timer
+        /// and the script's reference do not outlive the layout.
         /// </summary>
-        public void Dispose() => _interceptor.DisposeEvent();
+        public void Dispose()
+        {
+            _interceptor.DisposeEvent();
+            timerObj?.Dispose();
+            _timeOutCallReference?.Dispose();
+        }
 
         private async Task ChangePassword()
         {

@@ -19,6 +19,7 @@ public class InternalAccount : BaseEntity
     public bool? IsAccountDisabled { get; set; }
     public bool? IsMfaEnabled { get; set; }
     public string? MfaSecret { get; set; }
+    public string? ResetPasswordId { get; set; }
 
     public AccountOrg FkInternalAccountAccountOrg { get; set; } = null!;
     public ICollection<InternalAccountRole> InternalAccountRoles { get; set; } = new List<InternalAccountRole>();

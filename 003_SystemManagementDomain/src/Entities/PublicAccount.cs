@@ -19,4 +19,5 @@ public class PublicAccount : BaseEntity
     /// </summary>
     public int FkPublicAccountRegistrantId { get; set; }
     public int? TrackingId { get; set; }
+    public string? ResetPasswordId { get; set; }
 }

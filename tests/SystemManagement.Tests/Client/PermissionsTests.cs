@@ -30,5 +30,10 @@ public class PermissionsTests(ServerFixture server)
         dialogs.Field("Permission Name").Change("Exports Allow Print");
         dialogs.Button("Save").Click();
         page.WaitForAssertion(() => Assert.Equal("Exports Allow Print", Assert.Single(page.FindAll("tbody tr")).TextContent.Trim()), Wait);
+
+        dialogs.OpenDialog(page.Row("Exports Allow Print").QuerySelector("button[aria-label=edit]")!);
+        dialogs.Field("Permission Name").Change("Roles Allow View");
+        dialogs.Button("Save").Click();
+        dialogs.WaitForAssertion(() => Assert.Contains(context.Snackbar().ShownSnackbars, s => s.Message == "Permission with name already exists!"), Wait);
     }
 }

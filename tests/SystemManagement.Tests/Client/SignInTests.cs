@@ -49,6 +49,12 @@ public class SignInTests(ServerFixture server)
         Assert.DoesNotContain("Setup QR Code:", second.Dialogs.Markup);
         await second.EnterAsync(new Totp(key).ComputeTotp());
         second.WaitUntilSignedIn();
+
+        // The first step names the MFA type, never the secret; a disabled account's good code is refused.
+        var step = await StaffAccounts.SendAsync(server, new LoginInternalUserCommand { Username = email, Password = Password });
+        Assert.DoesNotContain(Encoding.UTF8.GetString(key), Assert.Single(step.Messages));
+        await DisableAsync(email);
+        Assert.False((await StaffAccounts.SendAsync(server, new LoginWithGoogleAuthenticatorCommand { GoogleCode = new Totp(key).ComputeTotp(), UserName = email, Password = Password })).Succeeded);
     }
 
     [Fact]
@@ -61,6 +67,9 @@ public class SignInTests(ServerFixture server)
         var key = Base32Encoding.ToBytes(new MfaDataHelper(await MfaSecretAsync(email)).Data);
         await signIn.EnterAsync(new Totp(key).ComputeTotp());
         signIn.WaitUntilSignedIn();
+
+        await DisableAsync(email);
+        Assert.False((await StaffAccounts.SendAsync(server, new LoginWithMicrosoftAuthenticatorCommand { MicrosoftCode = new Totp(key).ComputeTotp(), UserName = email, Password = Password })).Succeeded);
     }
 
     [Fact]
@@ -194,6 +203,10 @@ public class SignInTests(ServerFixture server)
     private Task<string> MfaSecretAsync(string email) =>
         StaffAccounts.WithDatabaseAsync(server, async database =>
             (await database.InternalAccounts.SingleAsync(a => a.Login == email)).MfaSecret ?? string.Empty);
+
+    private Task<bool?> DisableAsync(string email) =>
+        StaffAccounts.WithDatabaseAsync(server, async database =>
+            (await database.InternalAccounts.SingleAsync(a => a.Login == email)).IsAccountDisabled = true);
 
     private Task<int> SetLogoutMinutesAsync(int minutes) =>
         StaffAccounts.WithDatabaseAsync(server, database => database.SystemSettings

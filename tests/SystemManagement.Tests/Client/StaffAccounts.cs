@@ -32,9 +32,10 @@ internal static class StaffAccounts
             Email = email, FirstName = firstName, LastName = lastName, OrganizationId = 1, RoleIds = [.. roleIds]
         });
         Assert.True(added.Succeeded, string.Join("; ", added.Messages));
+        Assert.True((await SendAsync(server, new InternalSendResetPasswordEmailCommand(added.Data.Id, "http://localhost", true))).Succeeded);
         var reset = await SendAsync(server, new ResetInternalUserPasswordCommand(new ResetPasswordRequest
         {
-            Email = email, NewPassword = password, ConfirmPassword = password, PasswordExpirationTime = 30
+            Email = email, Id = server.MailedResetId(email), NewPassword = password, ConfirmPassword = password, PasswordExpirationTime = 30
         }));
         Assert.True(reset.Succeeded, string.Join("; ", reset.Messages));
         return added.Data.Id;

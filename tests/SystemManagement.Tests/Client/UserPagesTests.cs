@@ -130,9 +130,10 @@ public class UserPagesTests(ServerFixture server)
         var email = $"rae.{Tag()}@example.org";
         var added = await StaffAccounts.SendAsync(server, new AddInternalUserCommand { Email = email, FirstName = "Rae", LastName = "Reset", OrganizationId = 1 });
         Assert.True(added.Succeeded, string.Join("; ", added.Messages));
+        await StaffAccounts.SendAsync(server, new InternalSendResetPasswordEmailCommand(added.Data.Id, "http://localhost", true));
         await using var context = ClientContext.New(server);
         var navigation = context.Services.GetRequiredService<NavigationManager>();
-        navigation.NavigateTo($"/ResetPassword?type=1&id={Guid.NewGuid()}&email={email}");
+        navigation.NavigateTo($"/ResetPassword?type=1&id={server.MailedResetId(email)}&email={Uri.EscapeDataString(email)}");
         var page = context.Render<ResetPassword>();
 
         await page.Field("New Password").ChangeAsync(new ChangeEventArgs { Value = Password });

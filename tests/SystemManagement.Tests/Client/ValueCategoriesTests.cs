@@ -1,6 +1,7 @@
 using Bunit;
 using MudBlazor;
 using Microsoft.Extensions.DependencyInjection;
+using SystemManagement.Application.Features.ValueCategories.Commands;
 using SystemManagement.ClientInfrastructure.Services.Interfaces;
 using SystemManagement.Tests.Server;
 using ValueCategoriesPage = SystemManagement.Client.Pages.ValueCategories.ValueCategories;
@@ -40,6 +41,12 @@ public class ValueCategoriesTests(ServerFixture server)
         dialogs.Find("input[type=checkbox]").Change(false);
         dialogs.Button("Save").Click();
         page.WaitForAssertion(() => Assert.Equal("Ballot Color ballot_colour Number No", Cells(page.Row("Ballot Color"))), Wait);
+
+        // Refresh shows a category saved elsewhere meanwhile, under the system still shown as chosen.
+        await context.Services.GetRequiredService<IValueCategoryService>().Save(new AddUpdateValueCategoryCommand(0, "ballot_shape", "Ballot Shape", true, 1, types[0].Id, null));
+        page.Button("Refresh").Click();
+        page.WaitForAssertion(() => page.Row("Ballot Shape"), Wait);
+        Assert.Equal("system-management", page.Find(".mud-select input").GetAttribute("value"));
     }
 
     private static string Cells(AngleSharp.Dom.IElement row) =>

@@ -62,18 +62,25 @@ public class AdminApiJobTests(ServerFixture server)
     public async Task A_new_staff_user_is_found_by_login_and_signs_in_after_a_password_reset()
     {
         var admin = await server.CreateAdminClientAsync();
-        var (_, email) = await AddStaffUserAsync(admin);
+        var (id, email) = await AddStaffUserAsync(admin);
         var anonymous = server.CreateClient();
 
         var found = await admin.PostAsync<Result<GetInternalUserByLoginResponse>>("api/InternalUser/GetInternalUserByLoginQuery", new GetInternalUserByLoginQuery(email));
         var unknown = await admin.PostAsync<Result<GetInternalUserByLoginResponse>>("api/InternalUser/GetInternalUserByLoginQuery", new GetInternalUserByLoginQuery("nobody@staff.test"));
-        var reset = await anonymous.PostAsync<Result>("api/InternalUser/ResetInternalUserPasswordCommand", new ResetInternalUserPasswordCommand(
-            new ResetPasswordRequest { Email = email, NewPassword = "Staff#1234", ConfirmPassword = "Staff#1234", PasswordExpirationTime = 90 }));
+        var bypass = await anonymous.PostAsync<Result<TokenResponse>>("api/InternalUser/LoginInternalUserCommand", new { username = email, password = "wrong", otp = "1", resetInternalPasswordBypass = "1" });
+        await anonymous.PostAsync<Result<bool>>("api/InternalUser/InternalSendResetPasswordEmailCommand", new { id, website = "http://localhost", isUserCreation = false });
+        ResetInternalUserPasswordCommand Reset(string resetId) => new(new ResetPasswordRequest { Email = email, Id = resetId, NewPassword = "Staff#1234", ConfirmPassword = "Staff#1234", PasswordExpirationTime = 90 });
+        var unmailed = await anonymous.PostAsync<Result>("api/InternalUser/ResetInternalUserPasswordCommand", Reset(Guid.NewGuid().ToString()));
+        var reset = await anonymous.PostAsync<Result>("api/InternalUser/ResetInternalUserPasswordCommand", Reset(server.MailedResetId(email)));
+        var again = await anonymous.PostAsync<Result>("api/InternalUser/ResetInternalUserPasswordCommand", Reset(server.MailedResetId(email)));
         var login = await anonymous.PostAsync<Result<TokenResponse>>("api/InternalUser/LoginInternalUserCommand", new LoginInternalUserCommand { Username = email, Password = "Staff#1234" });
 
         Assert.Equal((email, "Sam"), (found.Data.Login, found.Data.FirstName));
         Assert.Equal("Invalid internal login", Assert.Single(unknown.Messages));
+        Assert.Equal(["Invalid Credentials."], bypass.Messages);
+        Assert.Equal(["Invalid reset link"], unmailed.Messages);
         Assert.True(reset.Succeeded, string.Join("; ", reset.Messages));
+        Assert.Equal(["Invalid reset link"], again.Messages);
         Assert.True(login.Succeeded, string.Join("; ", login.Messages));
     }
 

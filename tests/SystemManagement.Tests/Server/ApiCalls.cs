@@ -18,6 +18,13 @@ internal static class ApiCalls
     /// </summary>
     public record RegisteredAccount(int Id, int RegistrantId, string Email, string Password, string Token);
 
+    /// <summary>
+    /// The id that the newest reset or create-password mail to the address carries.
+    /// </summary>
+    public static string MailedResetId(this ServerFixture server, string email) => System.Text.RegularExpressions.Regex.Match(
+        Directory.GetFiles(server.MailFolder).OrderBy(File.GetLastWriteTimeUtc).Select(File.ReadAllText).Last(text => text.Contains($"<{email}>")),
+        @"/ResetPassword\?type=\d&id=([0-9a-f-]+)").Groups[1].Value;
+
     public static async Task<T> PostAsync<T>(this HttpClient client, string route, object body)
     {
         var response = await client.PostAsJsonAsync(route, body);

@@ -65,10 +65,13 @@ public class ExternalUserApiTests(ServerFixture server)
     {
         var account = await (await server.CreateAdminClientAsync()).RegisterPublicAccountAsync();
         var anonymous = server.CreateClient();
+        await anonymous.PostAsync<Result<bool>>("api/ExternalUser/ExternalForgotEmailPasswordCommand", new { id = account.Id, website = "http://localhost" });
+        ResetExternalUserPasswordCommand Reset(string resetId) => new(new ResetPasswordRequest { Email = account.Email, Id = resetId, NewPassword = "Changed#123", ConfirmPassword = "Changed#123", PasswordExpirationTime = 90 });
 
-        var reset = await anonymous.PostAsync<Result>("api/ExternalUser/ResetExternalUserPasswordCommand", new ResetExternalUserPasswordCommand(
-            new ResetPasswordRequest { Email = account.Email, NewPassword = "Changed#123", ConfirmPassword = "Changed#123", PasswordExpirationTime = 90 }));
+        var unmailed = await anonymous.PostAsync<Result>("api/ExternalUser/ResetExternalUserPasswordCommand", Reset(Guid.NewGuid().ToString()));
+        var reset = await anonymous.PostAsync<Result>("api/ExternalUser/ResetExternalUserPasswordCommand", Reset(server.MailedResetId(account.Email)));
 
+        Assert.Equal(["Invalid reset link"], unmailed.Messages);
         Assert.True(reset.Succeeded, string.Join("; ", reset.Messages));
         Assert.True((await LoginAsync(anonymous, account.Email, "Changed#123")).Succeeded);
         Assert.Equal("Invalid Credentials.", Assert.Single((await LoginAsync(anonymous, account.Email, account.Password)).Messages));

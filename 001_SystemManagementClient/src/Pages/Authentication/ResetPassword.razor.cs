@@ -8,7 +8,7 @@ namespace SystemManagement.Client.Pages.Authentication;
 
 /// <summary>
 /// The page the create-password and forgot-password mails link to: "type" 1 is a staff account,
-/// 0 a public one; "email" names the account.
+/// 0 a public one; "email" names the account and "id" is the one its mail carried.
 /// </summary>
 public partial class ResetPassword
 {
@@ -18,6 +18,7 @@ public partial class ResetPassword
 
     [SupplyParameterFromQuery] private int Type { get; set; }
     [SupplyParameterFromQuery] private string? Email { get; set; }
+    [SupplyParameterFromQuery] private string? Id { get; set; }
 
     private FluentValidationValidator? _fluentValidationValidator;
     private ResetPasswordRequest Request { get; set; } = new();
@@ -27,6 +28,7 @@ public partial class ResetPassword
         if (!await _fluentValidationValidator!.ValidateAsync()) return;
 
         Request.Email = Email ?? string.Empty;
+        Request.Id = Id ?? string.Empty;
         var isInternal = Type == 1;
         var result = isInternal
             ? await _internalAccountService!.ResetPassword(Request)

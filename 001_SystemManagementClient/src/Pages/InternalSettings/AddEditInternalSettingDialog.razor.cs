@@ -81,6 +81,12 @@ namespace SystemManagement.Client.Pages.InternalSettings
             if (SettingId != 0)
             {
                 var result = await SettingService.GetById(SettingId);
+                if (!result.Succeeded)
+                {
+                    _snackBar.Add(result.Messages.FirstOrDefault(), Severity.Error);
+                    MudDialog.Cancel();
+                    return;
+                }
                 model.Id = result.Data.Id;
                 model.InternalName = result.Data.InternalName;
                 model.ExternalName = result.Data.ExternalName;

@@ -94,7 +94,7 @@ namespace SystemManagement.Client.Pages.MenuItems
                 model = new AddUpdateMenuItemCommand(0, SystemId, string.Empty, string.Empty, null, 0, string.Empty, string.Empty, string.Empty, null);
             }
 
-            if (model.ParentMenuId == 0)
+            if (model.ParentMenuId == null)
             {
                 model.ParentMenuId = 0;
             }

@@ -131,6 +131,8 @@ namespace SystemManagement.Client.Pages.MenuItems
             _loadingMenuItems = true;
 
             var response = await MenuItemService.GetBySystem(selected.Id);
+            // A later pick has taken over; its own answer fills the table.
+            if (SelectedSystem != selected) return;
 
             if (response.Succeeded)
             {
@@ -302,6 +304,9 @@ namespace SystemManagement.Client.Pages.MenuItems
             // Picking a system goes straight to LoadData, which sets SelectedSystem and fetches
             // that system's entries.
             builder.AddComponentParameter(4, "ValueChanged", EventCallback.Factory.Create(this, new Func<GetAllSystemsResponse, Task>(LoadData)));
+            // The select is built anew after each load, so it is handed the chosen system to show.
+            builder.AddComponentParameter(6, "Value", SelectedSystem);
+            builder.AddComponentParameter(7, "ToStringFunc", new Func<GetAllSystemsResponse, string>(system => system?.Name));
             builder.AddComponentParameter(5, "ChildContent", (RenderFragment)(items =>
             {
                 // Each option's value is the system object itself, so LoadData receives the whole

@@ -45,8 +45,8 @@ public partial class PreviewMenuDialog
         }
         else
         {
-            // On failure _menuItems keeps its previous value, which is an empty list on first
-            // load.
+            // On failure no entries are shown, not those of the previously loaded system.
+            _menuItems = new();
             _snackBar.Add("Unable to find the menu items for the system.", Severity.Error);
         }
 

@@ -100,8 +100,13 @@ public class AddEditStubBallot : StateComponentBase
         if (StubBallotDataId != 0)
         {
             IResult<StubsBallotDataResponse> stubsBallotDataResult = await StubsBallotDataService.GetById(StubBallotDataId);
-            // The lookup result is used without a null check, so a missing record throws here and
-            // _isLoading stays true.
+            // A failed lookup is reported and closes the dialog.
+            if (!stubsBallotDataResult.Succeeded)
+            {
+                _snackBar.Add(stubsBallotDataResult.Messages.FirstOrDefault(), Severity.Error);
+                MudDialog.Cancel();
+                return;
+            }
             model.Id = stubsBallotDataResult.Data.Id;
             model.ElectionId = stubsBallotDataResult.Data.ElectionId;
             model.RegistrantId = stubsBallotDataResult.Data.RegistrantId;
@@ -158,8 +163,7 @@ public class AddEditStubBallot : StateComponentBase
             // return the election id as its Data.
             int electionId = (int)dialogResult.Data;
             IResult<StubsElectionsResponse> stubsElection = await StubsElectionsService.GetById(electionId);
-            // Only the result wrapper is checked. A result with null Data throws when Id is read.
-            if (stubsElection != null)
+            if (stubsElection != null && stubsElection.Succeeded)
             {
                 model.ElectionId = stubsElection.Data.Id;
                 electionName = stubsElection.Data.Name;

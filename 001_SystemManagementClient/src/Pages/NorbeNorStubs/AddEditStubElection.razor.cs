@@ -74,6 +74,12 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
                
                
                 var response = await StubsElectionsService.GetById(StubElectionId);
+                if (!response.Succeeded)
+                {
+                    _snackBar.Add(response.Messages.FirstOrDefault(), Severity.Error);
+                    MudDialog.Cancel();
+                    return;
+                }
                 model.Id = response.Data.Id;
                 model.ElectionId = response.Data.ElectionId;
                 model.ElectionName = response.Data.Name;

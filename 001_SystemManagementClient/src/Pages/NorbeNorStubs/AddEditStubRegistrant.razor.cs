@@ -94,6 +94,12 @@ public class AddEditStubRegistrant : StateComponentBase
         {
             // Edit logic, retrieve details and prepare model
             IResult<StubsRegistrantResponse> result = await StubRegistrantService.GetById(StubRegistrantId);
+            if (!result.Succeeded)
+            {
+                _snackBar.Add(result.Messages.FirstOrDefault(), Severity.Error);
+                MudDialog.Cancel();
+                return;
+            }
             model.Id = result.Data.Id;
             model.RegistrantId = result.Data.RegistrantId;
             model.FirstName = result.Data.FirstName;

@@ -109,6 +109,12 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
             if (StubVoterAlertId != 0)
             {
                 var voterAlertResult = await StubsVoterAlertsService.GetById(StubVoterAlertId);
+                if (!voterAlertResult.Succeeded)
+                {
+                    _snackBar.Add(voterAlertResult.Messages.FirstOrDefault(), Severity.Error);
+                    MudDialog.Cancel();
+                    return;
+                }
 
                 model.Id = voterAlertResult.Data.Id;
                 model.RegistrantId = voterAlertResult.Data.RegistrantId;

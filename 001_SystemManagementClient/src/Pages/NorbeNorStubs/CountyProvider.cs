@@ -67,7 +67,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
             }
 
             // if there are invalid counties, set this to the first county
-            if (SelectedCountyId == 0)
+            if (SelectedCountyId == 0 && Counties.Count > 0)
                 SelectedCountyId = Counties[0].Id;
 
             // The host is re-rendered because this is called from outside the component's own

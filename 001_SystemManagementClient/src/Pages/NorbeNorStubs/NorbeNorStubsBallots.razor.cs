@@ -74,6 +74,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
         protected override async Task OnInitializedAsync()
         {
             await GetPagePermissions();
+            if (!PagePermissionsService.Permissions.PageIsViewable) return;
             await LoadData();
         }
 

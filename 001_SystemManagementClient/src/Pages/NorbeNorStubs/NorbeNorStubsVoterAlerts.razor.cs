@@ -73,6 +73,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
         protected override async Task OnInitializedAsync()
         {
             await GetPagePermissions();
+            if (PagePermissionsService?.Permissions.PageIsViewable == false) return;
             await LoadData();
         }
 
@@ -84,8 +85,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
                 await PagePermissionsService.GetPagePermissions("NorbeNor Stubs");
                 if (PagePermissionsService.Permissions.PageIsViewable == false)
                 {
-                    // The method does not return here, so OnInitializedAsync still goes on to
-                    // LoadData.
+                    // OnInitializedAsync then stops before LoadData.
                     _navigationManager.NavigateTo("/", forceLoad: false);
                 }
             }

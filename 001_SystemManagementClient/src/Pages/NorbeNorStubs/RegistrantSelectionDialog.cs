@@ -57,7 +57,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
                 var regisrtantId = (int)dialogResult.Data;
 
                 var registrantIResult = await stubRegistrantService.GetById(regisrtantId);
-                if (registrantIResult != null)
+                if (registrantIResult != null && registrantIResult.Succeeded)
                 {
                     // set the view component to use the new registere and also add or update the details in the new object by ID
                     await _setRegistration(registrantIResult.Data);

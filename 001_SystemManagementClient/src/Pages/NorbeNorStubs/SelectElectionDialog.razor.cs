@@ -261,10 +261,10 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
             builder.CloseComponent();
         }
 
-        private static void AddHighlightedCell(RenderTreeBuilder builder, int sequence, string dataLabel, string text)
+        private void AddHighlightedCell(RenderTreeBuilder builder, int sequence, string dataLabel, string text)
         {
             // This uses the same region scoping as the sort headers, so the three cells can share
-            // inner numbers 0 to 4.
+            // inner numbers 0 to 5.
             builder.OpenRegion(sequence);
             builder.OpenComponent<MudTd>(0);
             builder.AddComponentParameter(1, "DataLabel", dataLabel);
@@ -272,6 +272,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
             {
                 td.OpenComponent<MudHighlighter>(3);
                 td.AddComponentParameter(4, "Text", text);
+                td.AddComponentParameter(5, "HighlightedText", _searchString);
                 td.CloseComponent();
             }));
             builder.CloseComponent();

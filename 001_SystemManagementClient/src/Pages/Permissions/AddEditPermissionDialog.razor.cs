@@ -74,9 +74,8 @@ namespace SystemManagement.Client.Pages.Permissions
             if (this.PermissionId != 0)
             {
                 IResult<GetPermissionByIdResponse> response = await this.PermissionService.GetById(this.PermissionId);
-                // On a failed lookup the model is left untouched, so the dialog shows an empty
-                // name and still carries a zero PermissionId, meaning a save would create rather
-                // than update.
+                // A failed lookup is reported and closes the dialog, so no save can create a
+                // permission in its place.
                 if (response.Succeeded)
                 {
                     model.Name = response.Data.Name;
@@ -84,6 +83,11 @@ namespace SystemManagement.Client.Pages.Permissions
                     // parameter decides which system the save targets.
                     model.SystemId = this.SystemId;
                     model.PermissionId = this.PermissionId;
+                }
+                else
+                {
+                    this._snackBar.Add(response.Messages.FirstOrDefault(), Severity.Error);
+                    MudDialog.Cancel();
                 }
             }
             else

@@ -82,7 +82,7 @@ namespace SystemManagement.Client.Pages.Roles
             if (RoleId != 0)
             {
                 IResult<GetRoleByIdResponse> role = await RoleService.GetById(RoleId);
-                // If the lookup fails, the model keeps its defaults and no message is shown.
+                // A failed lookup is reported and closes the dialog.
                 if (role.Succeeded)
                 {
                     model.Name = role.Data.Name;
@@ -91,6 +91,11 @@ namespace SystemManagement.Client.Pages.Roles
                     model.RoleId = role.Data.Id;
                     // SystemId comes from the dialog parameter, not from the response.
                     model.SystemId = SystemId;
+                }
+                else
+                {
+                    _snackBar.Add(role.Messages.FirstOrDefault(), Severity.Error);
+                    MudDialog.Cancel();
                 }
             }
             else

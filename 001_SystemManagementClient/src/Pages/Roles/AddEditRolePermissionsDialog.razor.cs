@@ -80,10 +80,10 @@ public partial class AddEditRolePermissionsDialog
     }
 
     /// <summary>
-    /// As async void, a failing save is not awaited by the caller, and the dialog closes only after
-    /// every save returns.
+    /// The button awaits the returned task, so a failing save is observed, and the dialog closes only
+    /// after every save returns.
     /// </summary>
-    private async void Save()
+    private async Task Save()
     {
         _isLoading = true;
 

@@ -93,6 +93,8 @@ namespace SystemManagement.Client.Pages.Roles
             _loading = true;
 
             await LoadSystems();
+            if (SelectedSystem != null)
+                await LoadRoles(SelectedSystem);
 
             _loading = false;
         }
@@ -247,6 +249,9 @@ namespace SystemManagement.Client.Pages.Roles
                     // EventCallback bound to this component re-renders it when the returned task
                     // completes.
                     item.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.Create<GetAllSystemsResponse>(this, new Func<GetAllSystemsResponse, Task>(LoadRoles)));
+                    // The select is built anew after each load, so it is handed the chosen system to show.
+                    item.AddComponentParameter(40, "Value", SelectedSystem);
+                    item.AddComponentParameter(41, "ToStringFunc", new Func<GetAllSystemsResponse, string>(system => system?.Name));
                     item.AddAttribute(28, "ChildContent", (RenderFragment)(select =>
                     {
                         foreach (var system in Systems)
@@ -299,8 +304,8 @@ namespace SystemManagement.Client.Pages.Roles
                             toolbar.AddComponentParameter(58, "Class", "ml-1");
                             toolbar.AddComponentParameter(59, "DisableElevation", true);
                             toolbar.AddComponentParameter(60, "Variant", Variant.Filled);
-                            // Refresh runs LoadData, which reloads the systems list and toggles
-                            // _loading around the call.
+                            // Refresh runs LoadData, which reloads the systems list and the chosen
+                            // system's roles and toggles _loading around the calls.
                             toolbar.AddComponentParameter(61, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(LoadData)));
                             toolbar.AddComponentParameter(62, "StartIcon", Icons.Material.Filled.Refresh);
                             toolbar.AddComponentParameter(63, "IconColor", Color.Surface);

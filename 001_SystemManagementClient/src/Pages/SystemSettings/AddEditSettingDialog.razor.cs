@@ -338,7 +338,7 @@ public class AddEditSettingDialog : ComponentBase
             List<string> allImageFileNameParts = ImageName.Split(".").ToList();
             if (allImageFileNameParts == null || allImageFileNameParts.Count != 2)
             {
-                _snackBar.Add("Unable to determine the image file extension.", Severity.Success);
+                _snackBar.Add("Unable to determine the image file extension.", Severity.Error);
 
                 return false;
             }

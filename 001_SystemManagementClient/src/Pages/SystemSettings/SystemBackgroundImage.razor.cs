@@ -129,13 +129,14 @@ namespace SystemManagement.Client.Pages.SystemSettings
             using (var memoryStream = new MemoryStream())
             {
                 // The read limit is int.MaxValue, so any file size is read fully into memory.
-                await file.OpenReadStream(int.MaxValue).CopyToAsync(memoryStream);
+                using (var fileStream = file.OpenReadStream(int.MaxValue)) await fileStream.CopyToAsync(memoryStream);
                 imageBytes = memoryStream.ToArray();
                 // Uploaded files use the browser-reported content type, so a JPG previews as
                 // image/jpeg.
                 ImageDataUrl = $"data:{file.ContentType};base64,{Convert.ToBase64String(imageBytes)}";
-                // Handlers get the same MemoryStream the bytes were copied into, positioned at its
-                // end.
+                // Handlers get the same MemoryStream the bytes were copied into, rewound to its
+                // start.
+                memoryStream.Position = 0;
                 await OnFileChange.InvokeAsync(memoryStream);
 
                 ImageName = file.Name;

@@ -137,13 +137,14 @@ namespace SystemManagement.Client.Pages.SystemSettings
             {
                 // The read limit is int.MaxValue, so the whole file is read into memory regardless
                 // of size.
-                await file.OpenReadStream(int.MaxValue).CopyToAsync(memoryStream);
+                using (var fileStream = file.OpenReadStream(int.MaxValue)) await fileStream.CopyToAsync(memoryStream);
                 imageBytes = memoryStream.ToArray();
                 // The preview uses the browser-reported content type, so a freshly uploaded .ico
                 // shows with its own type.
                 ImageDataUrl = $"data:{file.ContentType};base64,{Convert.ToBase64String(imageBytes)}";
-                // Handlers get the same MemoryStream the bytes were copied into, positioned at its
-                // end.
+                // Handlers get the same MemoryStream the bytes were copied into, rewound to its
+                // start.
+                memoryStream.Position = 0;
                 await OnFileChange.InvokeAsync(memoryStream);
 
                 ImageName = file.Name;

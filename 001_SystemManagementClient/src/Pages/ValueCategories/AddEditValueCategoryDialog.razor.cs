@@ -59,8 +59,13 @@ public partial class AddEditValueCategoryDialog
         model = new AddUpdateValueCategoryCommand(0, string.Empty, string.Empty, true, SystemId, 1, null);
         if (CategoryId != 0)
         {
-            // Assumes Data is present for a nonzero id; no check is made on the response.
             var dataRecord = await CategoryService.GetById(CategoryId);
+            if (!dataRecord.Succeeded)
+            {
+                _snackBar.Add(dataRecord.Messages.FirstOrDefault(), Severity.Error);
+                MudDialog.Cancel();
+                return;
+            }
 
             model.Id = dataRecord.Data.Id;
             model.InternalName = dataRecord.Data.InternalName;

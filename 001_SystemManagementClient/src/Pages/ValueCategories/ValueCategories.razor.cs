@@ -88,7 +88,9 @@ namespace SystemManagement.Client.Pages.ValueCategories
 
             var response = await ValueCategoryService.GetBySystemId(selected.Id);
 
-            Categories = response.Data;
+            Categories = response.Succeeded ? response.Data : new();
+            if (!response.Succeeded)
+                _snackBar.Add("Failed to load categories.", Severity.Error);
 
             _fetchingCategories = false;
         }
@@ -125,6 +127,8 @@ namespace SystemManagement.Client.Pages.ValueCategories
         {
             _loading = true;
             await LoadData();
+            if (_isSystemSelected)
+                await LoadCategories(SelectedSystem);
             _loading = false;
         }
 
@@ -187,6 +191,9 @@ namespace SystemManagement.Client.Pages.ValueCategories
             builder.AddComponentParameter(25, "Label", "Select a system");
             builder.AddComponentParameter(26, "Variant", Variant.Outlined);
             builder.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.Create<GetAllSystemsResponse>(this, LoadCategories));
+            // The select is built anew after each load, so it is handed the chosen system to show.
+            builder.AddComponentParameter(40, "Value", SelectedSystem);
+            builder.AddComponentParameter(41, "ToStringFunc", new Func<GetAllSystemsResponse, string>(system => system?.Name));
             builder.AddComponentParameter(28, "ChildContent", (RenderFragment)(options =>
             {
                 foreach (var system in Systems)
@@ -299,11 +306,7 @@ namespace SystemManagement.Client.Pages.ValueCategories
             AddHighlightedCell(builder, 114, "Type", context.ValueTypeText);
             builder.AddMarkupContent(119, "\r\n                        ");
 
-            builder.OpenComponent<MudTd>(120);
-            builder.AddComponentParameter(121, "DataLabel", "Is Enabled");
-            builder.AddComponentParameter(122, "ChildContent", (RenderFragment)(cell =>
-                AddHighlightedCell(cell, 0, "IsEnabled", context.IsEnabledText)));
-            builder.CloseComponent();
+            AddHighlightedCell(builder, 120, "Is Enabled", context.IsEnabledText);
 
             if (PagePermissionsService.Permissions.AllowEdit)
             {

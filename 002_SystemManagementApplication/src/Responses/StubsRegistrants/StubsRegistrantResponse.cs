@@ -89,7 +89,7 @@ public class StubsRegistrantResponse
         get
         {
             string nl = County ?? string.Empty;
-            if (!string.IsNullOrEmpty(AddressAsHtmlString))
+            if (!string.IsNullOrEmpty(nl) && !string.IsNullOrEmpty(AddressAsHtmlString))
             {
                 nl = $"{nl}{"<br />"}";
             }

@@ -13,7 +13,7 @@ namespace SystemManagement.ClientInfrastructure.Services.Interfaces;
 public interface IInternalAccountService
 {
     /// <summary>
-    /// The first sign-in step; a failure message "[[NEED_MFA]]~~~~~{secret}" asks for the MFA step.
+    /// The first sign-in step; a failure message "[[NEED_MFA]]~~~~~{type|flag|DATA~~~~~}" asks for the MFA step.
     /// </summary>
     Task<IResult<TokenResponse>> Login(LoginInternalUserCommand command);
     Task<string?> GoogleAuthenticatorLogin(LoginWithGoogleAuthenticatorCommand command);

@@ -60,7 +60,7 @@ public partial class Login
         var message = result.Messages.FirstOrDefault() ?? string.Empty;
         var token = result.Succeeded ? result.Data?.Token : null;
 
-        // An account with MFA on fails with the NEED_MFA marker followed by its stored MFA secret;
+        // An account with MFA on fails with the NEED_MFA marker followed by its MFA type and flag;
         // the secret's type names the dialog that asks for the second factor and returns the token.
         if (!result.Succeeded && message.StartsWith(InternalUserConstants.NEED_MFA))
         {

@@ -101,6 +101,7 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
             {
                 _snackBar.Add($"Unable to validate the google verification code.", Severity.Error);
                 MudDialog.Cancel();
+                return;
             }
                 
 

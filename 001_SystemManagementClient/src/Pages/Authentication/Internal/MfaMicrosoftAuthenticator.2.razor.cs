@@ -98,6 +98,7 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
             {
                 _snackBar.Add($"Unable to validate the microsoft verification code.", Severity.Error);
                 MudDialog.Cancel();
+                return;
             }
                 
 

@@ -48,6 +48,7 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
             {
                 _snackBar.Add("Unable to validate the yubi key one time password.", Severity.Error);
                 MudDialog.Cancel();
+                return;
             }
 
             // The service result is handed back to whoever awaited this dialog's outcome.

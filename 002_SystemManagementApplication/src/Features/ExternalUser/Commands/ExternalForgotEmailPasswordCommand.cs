@@ -51,11 +51,16 @@ namespace SystemManagement.Application.Features.ExternalUser.Commands
 
             _from = await EmailAddressHelper.GetSendFromEmailAddress(_unitOfWork, _from);
 
+            // One random id for the link and the plain URL, stored on the account so that the reset
+            // can be checked against it.
+            user.ResetPasswordId = Guid.NewGuid().ToString().ToLower();
+            await _unitOfWork.Commit(cancellationToken);
+
             string recipientName = string.Format("{0} {1}", user.FirstName ?? string.Empty, user.LastName ?? string.Empty).Trim();
 
             EmailAddress to = new EmailAddress(user.Login, recipientName);
             var subject = "Reset Your Password (INEXL)";
-            var htmContent = $"{recipientName}, <br /><br />\r\nHere is the link to reset your password:<br /><br />\r\n{GetResetPasswordLink(command.Website, user.Login)}<br /><br />\r\nClick on the link and follow the instructions on the page.<br /><br />\r\nIf that link does not work then copy the following link into your browser: <br /><br />\r\n{GetResetPasswordUrl(command.Website, user.Login)}<br /><br />\r\nSincerely,<br />\r\n{_from.Name}<br /><br />\r\n";
+            var htmContent = $"{recipientName}, <br /><br />\r\nHere is the link to reset your password:<br /><br />\r\n{GetResetPasswordLink(command.Website, user.Login, user.ResetPasswordId)}<br /><br />\r\nClick on the link and follow the instructions on the page.<br /><br />\r\nIf that link does not work then copy the following link into your browser: <br /><br />\r\n{GetResetPasswordUrl(command.Website, user.Login, user.ResetPasswordId)}<br /><br />\r\nSincerely,<br />\r\n{_from.Name}<br /><br />\r\n";
             var plainTextContent = htmContent;
 
             var msg = MailHelper.CreateSingleEmail(_from, to, subject, htmContent, plainTextContent);
@@ -67,18 +72,16 @@ namespace SystemManagement.Application.Features.ExternalUser.Commands
                 return await Result<bool>.FailAsync("Problem sending email");
         }
 
-        private string GetResetPasswordLink(string website, string email)
+        private string GetResetPasswordLink(string website, string email, string guid)
         {
-            string url = GetResetPasswordUrl(website, email);
+            string url = GetResetPasswordUrl(website, email, guid);
             return $"<a href=\"{url}\">[Click Here To Reset Your Password]</a>";
         }
 
-        private string GetResetPasswordUrl(string website, string email)
+        private string GetResetPasswordUrl(string website, string email, string guid)
         {
-            string guid = Guid.NewGuid().ToString().ToLower();
-
             //int type 0 = external, 1 = internal
-            return $"{website}/ResetPassword?type=0&id={guid}&email={HttpUtility.HtmlEncode(email)}";
+            return $"{website}/ResetPassword?type=0&id={guid}&email={HttpUtility.UrlEncode(email)}";
         }
     }
 }

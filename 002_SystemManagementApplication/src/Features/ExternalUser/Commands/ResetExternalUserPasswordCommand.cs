@@ -38,6 +38,14 @@ class ResetExternalUserPasswordCommandHandler : IRequestHandler<ResetExternalUse
                 return Shared.Wrapper.Result.Fail("User account is disabled");
             }
 
+            // Only the id that the account's last reset mail carried sets a new password, once.
+            if (user.ResetPasswordId is null || user.ResetPasswordId != command.request.Id)
+            {
+                return Shared.Wrapper.Result.Fail("Invalid reset link");
+            }
+
+            user.ResetPasswordId = null;
+
             user.PasswordHash = PasswordHasher.HashPassword(command.request.NewPassword);
 
             await _unitOfWork.Commit(cancellationToken);

@@ -68,12 +68,14 @@ internal class ForgotEmailPasswordCommandHandler : IRequestHandler<InternalSendR
         // later calls on this handler.
         _from = await EmailAddressHelper.GetSendFromEmailAddress(_unitOfWork, _from);
 
-        // The link and the plain URL each call GetResetPasswordUrl, so they carry different random
-        // ids.
-        var resetPasswordLink = GetResetPasswordLink(command.Website, user.Login, command.IsUserCreation);
+        // The link and the plain URL carry the same random id, stored on the account so that the
+        // reset can be checked against it.
+        user.ResetPasswordId = Guid.NewGuid().ToString().ToLower();
+        await _unitOfWork.Commit(cancellationToken);
+        var resetPasswordLink = GetResetPasswordLink(command.Website, user.Login, command.IsUserCreation, user.ResetPasswordId);
 
         // Placeholders: {0} recipient name, {1} sender name, {2} HTML link, {3} bare URL.
-        var bodyHtml = string.Format(bodyString, toName, _from.Name, resetPasswordLink, GetResetPasswordUrl(command.Website, user.Login));
+        var bodyHtml = string.Format(bodyString, toName, _from.Name, resetPasswordLink, GetResetPasswordUrl(command.Website, user.Login, user.ResetPasswordId));
         // The plain-text part is the same HTML string.
         string bodyText = bodyHtml;
         SendGridMessage message = MailHelper.CreateSingleEmail(_from, to, subject, bodyHtml, bodyText);
@@ -84,9 +86,9 @@ internal class ForgotEmailPasswordCommandHandler : IRequestHandler<InternalSendR
 
     }
 
-    private string GetResetPasswordLink(string website, string email, bool isCreateUser)
+    private string GetResetPasswordLink(string website, string email, bool isCreateUser, string resetId)
     {
-        var resetPasswordUrl = GetResetPasswordUrl(website, email);
+        var resetPasswordUrl = GetResetPasswordUrl(website, email, resetId);
 
         var resetPasswordLink = $"<a href=\"{resetPasswordUrl}\">[Click Here To Reset Your Password]</a>";
         if (isCreateUser == true)
@@ -97,11 +99,9 @@ internal class ForgotEmailPasswordCommandHandler : IRequestHandler<InternalSendR
         return resetPasswordLink;
     }
 
-    private string GetResetPasswordUrl(string website, string email)
+    private string GetResetPasswordUrl(string website, string email, string resetId)
     {
-        // The random id is built here only and is not stored by this handler.
-        var resetId = Guid.NewGuid().ToString().ToLower();
-        return $"{website}/ResetPassword?type=1&id={resetId}&email={(global::System.Web.HttpUtility.HtmlEncode(email))}";
+        return $"{website}/ResetPassword?type=1&id={resetId}&email={(global::System.Web.HttpUtility.UrlEncode(email))}";
     }
 
     private string GetResetPasswordBody()

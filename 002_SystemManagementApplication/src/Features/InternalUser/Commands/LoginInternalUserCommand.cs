@@ -20,6 +20,7 @@ public record LoginInternalUserCommand : IRequest<Result<TokenResponse>>
     public string Username { get; set; }
     public string Password { get; set; }
     public string? Otp { get; set; }
+    [global::System.Text.Json.Serialization.JsonIgnore]
     public string? ResetInternalPasswordBypass { get; set; } = string.Empty;
 }
 
@@ -68,7 +69,7 @@ internal class LoginInternalUserCommandHandler : IRequestHandler<LoginInternalUs
 
             if (user.IsMfaEnabled ?? false)
             {
-                return await Result<TokenResponse>.FailAsync($"[[NEED_MFA]]~~~~~{user.MfaSecret}");
+                return await Result<TokenResponse>.FailAsync($"[[NEED_MFA]]~~~~~{new MfaDataHelper(user.MfaSecret) { Data = string.Empty }}");
             }
 
             await _systemTracking.SetTrackingId(user, cancellationToken);

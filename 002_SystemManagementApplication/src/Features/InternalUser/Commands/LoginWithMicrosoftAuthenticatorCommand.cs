@@ -32,7 +32,7 @@ internal class LoginWithMicrosoftAuthenticatorCommandHandler : IRequestHandler<L
         try
         {
             var user = await _unitOfWork.Repository<Domain.Entities.InternalAccount>().WithSpecAsync(new InternalUserByEmailSpec(command.UserName));
-            if (user is null) return await Result<TokenResponse>.FailAsync("Unable to find the account.");
+            if (user is null || (user.IsAccountDisabled ?? true)) return await Result<TokenResponse>.FailAsync("Unable to find the account.");
             var mfaHelper = new MfaDataHelper(user.MfaSecret);
             if (mfaHelper.Type != InternalUserMfaEnums.MfaTypes.MicrosoftAuthenticator) return await Result<TokenResponse>.FailAsync("Invalid mfa type.");
             if (!mfaHelper.HasBeenSet) return await Result<TokenResponse>.FailAsync("The mfa for this account has not been configured.");

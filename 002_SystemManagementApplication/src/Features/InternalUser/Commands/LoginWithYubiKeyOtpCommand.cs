@@ -34,7 +34,7 @@ internal class LoginWithYubiKeyOtpCommandHandler : IRequestHandler<LoginWithYubi
         try
         {
             var user = await _unitOfWork.Repository<Domain.Entities.InternalAccount>().WithSpecAsync(new InternalUserByEmailSpec(command.UserName));
-            if (user is null) return await Result<TokenResponse>.FailAsync("Unable to find the account.");
+            if (user is null || (user.IsAccountDisabled ?? true)) return await Result<TokenResponse>.FailAsync("Unable to find the account.");
             var mfaHelper = new MfaDataHelper(user.MfaSecret);
             if (mfaHelper.Type != InternalUserMfaEnums.MfaTypes.YubiKey) return await Result<TokenResponse>.FailAsync("Invalid mfa type.");
             if (mfaHelper.HasBeenSet && !command.Otp.StartsWith(mfaHelper.KeyNumber, StringComparison.OrdinalIgnoreCase)) return await Result<TokenResponse>.FailAsync("Invalid one time password key.");

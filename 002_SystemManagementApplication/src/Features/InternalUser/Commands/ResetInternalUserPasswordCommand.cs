@@ -25,6 +25,9 @@ internal class ResetInternalUserPasswordCommandHandler : IRequestHandler<ResetIn
             var user = await _unitOfWork.Repository<Domain.Entities.InternalAccount>().WithSpecAsync(new InternalUserByLoginSpec(command.request.Email.Trim()));
             if (user is null) return Result.Fail("User not found");
             if (user.IsAccountDisabled ?? true) return Result.Fail("User account is disabled");
+            // Only the id that the account's last reset mail carried sets a new password, once.
+            if (user.ResetPasswordId is null || user.ResetPasswordId != command.request.Id) return Result.Fail("Invalid reset link");
+            user.ResetPasswordId = null;
             user.PasswordHash = PasswordHasher.HashPassword(command.request.NewPassword.Trim());
             user.PasswordExpirationDate = DateTime.UtcNow.Date.AddDays(command.request.PasswordExpirationTime);
             await _unitOfWork.Commit(cancellationToken);

@@ -249,7 +249,7 @@ namespace SystemManagement.Application.Features.MenuItems.Queries
                 firstParam = "&";
 
             // Create the string to replace
-            string appendText = $"{firstParam}username={userName}&token={token}";
+            string appendText = $"{firstParam}username={Uri.EscapeDataString(userName)}&token={Uri.EscapeDataString(token)}";
 
             // Replace the placeholder with the actual value
             return urlPathLocation.Replace(MenuItemConstants.APPEND_TOKEN, appendText);

@@ -51,9 +51,9 @@ namespace SystemManagement.Application.Features.Permissions.Commands
                 var existingpermission = await _unitOfWork.Repository<SystemPermission>().WithSpecAsync(new PermissionByNameSpec(command.Name, command.PermissionId, command.SystemId));
                 var system = await _unitOfWork.Repository<SystemManagement.Domain.Entities.System>().WithSpecAsync(new SystemByIdSpec(command.SystemId));
 
-                // The duplicate-name result only blocks creation; on update it is ignored here,
-                // and any exclusion of the permission's own id is left to the spec.
-                if (existingpermission != null && command.PermissionId == 0)
+                // The spec leaves out the permission's own id, so a duplicate name blocks creation
+                // and renaming alike.
+                if (existingpermission != null)
                 {
                     return await Result.FailAsync("Permission with name already exists!");
                 }
@@ -92,7 +92,7 @@ namespace SystemManagement.Application.Features.Permissions.Commands
                         }
 
                         existingpermission.PermissionName = command.Name;
-                        // ModifiedDate is not touched on update, so it keeps its creation value.
+                        existingpermission.ModifiedDate = DateTime.UtcNow;
                         existingpermission.TrackingId = command.TrackingId;
 
                         await _unitOfWork.Commit(cancellationToken);

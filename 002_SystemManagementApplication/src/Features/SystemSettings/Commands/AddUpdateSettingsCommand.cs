@@ -148,7 +148,7 @@ namespace SystemManagement.Application.Features.SystemSettings.Commands
                     // blob "apple_touch_icon__icon.png".
                     case SystemSettingsEnums.DataTypes.AppleTouchIcon:
                         rawName = oldName.Replace("[[APPLETOUCH]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[APPLETOUCH]]", command.ImageName);
+                        setting.VarcharValue = string.Format("{0}{1}", "[[APPLETOUCH]]", command.ImageName.Trim());
                         result = string.Format("{0}{1}", "apple_touch_icon__", rawName);
                         // The blob is replaced before the commit, so a later commit failure leaves
                         // the new blob with the old database value.
@@ -157,28 +157,28 @@ namespace SystemManagement.Application.Features.SystemSettings.Commands
 
                     case SystemSettingsEnums.DataTypes.BackgroundImage:
                         rawName = oldName.Replace("[[IMAGE]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[IMAGE]]", command.ImageName);
+                        setting.VarcharValue = string.Format("{0}{1}", "[[IMAGE]]", command.ImageName.Trim());
                         result = string.Format("{0}{1}", "background_image__", rawName);
                         await SaveImageToContainer(system.InternalName, result, "background_image__", command);
                         break;
 
                     case SystemSettingsEnums.DataTypes.BrowserFavIcon:
                         rawName = oldName.Replace("[[FAVICON]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[FAVICON]]", command.ImageName);
+                        setting.VarcharValue = string.Format("{0}{1}", "[[FAVICON]]", command.ImageName.Trim());
                         result = string.Format("{0}{1}", "favorite_icon__", rawName);
                         await SaveImageToContainer(system.InternalName, result, "favorite_icon__", command);
                         break;
 
                     case SystemSettingsEnums.DataTypes.DesktopShortcutIcon:
                         rawName = oldName.Replace("[[DESKTOP]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[DESKTOP]]", command.ImageName);
+                        setting.VarcharValue = string.Format("{0}{1}", "[[DESKTOP]]", command.ImageName.Trim());
                         result = string.Format("{0}{1}", "desktop_icon__", rawName);
                         await SaveImageToContainer(system.InternalName, result, "desktop_icon__", command);
                         break;
 
                     case SystemSettingsEnums.DataTypes.TaskbarShortcutIcon:
                         rawName = oldName.Replace("[[TASKBAR]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[TASKBAR]]", command.ImageName);
+                        setting.VarcharValue = string.Format("{0}{1}", "[[TASKBAR]]", command.ImageName.Trim());
                         result = string.Format("{0}{1}", "taskbar_icon__", rawName);
                         await SaveImageToContainer(system.InternalName, result, "taskbar_icon__", command);
                         break;
@@ -223,8 +223,8 @@ namespace SystemManagement.Application.Features.SystemSettings.Commands
             // "Main Site" becomes "main-site".
             string containerFilteredName = systemName.ToLower().Replace(" ", "-");
             await _blobHelper.DeleteImage(containerFilteredName, oldBlobName);
-            // ImageName is trimmed here but not in the stored VarcharValue, so the two can differ
-            // when the name has outer spaces.
+            // ImageName is trimmed here as in the stored VarcharValue, so the next update finds
+            // this blob.
             string blobName = $"{imagePrefix}{command.ImageName.Trim()}";
             return await _blobHelper.SaveImage(containerFilteredName, blobName, command.Image, true);
         }
