@@ -2,6 +2,7 @@ using System.Net.Http.Json;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using SystemManagement.Application.Features.StubElections.Commands;
 using SystemManagement.Application.Features.StubsBallotData.Commands;
@@ -202,6 +203,31 @@ public class NorbeNorStubsTests(ServerFixture server)
     /// The popover provider (selects, date pickers, tooltips) and the dialog provider the pages'
     /// dialogs open in.
     /// </summary>
+    [Fact]
+    public async Task An_edit_dialog_opened_for_a_record_that_is_gone_reports_it_and_closes()
+    {
+        await using var context = await ClientContext.NewAdminAsync(server);
+        var (_, dialogs) = Providers(context);
+        var dialogService = context.Services.GetRequiredService<IDialogService>();
+        async Task Gone<TDialog>(string idParameter) where TDialog : IComponent
+        {
+            var parameters = new DialogParameters { { idParameter, int.MaxValue }, { "Title", "Edit" } };
+            var dialog = await dialogs.InvokeAsync(() => dialogService.ShowAsync<TDialog>("Edit", parameters));
+            Assert.True((await dialog.Result.WaitAsync(Wait))!.Canceled, typeof(TDialog).Name);
+            Assert.Single(context.Snackbar().ShownSnackbars, s => s.Severity == Severity.Error);
+            context.Snackbar().Clear();
+        }
+
+        await Gone<AddEditStubBallot>("StubBallotDataId");
+        await Gone<AddEditStubElection>("StubElectionId");
+        await Gone<AddEditStubRegistrant>("StubRegistrantId");
+        await Gone<AddEditStubVoterAlert>("StubVoterAlertId");
+        await Gone<SystemManagement.Client.Pages.ValueCategories.AddEditValueCategoryDialog>("CategoryId");
+        await Gone<SystemManagement.Client.Pages.InternalSettings.AddEditInternalSettingDialog>("SettingId");
+        await Gone<SystemManagement.Client.Pages.Permissions.AddEditPermissionDialog>("PermissionId");
+        await Gone<SystemManagement.Client.Pages.Roles.AddEditRoleDialog>("RoleId");
+    }
+
     private static (IRenderedComponent<MudPopoverProvider>, IRenderedComponent<MudDialogProvider>) Providers(BunitContext context) =>
         (context.Render<MudPopoverProvider>(), context.Render<MudDialogProvider>());
 
