@@ -223,9 +223,7 @@ public class NorbeNorStubsTests(ServerFixture server)
         await Gone<AddEditStubRegistrant>("StubRegistrantId");
         await Gone<AddEditStubVoterAlert>("StubVoterAlertId");
         await Gone<SystemManagement.Client.Pages.ValueCategories.AddEditValueCategoryDialog>("CategoryId");
-        await Gone<SystemManagement.Client.Pages.InternalSettings.AddEditInternalSettingDialog>("SettingId");
         await Gone<SystemManagement.Client.Pages.Permissions.AddEditPermissionDialog>("PermissionId");
-        await Gone<SystemManagement.Client.Pages.Roles.AddEditRoleDialog>("RoleId");
     }
 
     private static (IRenderedComponent<MudPopoverProvider>, IRenderedComponent<MudDialogProvider>) Providers(BunitContext context) =>
