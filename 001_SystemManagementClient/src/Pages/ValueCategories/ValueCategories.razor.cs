@@ -88,9 +88,15 @@ namespace SystemManagement.Client.Pages.ValueCategories
 
             var response = await ValueCategoryService.GetBySystemId(selected.Id);
 
-            Categories = response.Succeeded ? response.Data : new();
-            if (!response.Succeeded)
+            if (response.Succeeded)
+            {
+                Categories = response.Data;
+            }
+            else
+            {
+                Categories = new();
                 _snackBar.Add("Failed to load categories.", Severity.Error);
+            }
 
             _fetchingCategories = false;
         }
