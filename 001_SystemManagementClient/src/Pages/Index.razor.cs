@@ -54,7 +54,7 @@ public class Index : ComponentBase
         builder.OpenComponent<MudIcon>(0);
         builder.AddAttribute(1, "Style", "height:.75em");
         // The icon value is raw SVG path markup, which MudIcon draws inside its own svg element.
-        builder.AddAttribute(2, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M10 20v-6h4v6h5v-8h3L12 3 2 12h3v8z\"/>");
+        builder.AddAttribute(2, "Icon", Icons.Material.Filled.Home);
         builder.CloseComponent();
         builder.AddMarkupContent(3, "\r\n");
 

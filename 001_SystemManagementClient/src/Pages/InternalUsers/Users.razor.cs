@@ -23,12 +23,6 @@ namespace SystemManagement.Client.Pages.InternalUsers;
 [Route("/Users")]
 public class Users : ComponentBase
 {
-    private const string PersonIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 12c2.21 0 4-1.79 4-4s-1.79-4-4-4-4 1.79-4 4 1.79 4 4 4zm0 2c-2.67 0-8 1.34-8 4v2h16v-2c0-2.66-5.33-4-8-4z\"/>";
-    private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>";
-    private const string RefreshIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17.65 6.35C16.2 4.9 14.21 4 12 4c-4.42 0-7.99 3.58-7.99 8s3.57 8 7.99 8c3.73 0 6.84-2.55 7.73-6h-2.08c-.82 2.33-3.04 4-5.65 4-3.31 0-6-2.69-6-6s2.69-6 6-6c1.66 0 3.14.69 4.22 1.78L13 11h7V4l-2.35 2.35z\"/>";
-    private const string SearchIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27C15.41 12.59 16 11.11 16 9.5 16 5.91 13.09 3 9.5 3S3 5.91 3 9.5 5.91 16 9.5 16c1.61 0 3.09-.59 4.23-1.57l.27.28v.79l5 4.99L20.49 19l-4.99-5zm-6 0C7.01 14 5 11.99 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>";
-    private const string EditIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>";
-
     [Inject] private IInternalAccountService InternalAccountService {get;set;}    
     
     [Inject] private IPagePermissionService PagePermissionsService {get;set;}    
@@ -132,7 +126,7 @@ public class Users : ComponentBase
     {
         builder.OpenComponent<MudIcon>(0);
         builder.AddAttribute(1, "Style", "height:.75em");
-        builder.AddAttribute(2, "Icon", PersonIcon);
+        builder.AddAttribute(2, "Icon", Icons.Material.Filled.Person);
         builder.CloseComponent();
         // Keeps whitespace between the icon and the title, as inline markup would.
         builder.AddMarkupContent(3, "\r\n");
@@ -197,7 +191,7 @@ public class Users : ComponentBase
             builder.AddAttribute(5, "Class", "mr-1");
             builder.AddAttribute(6, "Variant", Variant.Filled);
             builder.AddAttribute(7, "Color", Color.Primary);
-            builder.AddAttribute(8, "StartIcon", AddIcon);
+            builder.AddAttribute(8, "StartIcon", Icons.Material.Filled.Add);
             builder.AddAttribute(9, "IconColor", Color.Surface);
             builder.AddAttribute(10, "ChildContent", (RenderFragment)(text => text.AddContent(0, "Create")));
             builder.CloseComponent();
@@ -210,7 +204,7 @@ public class Users : ComponentBase
         // Refresh clears the search text and reloads; the search field is not bound to
         // _searchString, so any text already typed stays visible in it.
         builder.AddAttribute(15, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnSearch("")));
-        builder.AddAttribute(16, "StartIcon", RefreshIcon);
+        builder.AddAttribute(16, "StartIcon", Icons.Material.Filled.Refresh);
         builder.AddAttribute(17, "IconColor", Color.Surface);
         builder.AddAttribute(18, "Color", Color.Secondary);
         builder.AddAttribute(19, "ChildContent", (RenderFragment)(text => text.AddContent(0, "Refresh")));
@@ -226,7 +220,7 @@ public class Users : ComponentBase
         builder.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<string>(this, s => OnSearch(s)));
         builder.AddAttribute(23, "Placeholder", "Search");
         builder.AddAttribute(24, "Adornment", Adornment.Start);
-        builder.AddAttribute(25, "AdornmentIcon", SearchIcon);
+        builder.AddAttribute(25, "AdornmentIcon", Icons.Material.Filled.Search);
         builder.AddAttribute(26, "IconSize", Size.Medium);
         builder.AddAttribute(27, "Class", "mt-0");
         builder.CloseComponent();
@@ -300,7 +294,7 @@ public class Users : ComponentBase
                 cell.AddAttribute(2, "Variant", Variant.Filled);
                 cell.AddAttribute(3, "Color", Color.Primary);
                 cell.AddAttribute(4, "Size", Size.Small);
-                cell.AddAttribute(5, "Icon", EditIcon);
+                cell.AddAttribute(5, "Icon", Icons.Material.Filled.Edit);
                 cell.AddAttribute(6, "aria-label", "edit");
                 cell.CloseComponent();
             }));

@@ -177,7 +177,7 @@ namespace SystemManagement.Client.Pages.MenuItems
                 titleBuilder.AddAttribute(5, "ChildContent", (RenderFragment)(textBuilder =>
                 {
                     textBuilder.OpenComponent<MudIcon>(6);
-                    textBuilder.AddComponentParameter(7, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M3 18h13v-2H3v2zm0-5h10v-2H3v2zm0-7v2h13V6H3zm18 9.59L17.42 12 21 8.41 19.59 7l-5 5 5 5L21 15.59z\"/>");
+                    textBuilder.AddComponentParameter(7, "Icon", Icons.Material.Filled.MenuOpen);
                     textBuilder.AddComponentParameter(8, "Class", "mr-3 mb-n1");
                     textBuilder.CloseComponent();
                     textBuilder.AddMarkupContent(9, "\r\n            ");

@@ -32,9 +32,6 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs;
 [Authorize]
 public class AddEditStubBallot : StateComponentBase
 {
-    private const string BallotIcon = "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M18 13h-.68l-2 2h1.91L19 17H5l1.78-2h2.05l-2-2H6l-3 3v4c0 1.1.89 2 1.99 2H19c1.1 0 2-.89 2-2v-4l-3-3zm-1-5.05l-4.95 4.95-3.54-3.54 4.95-4.95L17 7.95zm-4.24-5.66L6.39 8.66c-.39.39-.39 1.02 0 1.41l4.95 4.95c.39.39 1.02.39 1.41 0l6.36-6.36c.39-.39.39-1.02 0-1.41L14.16 2.3c-.38-.4-1.01-.4-1.4-.01z\"/>";
-    private const string SearchIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27C15.41 12.59 16 11.11 16 9.5 16 5.91 13.09 3 9.5 3S3 5.91 3 9.5 5.91 16 9.5 16c1.61 0 3.09-.59 4.23-1.57l.27.28v.79l5 4.99L20.49 19l-4.99-5zm-6 0C7.01 14 5 11.990 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>";
-
     private bool _isLoading = true;
     /// <summary>
     /// Zero ids mean nothing is selected yet. LoadData rebuilds this object on every parameter set,
@@ -215,7 +212,7 @@ public class AddEditStubBallot : StateComponentBase
         builder.AddAttribute(2, "ChildContent", (RenderFragment)(textBuilder =>
         {
             textBuilder.OpenComponent<MudIcon>(0);
-            textBuilder.AddAttribute(1, "Icon", BallotIcon);
+            textBuilder.AddAttribute(1, "Icon", Icons.Material.Filled.HowToVote);
             textBuilder.AddAttribute(2, "Class", "mr-3 mb-n1");
             textBuilder.CloseComponent();
             textBuilder.AddContent(3, Title);
@@ -301,7 +298,7 @@ public class AddEditStubBallot : StateComponentBase
             {
                 tooltipBuilder.AddAttribute(1, "Variant", variant.Value);
             }
-            tooltipBuilder.AddAttribute(2, "Icon", SearchIcon);
+            tooltipBuilder.AddAttribute(2, "Icon", Icons.Material.Filled.Search);
             tooltipBuilder.AddAttribute(3, "Class", "ml-2");
             // The attribute is left out rather than set to null, so no empty aria-label is
             // rendered.

@@ -23,8 +23,6 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
     [Authorize]
     public class AddEditStubElection : ComponentBase
     {
-        private const string ElectionIcon = "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M18 13h-.68l-2 2h1.91L19 17H5l1.78-2h2.05l-2-2H6l-3 3v4c0 1.1.89 2 1.99 2H19c1.1 0 2-.89 2-2v-4l-3-3zm-1-5.05l-4.95 4.95-3.54-3.54 4.95-4.95L17 7.95zm-4.24-5.66L6.39 8.66c-.39.39-.39 1.02 0 1.41l4.95 4.95c.39.39 1.02.39 1.41 0l6.36-6.36c.39-.39.39-1.02 0-1.41L14.16 2.3c-.38-.4-1.01-.4-1.4-.01z\"/>";
-
         [Inject] private IHttpInterceptorManager _interceptor { get; set; }
         [Inject] private AuthStateProvider _stateProvider { get; set; }
         [Inject] private IJSRuntime _jsRuntime { get; set; }
@@ -162,7 +160,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
                 title.AddAttribute(4, "ChildContent", (RenderFragment)(text =>
                 {
                     text.OpenComponent<MudIcon>(5);
-                    text.AddAttribute(6, "Icon", ElectionIcon);
+                    text.AddAttribute(6, "Icon", Icons.Material.Filled.HowToVote);
                     text.AddAttribute(7, "Class", "mr-3 mb-n1");
                     text.CloseComponent();
                     text.AddMarkupContent(8, "\r\n            ");

@@ -168,8 +168,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
         {
             builder.OpenComponent<MudIcon>(0);
             builder.AddComponentParameter(1, "Style", "height:.75em");
-            // The icon is passed as raw SVG path markup, not as an icon name.
-            builder.AddComponentParameter(2, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M18 13h-.68l-2 2h1.91L19 17H5l1.78-2h2.05l-2-2H6l-3 3v4c0 1.1.89 2 1.99 2H19c1.1 0 2-.89 2-2v-4l-3-3zm-1-5.05l-4.95 4.95-3.54-3.54 4.95-4.95L17 7.95zm-4.24-5.66L6.39 8.66c-.39.39-.39 1.02 0 1.41l4.95 4.95c.39.39 1.02.39 1.41 0l6.36-6.36c.39-.39.39-1.02 0-1.41L14.16 2.3c-.38-.4-1.01-.4-1.4-.01z\"/>");
+            builder.AddComponentParameter(2, "Icon", Icons.Material.Filled.HowToVote);
             builder.CloseComponent();
             builder.AddMarkupContent(3, "\r\n");
 
@@ -220,7 +219,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
                 builder.AddComponentParameter(4, "DisableElevation", true);
                 builder.AddComponentParameter(5, "Variant", Variant.Filled);
                 builder.AddComponentParameter(6, "Color", Color.Primary);
-                builder.AddComponentParameter(7, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>");
+                builder.AddComponentParameter(7, "StartIcon", Icons.Material.Filled.Add);
                 builder.AddComponentParameter(8, "IconColor", Color.Surface);
                 builder.AddComponentParameter(9, "ChildContent", (RenderFragment)(text => text.AddContent(0, "Create")));
                 builder.CloseComponent();
@@ -231,7 +230,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
             builder.AddComponentParameter(12, "Variant", Variant.Filled);
             builder.AddComponentParameter(13, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Refresh));
             builder.AddComponentParameter(14, "Class", "ml-2");
-            builder.AddComponentParameter(15, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17.65 6.35C16.2 4.9 14.21 4 12 4c-4.42 0-7.99 3.58-7.99 8s3.57 8 7.99 8c3.73 0 6.84-2.55 7.73-6h-2.08c-.82 2.33-3.04 4-5.65 4-3.31 0-6-2.69-6-6s2.69-6 6-6c1.66 0 3.14.69 4.22 1.78L13 11h7V4l-2.35 2.35z\"/>");
+            builder.AddComponentParameter(15, "StartIcon", Icons.Material.Filled.Refresh);
             builder.AddComponentParameter(16, "IconColor", Color.Surface);
             builder.AddComponentParameter(17, "Color", Color.Secondary);
             builder.AddComponentParameter(18, "ChildContent", (RenderFragment)(text => text.AddContent(0, "Refresh")));
@@ -344,7 +343,7 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
                     cell.AddComponentParameter(2, "Variant", Variant.Filled);
                     cell.AddComponentParameter(3, "Color", Color.Primary);
                     cell.AddComponentParameter(4, "Size", Size.Small);
-                    cell.AddComponentParameter(5, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
+                    cell.AddComponentParameter(5, "Icon", Icons.Material.Filled.Edit);
                     cell.AddComponentParameter(6, "aria-label", "edit");
                     cell.CloseComponent();
                 }));

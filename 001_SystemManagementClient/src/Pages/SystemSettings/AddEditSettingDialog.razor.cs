@@ -30,8 +30,6 @@ namespace SystemManagement.Client.Pages.SystemSettings;
 [Authorize]
 public class AddEditSettingDialog : ComponentBase
 {
-    private const string SettingIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><g><g><path d=\"M18,3l-3,3V3H9C6.24,3,4,5.24,4,8h5v3h6V8l3,3h2V3H18z\"/></g><g><path d=\"M9,13v7c0,0.55,0.45,1,1,1h4c0.55,0,1-0.45,1-1v-7H9z\"/></g></g></g>";
-
     [Inject] public ISettingService SettingService { get; set; }
     [Inject] public IInternalAccountService InternalAccountService { get; set; }
 
@@ -510,7 +508,7 @@ public class AddEditSettingDialog : ComponentBase
             title.AddAttribute(4, "ChildContent", (RenderFragment)(text =>
             {
                 text.OpenComponent<MudIcon>(5);
-                text.AddAttribute(6, "Icon", SettingIcon);
+                text.AddAttribute(6, "Icon", Icons.Material.Filled.Hardware);
                 text.AddAttribute(7, "Class", "mr-3 mb-n1");
                 text.CloseComponent();
                 text.AddContent(8, Title);

@@ -21,11 +21,6 @@ namespace SystemManagement.Client.Pages.SystemSettings
     [Authorize]
     public class SystemSettingIconImage : ComponentBase
     {
-        /// <summary>
-        /// This SVG path markup is the same upload glyph the background image component uses.
-        /// </summary>
-        private const string UploadIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M5,20h14v-2H5V20z M5,10h4v6h6v-6h4l-7-7L5,10z\"/></g>";
-
         [Parameter]
         public AddUpdateSettingsCommand Model { get; set; }
 
@@ -217,7 +212,7 @@ namespace SystemManagement.Client.Pages.SystemSettings
                     button.OpenComponent<MudButton>(22);
                     button.AddAttribute(24, "Variant", Variant.Filled);
                     button.AddAttribute(25, "Color", Color.Primary);
-                    button.AddAttribute(26, "StartIcon", UploadIcon);
+                    button.AddAttribute(26, "StartIcon", Icons.Material.Filled.Upload);
                     button.AddAttribute(28, "ChildContent", (RenderFragment)(label =>
                     {
                         label.AddMarkupContent(29, "\r\n                Change Icon\r\n            ");

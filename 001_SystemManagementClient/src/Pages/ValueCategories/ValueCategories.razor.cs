@@ -20,11 +20,6 @@ namespace SystemManagement.Client.Pages.ValueCategories
     [Route("/ValueCategories")]
     public class ValueCategories : ComponentBase
     {
-        private const string PageIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><g><g><path d=\"M18,3l-3,3V3H9C6.24,3,4,5.24,4,8h5v3h6V8l3,3h2V3H18z\"/></g><g><path d=\"M9,13v7c0,0.55,0.45,1,1,1h4c0.55,0,1-0.45,1-1v-7H9z\"/></g></g></g>";
-        private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>";
-        private const string RefreshIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17.65 6.35C16.2 4.9 14.21 4 12 4c-4.42 0-7.99 3.58-7.99 8s3.57 8 7.99 8c3.730 0 6.84-2.55 7.73-6h-2.08c-.82 2.33-3.04 4-5.65 4-3.31 0-6-2.69-6-6s2.69-6 6-6c1.66 0 3.14.69 4.22 1.78L13 11h7V4l-2.35 2.35z\"/>";
-        private const string EditIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>";
-
         [Inject] public ISystemService SystemService { get; set; }
         [Inject] public IValueCategoryService ValueCategoryService { get; set; }
         [Inject] private IPagePermissionService PagePermissionsService { get; set; }
@@ -142,7 +137,7 @@ namespace SystemManagement.Client.Pages.ValueCategories
         {
             builder.OpenComponent<MudIcon>(0);
             builder.AddComponentParameter(1, "Style", "height:.75em");
-            builder.AddComponentParameter(2, "Icon", PageIcon);
+            builder.AddComponentParameter(2, "Icon", Icons.Material.Filled.Hardware);
             builder.CloseComponent();
             builder.AddMarkupContent(3, "\r\n");
 
@@ -245,7 +240,7 @@ namespace SystemManagement.Client.Pages.ValueCategories
                 builder.AddComponentParameter(49, "DisableElevation", true);
                 builder.AddComponentParameter(50, "Variant", Variant.Filled);
                 builder.AddComponentParameter(51, "Color", Color.Primary);
-                builder.AddComponentParameter(52, "StartIcon", AddIcon);
+                builder.AddComponentParameter(52, "StartIcon", Icons.Material.Filled.Add);
                 builder.AddComponentParameter(53, "IconColor", Color.Surface);
                 builder.AddComponentParameter(54, "ChildContent", (RenderFragment)(label => label.AddContent(55, "Create")));
                 builder.CloseComponent();
@@ -256,7 +251,7 @@ namespace SystemManagement.Client.Pages.ValueCategories
             builder.AddComponentParameter(58, "Variant", Variant.Filled);
             builder.AddComponentParameter(59, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Refresh));
             builder.AddComponentParameter(60, "Class", "ml-2");
-            builder.AddComponentParameter(61, "StartIcon", RefreshIcon);
+            builder.AddComponentParameter(61, "StartIcon", Icons.Material.Filled.Refresh);
             builder.AddComponentParameter(62, "IconColor", Color.Surface);
             builder.AddComponentParameter(63, "Color", Color.Secondary);
             builder.AddComponentParameter(64, "ChildContent", (RenderFragment)(label => label.AddContent(65, "Refresh")));
@@ -326,7 +321,7 @@ namespace SystemManagement.Client.Pages.ValueCategories
                     cell.AddComponentParameter(134, "Variant", Variant.Filled);
                     cell.AddComponentParameter(135, "Color", Color.Primary);
                     cell.AddComponentParameter(136, "Size", Size.Small);
-                    cell.AddComponentParameter(137, "Icon", EditIcon);
+                    cell.AddComponentParameter(137, "Icon", Icons.Material.Filled.Edit);
                     cell.AddComponentParameter(138, "aria-label", "edit");
                     cell.CloseComponent();
                 }));

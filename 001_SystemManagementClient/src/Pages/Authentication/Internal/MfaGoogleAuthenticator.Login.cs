@@ -33,9 +33,6 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
             "    .qrCodeSetupCode {\n        text-align: left;\n    }\n" +
             "</style>\n";
 
-        private const string LockIcon =
-            "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M18 8h-1V6c0-2.76-2.24-5-5-5S7 3.24 7 6v2H6c-1.1 0-2 .9-2 2v10c0 1.1.9 2 2 2h12c1.1 0 2-.9 2-2V10c0-1.1-.9-2-2-2zm-6 9c-1.1 0-2-.9-2-2s.9-2 2-2 2 .9 2 2-.9 2-2 2zm3.1-9H8.9V6c0-1.71 1.39-3.1 3.1-3.1 1.71 0 3.1 1.39 3.1 3.1v2z\"/>";
-
         [Inject] private NavigationManager _navManager { get; set; } = default!;
         [Inject] private IInternalAccountService _accountService { get; set; } = default!;
         [Inject] private IHttpInterceptorManager _interceptor { get; set; }
@@ -126,7 +123,7 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
                 title.AddAttribute(5, "ChildContent", (RenderFragment)(text =>
                 {
                     text.OpenComponent<MudIcon>(6);
-                    text.AddAttribute(7, "Icon", LockIcon);
+                    text.AddAttribute(7, "Icon", Icons.Material.Filled.Lock);
                     text.AddAttribute(8, "Class", "mr-3 mb-n1");
                     text.CloseComponent();
                     text.AddMarkupContent(9, " Google Multifactor Authentication ");
