@@ -16,12 +16,12 @@ public static class DependencyInjection
         options.AddPolicy("IsExternal", policy => { policy.RequireClaim("AccountType", "External"); });
         // Every public static field of each type nested one level inside Permissions becomes a
         // policy. FlattenHierarchy also picks up static fields inherited by those nested types.
-        foreach (var prop in typeof(Permissions).GetNestedTypes().SelectMany(c => c.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy)))
+        foreach (var field in typeof(Permissions).GetNestedTypes().SelectMany(c => c.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy)))
         {
-            var propertyValue = prop.GetValue(null);
+            var permission = field.GetValue(null);
             // Null fields are skipped. The policy name and the required Permission claim are the
             // same string, so a page asks for a permission by its value.
-            if (propertyValue is not null) options.AddPolicy(propertyValue.ToString(), policy => { policy.RequireClaim("Permission", propertyValue.ToString()); });
+            if (permission is not null) options.AddPolicy(permission.ToString(), policy => { policy.RequireClaim("Permission", permission.ToString()); });
         }
     }
 

@@ -35,7 +35,6 @@ namespace SystemManagement.Client.Pages.InternalUsers;
 
 [Authorize]
 [Route("/Users/Add")]
-[Authorize]
 public partial class AddUser
 {
     #region Injects
@@ -167,8 +166,7 @@ public partial class AddUser
                 foreach (var item in selected)
                 {
                     // Each chip's Value is set to the role's Id in the markup.
-                    int selectedRoleId = item;
-                    this.Model.RoleIds.Add(selectedRoleId);
+                    this.Model.RoleIds.Add(item);
                 }
             }
 

@@ -250,8 +250,7 @@ public partial class EditUser
         {
             foreach (var item in selected)
             {
-                var roleId = item;
-                UpdateModel.RoleIds.Add(roleId);
+                UpdateModel.RoleIds.Add(item);
             }
         }
 

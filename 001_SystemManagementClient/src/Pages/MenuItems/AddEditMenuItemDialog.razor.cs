@@ -227,7 +227,7 @@ namespace SystemManagement.Client.Pages.MenuItems
                                 foreach (var parent in ParentItems)
                                 {
                                     selectBuilder.OpenComponent<MudSelectItem<int?>>(6);
-                                    selectBuilder.AddComponentParameter(7, "Value", (int?)parent.Id);
+                                    selectBuilder.AddComponentParameter(7, "Value", parent.Id);
                                     selectBuilder.AddAttribute(8, "ChildContent", (RenderFragment)(optionBuilder => optionBuilder.AddContent(9, parent.ExtrenalDisplayName)));
                                     selectBuilder.CloseComponent();
                                 }
@@ -267,7 +267,7 @@ namespace SystemManagement.Client.Pages.MenuItems
                                 foreach (var permission in Permissions)
                                 {
                                     selectBuilder.OpenComponent<MudSelectItem<int?>>(7);
-                                    selectBuilder.AddComponentParameter(8, "Value", (int?)permission.Id);
+                                    selectBuilder.AddComponentParameter(8, "Value", permission.Id);
                                     selectBuilder.AddAttribute(9, "ChildContent", (RenderFragment)(optionBuilder => optionBuilder.AddContent(10, permission.Name)));
                                     selectBuilder.CloseComponent();
                                 }

@@ -23,7 +23,6 @@ namespace SystemManagement.Client.Pages.MenuItems
     /// GetPagePermissions.
     /// </summary>
     [Authorize]
-    [Microsoft.AspNetCore.Authorization.Authorize]
     [Route("/MenuItems")]
     public class MenuItems : ComponentBase
     {
@@ -303,7 +302,7 @@ namespace SystemManagement.Client.Pages.MenuItems
             builder.AddComponentParameter(3, "Variant", Variant.Outlined);
             // Picking a system goes straight to LoadData, which sets SelectedSystem and fetches
             // that system's entries.
-            builder.AddComponentParameter(4, "ValueChanged", EventCallback.Factory.Create(this, new Func<GetAllSystemsResponse, Task>(LoadData)));
+            builder.AddComponentParameter(4, "ValueChanged", EventCallback.Factory.Create<GetAllSystemsResponse>(this, LoadData));
             // The select is built anew after each load, so it is handed the chosen system to show.
             builder.AddComponentParameter(6, "Value", SelectedSystem);
             builder.AddComponentParameter(7, "ToStringFunc", new Func<GetAllSystemsResponse, string>(system => system?.Name));
@@ -493,7 +492,7 @@ namespace SystemManagement.Client.Pages.MenuItems
                     cell.OpenComponent<MudIconButton>(0);
                     // This passes the row's Id with an update title, so the dialog edits that
                     // entry instead of creating one.
-                    cell.AddComponentParameter(1, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => AddUpdate(menuItem.Id, "Update Menu Item"))));
+                    cell.AddComponentParameter(1, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AddUpdate(menuItem.Id, "Update Menu Item")));
                     cell.AddComponentParameter(2, "Variant", Variant.Filled);
                     cell.AddComponentParameter(3, "Color", Color.Primary);
                     cell.AddComponentParameter(4, "Size", Size.Small);

@@ -331,13 +331,13 @@ public class AddEditStubBallot : StateComponentBase
     private void BuildDialogActions(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudButton>(0);
-        builder.AddAttribute(1, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(Cancel)));
+        builder.AddAttribute(1, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
         builder.AddAttribute(2, "ChildContent", (RenderFragment)(buttonBuilder => buttonBuilder.AddContent(0, "Cancel")));
         builder.CloseComponent();
         builder.OpenComponent<MudButton>(3);
         builder.AddAttribute(4, "Color", Color.Primary);
         builder.AddAttribute(5, "Disabled", _isLoading);
-        builder.AddAttribute(6, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(Save)));
+        builder.AddAttribute(6, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Save));
         builder.AddAttribute(7, "ChildContent", (RenderFragment)(buttonBuilder => buttonBuilder.AddContent(0, "Save")));
         builder.CloseComponent();
     }

@@ -17,7 +17,6 @@ using SystemManagement.ClientInfrastructure.Interceptors ;
 namespace SystemManagement.Client.Pages.NorbeNorStubs;
 
 [Authorize]
-[Authorize]
 [Route("/NorbeNorStubs")]
 public partial class NorbeNorStubs
 {

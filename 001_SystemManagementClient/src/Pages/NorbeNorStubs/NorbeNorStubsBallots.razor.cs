@@ -237,12 +237,12 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
         private async Task GetRegistrant()
         {
             var title = "Select A Registrant";
-            var paramters = new DialogParameters<SelectRegistrantDialog>
+            var parameters = new DialogParameters<SelectRegistrantDialog>
             {
                 { parm => parm.Title, title },
             };
             var options = new DialogOptions() { MaxWidth = MaxWidth.Small, FullWidth = true };
-            var dialog = await _dialogService.ShowAsync<SelectRegistrantDialog>(title, paramters, options);
+            var dialog = await _dialogService.ShowAsync<SelectRegistrantDialog>(title, parameters, options);
             var result = await dialog.Result;
 
             if (!result.Canceled)
@@ -270,12 +270,12 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
         private async Task GetElection()
         {
             var title = "Select An Election";
-            var paramters = new DialogParameters<SelectElectionDialog>
+            var parameters = new DialogParameters<SelectElectionDialog>
             {
                 { parm => parm.Title, title },
             };
             var options = new DialogOptions() { MaxWidth = MaxWidth.Small, FullWidth = true };
-            var dialog = await _dialogService.ShowAsync<SelectElectionDialog>(title, paramters, options);
+            var dialog = await _dialogService.ShowAsync<SelectElectionDialog>(title, parameters, options);
             var result = await dialog.Result;
 
             if (!result.Canceled)

@@ -13,7 +13,6 @@ using SystemManagement.Shared.Wrapper;
 namespace SystemManagement.Client.Pages.NorbeNorStubs
 {
     [Authorize]
-    [Authorize]
     [Route("/NorbeNorStubsElections")]
     public partial class NorbeNorStubsElections
     {

@@ -102,10 +102,10 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
 
                 // Data replaces the whole list on each call. Sorting and paging happen on the
                 // client over this list.
-                var VoterAlertsResponse = await StubsVoterAlertsService.GetAll();
-                if (VoterAlertsResponse.Succeeded == true)
+                var response = await StubsVoterAlertsService.GetAll();
+                if (response.Succeeded == true)
                 {
-                    VoterAlerts = VoterAlertsResponse.Data;
+                    VoterAlerts = response.Data;
                 }
                 else
                 {
@@ -124,20 +124,20 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
         /// </summary>
         private async Task AddUpdate(int id = 0)
         {
-            var Title = "Update Stub Voter Alert";
+            var title = "Update Stub Voter Alert";
 
             if (id == 0)
             {
-                Title = "Create Stub Voter Alert";
+                title = "Create Stub Voter Alert";
             }
 
             var parameters = new DialogParameters<AddEditStubVoterAlert>
             {
-                { x => x.Title, Title },
+                { x => x.Title, title },
                 { x => x.StubVoterAlertId, id },
             };
             var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true };
-            var dialog = await _dialogService.ShowAsync<AddEditStubVoterAlert>(Title, parameters, options);
+            var dialog = await _dialogService.ShowAsync<AddEditStubVoterAlert>(title, parameters, options);
             // Awaits until the dialog closes. The list is reloaded only when the dialog was not
             // canceled, so a cancel costs no server call.
             var result = await dialog.Result;

@@ -54,9 +54,9 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
             {
                 // Data is expected to be the boxed int id of the chosen registrant, and the cast
                 // throws if it is anything else.
-                var regisrtantId = (int)dialogResult.Data;
+                var registrantId = (int)dialogResult.Data;
 
-                var registrantIResult = await stubRegistrantService.GetById(regisrtantId);
+                var registrantIResult = await stubRegistrantService.GetById(registrantId);
                 if (registrantIResult != null && registrantIResult.Succeeded)
                 {
                     // set the view component to use the new registere and also add or update the details in the new object by ID

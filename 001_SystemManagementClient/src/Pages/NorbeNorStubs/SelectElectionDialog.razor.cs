@@ -97,20 +97,20 @@ namespace SystemManagement.Client.Pages.NorbeNorStubs
         /// The table's filter takes a single item, so this adapter supplies the current search
         /// text, read at the moment the table filters.
         /// </summary>
-        private bool FilterFunc1(StubsElectionsResponse registrant) => FilterFunc(registrant, _searchString);
+        private bool FilterFunc1(StubsElectionsResponse election) => FilterFunc(election, _searchString);
 
         /// <summary>
         /// Matching is a case-insensitive substring test on name or type. For example, "gen"
         /// matches a name of "General".
         /// </summary>
-        private bool FilterFunc(StubsElectionsResponse registrant, string searchString)
+        private bool FilterFunc(StubsElectionsResponse election, string searchString)
         {
             // Empty or whitespace-only search text keeps every row.
             if (string.IsNullOrWhiteSpace(searchString))
                 return true;
-            if (registrant.Name.Contains(searchString, StringComparison.OrdinalIgnoreCase))
+            if (election.Name.Contains(searchString, StringComparison.OrdinalIgnoreCase))
                 return true;
-            if (registrant.Type.Contains(searchString, StringComparison.OrdinalIgnoreCase))
+            if (election.Type.Contains(searchString, StringComparison.OrdinalIgnoreCase))
                 return true;
             return false;
         }

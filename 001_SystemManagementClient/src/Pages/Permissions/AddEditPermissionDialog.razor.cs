@@ -159,7 +159,7 @@ namespace SystemManagement.Client.Pages.Permissions
             builder.AddAttribute(10, "DialogContent", (RenderFragment)(contentBuilder =>
             {
                 contentBuilder.OpenComponent<EditForm>(11);
-                contentBuilder.AddAttribute(12, "Model", (object)model);
+                contentBuilder.AddAttribute(12, "Model", model);
                 contentBuilder.AddAttribute(13, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
                 {
                     formBuilder.OpenComponent<FluentValidationValidator>(14);

@@ -16,7 +16,6 @@ using SystemManagement.ClientInfrastructure.Services.Interfaces;
 namespace SystemManagement.Client.Pages.Permissions
 {
     [Authorize]
-    [Authorize]
     [Route("/Permissions")]
     public partial class Permissions : ComponentBase
     {

@@ -81,8 +81,8 @@ namespace SystemManagement.Client.Pages.PublicSettings
         {
             _isLoading = true;
 
-            var tResult = await TypeService.GetAll();
-            DataTypes = tResult.Data;
+            var types = await TypeService.GetAll();
+            DataTypes = types.Data;
 
             // The model is rebuilt from scratch so that values from an earlier SettingId never
             // carry over. The third argument is SystemId, so a new setting belongs to the system
@@ -91,26 +91,26 @@ namespace SystemManagement.Client.Pages.PublicSettings
             // A SettingId of zero means a new setting. Any other value loads the stored one.
             if (SettingId != 0)
             {
-                var r = await SettingService.GetById(SettingId);
-                model.Id = r.Data.Id;
-                model.InternalName = r.Data.InternalName;
-                model.ExternalName = r.Data.ExternalName;
+                var result = await SettingService.GetById(SettingId);
+                model.Id = result.Data.Id;
+                model.InternalName = result.Data.InternalName;
+                model.ExternalName = result.Data.ExternalName;
                 // When editing, SystemId comes from the stored record rather than from the
                 // SystemId parameter.
-                model.SystemId = r.Data.SystemId;
-                model.TypeId = r.Data.TypeId;
-                model.IsEnabled = r.Data.IsEnabled;
-                model.IsUserEditable = r.Data.IsUserEditable;
+                model.SystemId = result.Data.SystemId;
+                model.TypeId = result.Data.TypeId;
+                model.IsEnabled = result.Data.IsEnabled;
+                model.IsUserEditable = result.Data.IsUserEditable;
             }
             else
             {
                 model.SystemId = SystemId;
                 // A new setting defaults to the first data type returned. If the list is empty,
                 // TypeId stays null and the select shows no choice.
-                var t = DataTypes.FirstOrDefault();
-                if (t != null)
+                var type = DataTypes.FirstOrDefault();
+                if (type != null)
                 {
-                    model.TypeId = t.Id;
+                    model.TypeId = type.Id;
                 }
 
 
@@ -176,7 +176,7 @@ namespace SystemManagement.Client.Pages.PublicSettings
                 content.OpenComponent<EditForm>(11);
                 // The same model instance is passed to the EditForm and bound by each field.
                 // LoadData replaces it, so the form gets a new model after every reload.
-                content.AddComponentParameter(12, "Model", (object)model);
+                content.AddComponentParameter(12, "Model", model);
                 content.AddAttribute(13, "ChildContent", (RenderFragment<EditContext>)(context => form =>
                 {
                     form.OpenComponent<FluentValidationValidator>(14);
@@ -242,9 +242,7 @@ namespace SystemManagement.Client.Pages.PublicSettings
                                 foreach (var type in DataTypes)
                                 {
                                     select.OpenComponent<MudSelectItem<int?>>(49);
-                                    // The cast matches the select's int? type. Without it the item
-                                    // values would not compare equal to model.TypeId.
-                                    select.AddComponentParameter(50, "Value", (int?)type.Id);
+                                    select.AddComponentParameter(50, "Value", type.Id);
                                     select.AddAttribute(51, "ChildContent", (RenderFragment)(option =>
                                     {
                                         option.AddContent(52, type.DisplayName);

@@ -140,7 +140,7 @@ namespace SystemManagement.Client.Pages.Roles
             MudDialog.Cancel();
         }
 
-        private async Task ManagePermisssions()
+        private async Task ManagePermissions()
         {
             // The role is saved before the permissions dialog opens, so the name and id passed
             // below reflect the current edits.
@@ -158,7 +158,7 @@ namespace SystemManagement.Client.Pages.Roles
             var options = new DialogOptions() { MaxWidth = MaxWidth.Large, FullWidth = true };
             var dialog = await _dialogService.ShowAsync<AddEditRolePermissionsDialog>("Create Role Permission", parameters, options);
             // The call waits until the permissions dialog closes. Its result is not used.
-            var request = await dialog.Result;
+            await dialog.Result;
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace SystemManagement.Client.Pages.Roles
             builder.AddAttribute(10, "DialogContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<EditForm>(11);
-                content.AddAttribute(12, "Model", (object)model);
+                content.AddAttribute(12, "Model", model);
                 // The EditForm context parameter is not used. Validation goes through the captured
                 // FluentValidationValidator instead.
                 content.AddAttribute(13, "ChildContent", (RenderFragment<EditContext>)(context => form =>
@@ -242,7 +242,7 @@ namespace SystemManagement.Client.Pages.Roles
             builder.AddAttribute(39, "DialogActions", (RenderFragment)(actions =>
             {
                 actions.OpenComponent<MudButton>(40);
-                actions.AddAttribute(41, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ManagePermisssions));
+                actions.AddAttribute(41, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ManagePermissions));
                 actions.AddAttribute(42, "ChildContent", (RenderFragment)(label => label.AddContent(43, "Manage Permissions")));
                 actions.CloseComponent();
                 actions.OpenComponent<MudButton>(45);

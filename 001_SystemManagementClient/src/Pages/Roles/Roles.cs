@@ -243,7 +243,7 @@ namespace SystemManagement.Client.Pages.Roles
                     // Choosing a system loads its roles directly through the callback. An
                     // EventCallback bound to this component re-renders it when the returned task
                     // completes.
-                    item.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.Create<GetAllSystemsResponse>(this, new Func<GetAllSystemsResponse, Task>(LoadRoles)));
+                    item.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.Create<GetAllSystemsResponse>(this, LoadRoles));
                     // The select is built anew after each load, so it is handed the chosen system to show.
                     item.AddComponentParameter(40, "Value", SelectedSystem);
                     item.AddComponentParameter(41, "ToStringFunc", new Func<GetAllSystemsResponse, string>(system => system?.Name));
@@ -301,7 +301,7 @@ namespace SystemManagement.Client.Pages.Roles
                             toolbar.AddComponentParameter(60, "Variant", Variant.Filled);
                             // Refresh runs LoadData, which reloads the systems list and the chosen
                             // system's roles and toggles _loading around the calls.
-                            toolbar.AddComponentParameter(61, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(LoadData)));
+                            toolbar.AddComponentParameter(61, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, LoadData));
                             toolbar.AddComponentParameter(62, "StartIcon", Icons.Material.Filled.Refresh);
                             toolbar.AddComponentParameter(63, "IconColor", Color.Surface);
                             toolbar.AddComponentParameter(64, "Color", Color.Secondary);

@@ -93,32 +93,32 @@ public class AddEditSettingDialog : ComponentBase
                 // Image settings share the varchar column and are told apart by a bracketed
                 // prefix. The prefix is stripped so the value box shows only the stored text; a
                 // value with no known prefix stays Varchar.
-                if (varcharValue.StartsWith("[[IMAGE]]"))
+                if (varcharValue.StartsWith(SystemSettingConstants.IMAGE))
                 {
                     model.Type = SystemSettingsEnums.DataTypes.BackgroundImage;
                     // Replace removes every occurrence of the marker, not just the leading one, so
                     // a marker repeated inside the value is also dropped.
-                    varcharValue = varcharValue.Replace("[[IMAGE]]", string.Empty);
+                    varcharValue = varcharValue.Replace(SystemSettingConstants.IMAGE, string.Empty);
                 }
-                else if (varcharValue.StartsWith("[[APPLETOUCH]]"))
+                else if (varcharValue.StartsWith(SystemSettingConstants.APPLE_TOUCH_ICON))
                 {
                     model.Type = SystemSettingsEnums.DataTypes.AppleTouchIcon;
-                    varcharValue = varcharValue.Replace("[[APPLETOUCH]]", string.Empty);
+                    varcharValue = varcharValue.Replace(SystemSettingConstants.APPLE_TOUCH_ICON, string.Empty);
                 }
-                else if (varcharValue.StartsWith("[[DESKTOP]]"))
+                else if (varcharValue.StartsWith(SystemSettingConstants.DESKTOP_ICON))
                 {
                     model.Type = SystemSettingsEnums.DataTypes.DesktopShortcutIcon;
-                    varcharValue = varcharValue.Replace("[[DESKTOP]]", string.Empty);
+                    varcharValue = varcharValue.Replace(SystemSettingConstants.DESKTOP_ICON, string.Empty);
                 }
-                else if (varcharValue.StartsWith("[[FAVICON]]"))
+                else if (varcharValue.StartsWith(SystemSettingConstants.BROWSER_FAVICON))
                 {
                     model.Type = SystemSettingsEnums.DataTypes.BrowserFavIcon;
-                    varcharValue = varcharValue.Replace("[[FAVICON]]", string.Empty);
+                    varcharValue = varcharValue.Replace(SystemSettingConstants.BROWSER_FAVICON, string.Empty);
                 }
-                else if (varcharValue.StartsWith("[[TASKBAR]]"))
+                else if (varcharValue.StartsWith(SystemSettingConstants.TASKBAR_ICON))
                 {
                     model.Type = SystemSettingsEnums.DataTypes.TaskbarShortcutIcon;
-                    varcharValue = varcharValue.Replace("[[TASKBAR]]", string.Empty);
+                    varcharValue = varcharValue.Replace(SystemSettingConstants.TASKBAR_ICON, string.Empty);
                 }
 
                 model.Value = varcharValue;
@@ -447,19 +447,19 @@ public class AddEditSettingDialog : ComponentBase
         switch (type)
         {
             case SystemSettingsEnums.DataTypes.AppleTouchIcon:
-                return "apple_touch_icon";
+                return SystemSettingConstants.APPLE_TOUCH_ICON_IMAGE_INTERNAL_NAME;
 
             case SystemSettingsEnums.DataTypes.BrowserFavIcon:
-                return "favorite_icon";
+                return SystemSettingConstants.BROWSER_FAVICON_IMAGE_INTERNAL_NAME;
 
             case SystemSettingsEnums.DataTypes.DesktopShortcutIcon:
-                return "desktop_icon";
+                return SystemSettingConstants.DESKTOP_ICON_IMAGE_INTERNAL_NAME;
 
             case SystemSettingsEnums.DataTypes.TaskbarShortcutIcon:
-                return "taskbar_icon";
+                return SystemSettingConstants.TASKBAR_ICON_IMAGE_INTERNAL_NAME;
 
             case SystemSettingsEnums.DataTypes.BackgroundImage:
-                return "background_image";
+                return SystemSettingConstants.BACKGROUND_IMAGE_INTERNAL_NAME;
 
             default:
                 return string.Empty;

@@ -181,8 +181,8 @@ namespace SystemManagement.Client.Pages.SystemSettings
                     content.AddAttribute(11, "ObjectFit", ObjectFit.Cover);
                     // The background preview is drawn at 500 by 250 pixels and cropped to cover
                     // that box.
-                    content.AddAttribute(12, "Height", (int?)250);
-                    content.AddAttribute(13, "Width", (int?)500);
+                    content.AddAttribute(12, "Height", 250);
+                    content.AddAttribute(13, "Width", 500);
                     content.AddAttribute(14, "Alt", ImageName);
                     content.AddAttribute(15, "Class", "rounded-lg ma-a");
                     content.CloseComponent();

@@ -189,8 +189,8 @@ namespace SystemManagement.Client.Pages.SystemSettings
                     content.AddAttribute(10, "Src", ImageDataUrl);
                     content.AddAttribute(11, "ObjectFit", ObjectFit.Cover);
                     // The icon preview is drawn at 50 by 50 pixels and cropped to cover that box.
-                    content.AddAttribute(12, "Height", (int?)50);
-                    content.AddAttribute(13, "Width", (int?)50);
+                    content.AddAttribute(12, "Height", 50);
+                    content.AddAttribute(13, "Width", 50);
                     content.AddAttribute(14, "Alt", ImageName);
                     content.AddAttribute(15, "Class", "rounded-lg ma-a");
                     content.CloseComponent();

@@ -96,18 +96,18 @@ namespace SystemManagement.Client.Pages.ValueCategories
             _fetchingCategories = false;
         }
 
-        private async Task AddUpdate(int systemId = 0)
+        private async Task AddUpdate(int categoryId = 0)
         {
             string title = "Update Category";
 
-            if (systemId == 0)
+            if (categoryId == 0)
                 title = "Create Category";
 
             var parameters = new DialogParameters<AddEditValueCategoryDialog>
             {
                 { parm => parm.Title, title },
                 { parm => parm.SystemId, SelectedSystem.Id },
-                { parm => parm.CategoryId, systemId }
+                { parm => parm.CategoryId, categoryId }
             };
 
             var options = new DialogOptions
@@ -116,11 +116,11 @@ namespace SystemManagement.Client.Pages.ValueCategories
                 FullWidth = true
             };
 
-            var test = await _dialogService.ShowAsync<AddEditValueCategoryDialog>(title, parameters, options);
+            var dialog = await _dialogService.ShowAsync<AddEditValueCategoryDialog>(title, parameters, options);
 
-            var response = await test.Result;
+            var result = await dialog.Result;
 
-            if (!response.Canceled)
+            if (!result.Canceled)
                 await LoadCategories(SelectedSystem);
         }
 

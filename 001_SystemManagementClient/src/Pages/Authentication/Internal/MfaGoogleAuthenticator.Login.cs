@@ -65,12 +65,12 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
         {
             _isLoading = true;
 
-            var _setupRequest = await _accountService.GetGoogleAuthenticatorSetup(Email);
+            var setupResult = await _accountService.GetGoogleAuthenticatorSetup(Email);
             // When the request fails or returns no data, _Setup keeps its earlier value (null at
             // first), and the setup section stays hidden, so the user can only enter a code.
-            if (_setupRequest is not null && _setupRequest.Succeeded && _setupRequest.Data is not null)
+            if (setupResult is not null && setupResult.Succeeded && setupResult.Data is not null)
             {
-                _Setup = _setupRequest.Data;
+                _Setup = setupResult.Data;
             }
 
             _isLoading = false;
@@ -149,7 +149,7 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
                 content.OpenComponent<EditForm>(16);
                 // The EditForm model is the code string itself, so there is no separate model
                 // object to validate.
-                content.AddAttribute(17, "Model", (object)_VerificationCode);
+                content.AddAttribute(17, "Model", _VerificationCode);
                 content.AddAttribute(18, "ChildContent", (RenderFragment<EditContext>)(context => form =>
                 {
                     form.OpenComponent<MudGrid>(19);
@@ -169,8 +169,8 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
                                 item.OpenComponent<MudImage>(27);
                                 item.AddAttribute(28, "Src", _Setup.BarcodeImageUrl);
                                 item.AddAttribute(29, "ObjectFit", ObjectFit.Cover);
-                                item.AddAttribute(30, "Height", (int?)200);
-                                item.AddAttribute(31, "Width", (int?)200);
+                                item.AddAttribute(30, "Height", 200);
+                                item.AddAttribute(31, "Width", 200);
                                 item.AddAttribute(32, "Alt", "Google Authenticator QR Code");
                                 item.CloseComponent();
                                 item.CloseElement();

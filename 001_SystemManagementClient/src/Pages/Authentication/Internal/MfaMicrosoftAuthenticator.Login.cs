@@ -62,12 +62,12 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
         {
             _isLoading = true;
 
-            var _setupRequest = await _accountService.GetMicrosoftAuthenticatorSetup(Email);
+            var setupResult = await _accountService.GetMicrosoftAuthenticatorSetup(Email);
             // On failure or missing data, _Setup is left unchanged and the QR section stays
             // hidden, so only code entry is shown.
-            if (_setupRequest is not null && _setupRequest.Succeeded && _setupRequest.Data is not null)
+            if (setupResult is not null && setupResult.Succeeded && setupResult.Data is not null)
             {
-                _Setup = _setupRequest.Data;
+                _Setup = setupResult.Data;
             }
 
             _isLoading = false;
@@ -144,7 +144,7 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
                 }
 
                 content.OpenComponent<EditForm>(16);
-                content.AddAttribute(17, "Model", (object)_VerificationCode);
+                content.AddAttribute(17, "Model", _VerificationCode);
                 content.AddAttribute(18, "ChildContent", (RenderFragment<EditContext>)(context => form =>
                 {
                     form.OpenComponent<MudGrid>(19);
@@ -164,8 +164,8 @@ namespace SystemManagement.Client.Pages.Authentication.Internal
                                 item.OpenComponent<MudImage>(27);
                                 item.AddAttribute(28, "Src", _Setup.BarcodeImageUrl);
                                 item.AddAttribute(29, "ObjectFit", ObjectFit.Cover);
-                                item.AddAttribute(30, "Height", (int?)200);
-                                item.AddAttribute(31, "Width", (int?)200);
+                                item.AddAttribute(30, "Height", 200);
+                                item.AddAttribute(31, "Width", 200);
                                 item.AddAttribute(32, "Alt", "Microsoft Authenticator QR Code");
                                 item.CloseComponent();
                                 item.CloseElement();
