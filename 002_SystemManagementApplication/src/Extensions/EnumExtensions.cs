@@ -15,7 +15,7 @@ namespace SystemManagement.Application.Extensions
         {
             var types = new List<string>();
             // Enum.GetValues returns every defined member, including aliases that share a value.
-            var entityTypes = ((T[])Enum.GetValues(typeof(T))).Cast<T>();
+            var entityTypes = Enum.GetValues(typeof(T)).Cast<T>();
 
             if (doNotInclude is null)
             {

@@ -19,7 +19,7 @@ namespace SystemManagement.Application.Mappings
             // type must be loaded or projected for the label to be filled.
             CreateMap<PublicAccountSystemSetting, GetExternalSettingsResponse>()
                 .ForMember(f => f.Id, opt => opt.MapFrom(f => f.PublicAccountSystemSettingId))
-                .ForMember(f => f.ExternalName, opt => opt.MapFrom(f => f.ExternalName))
+                .ForMember(f => f.InternalName, opt => opt.MapFrom(f => f.InternalName))
                 .ForMember(f => f.ExternalName, opt => opt.MapFrom(f => f.ExternalName))
                 .ForMember(f => f.SystemId, opt => opt.MapFrom(f => f.FkPublicAccountSystemSettingSystemId))
                 .ForMember(f => f.TypeId, opt => opt.MapFrom(f => f.FkPublicAccountSystemSettingSystemValueTypeId))

@@ -27,7 +27,7 @@ namespace SystemManagement.Application.Utilities
             if (!string.IsNullOrEmpty(mfaSecret))
             {
 
-                var mfas = mfaSecret.Split("|");
+                var mfas = mfaSecret.Split(InternalUserConstants.MFA_SECRET_DELIMITER);
                 if (mfas != null && mfas.Length != 0)
                 {
                     if (mfas.Length == 3)
@@ -48,7 +48,7 @@ namespace SystemManagement.Application.Utilities
                         }
                         // The marker written by ToString is stripped so that only the stored data
                         // remains.
-                        this.Data = mfas[2].Replace("DATA~~~~~", "");
+                        this.Data = mfas[2].Replace(InternalUserConstants.MFA_DATA_DELIMITER, "");
                     }
                 }
             }
@@ -98,7 +98,7 @@ namespace SystemManagement.Application.Utilities
         public override string ToString()
         {
             // The type is written as its number, for example "2|1|DATA~~~~~abc".
-            return $"{((int)this.Type).ToString()}{"|"}{this.HasBeenSetString}{"|"}{"DATA~~~~~"}{this.Data}";
+            return $"{(int)this.Type}{InternalUserConstants.MFA_SECRET_DELIMITER}{this.HasBeenSetString}{InternalUserConstants.MFA_SECRET_DELIMITER}{InternalUserConstants.MFA_DATA_DELIMITER}{this.Data}";
         }
 
         #endregion

@@ -65,7 +65,7 @@ public static class SystemSettingsHelper
             value = result.BitValue!.ToString()!;
         }
 
-        SystemSettingItem rtn = new()
+        return new SystemSettingItem
         {
             Id = result.Id,
             InternalName = result.InternalName,
@@ -76,7 +76,5 @@ public static class SystemSettingsHelper
             Value = value,
             IsEnabled = result.IsEnabled,
         };
-
-        return rtn;
     }
 }

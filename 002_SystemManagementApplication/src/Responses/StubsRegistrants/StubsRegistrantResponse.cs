@@ -65,14 +65,14 @@ public class StubsRegistrantResponse
             string nl = AddressLine1 ?? string.Empty;
             if (!string.IsNullOrEmpty(AddressLine2))
             {
-                nl = $"{nl}{"<br />"}{AddressLine2}";
+                nl = $"{nl}<br />{AddressLine2}";
             }
 
             // The break is added only when both sides have text, so an address with no street has
             // no leading break.
             if (!string.IsNullOrEmpty(nl) && !string.IsNullOrEmpty(CityStateZip))
             {
-                nl = $"{nl}{"<br />"}";
+                nl = $"{nl}<br />";
             }
 
             nl = $"{nl}{CityStateZip}";
@@ -91,7 +91,7 @@ public class StubsRegistrantResponse
             string nl = County ?? string.Empty;
             if (!string.IsNullOrEmpty(nl) && !string.IsNullOrEmpty(AddressAsHtmlString))
             {
-                nl = $"{nl}{"<br />"}";
+                nl = $"{nl}<br />";
             }
 
             nl = $"{nl}{AddressAsHtmlString}";

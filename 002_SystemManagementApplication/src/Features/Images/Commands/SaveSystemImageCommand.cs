@@ -56,20 +56,20 @@ internal class SaveSystemImageCommandHandler
             switch (command.ImageType)
             {
                 case SystemSettingsEnums.DataTypes.AppleTouchIcon:
-                    internalSystemName = "apple_touch_icon";
+                    internalSystemName = SystemSettingConstants.APPLE_TOUCH_ICON_IMAGE_INTERNAL_NAME;
                     break;
                 case SystemSettingsEnums.DataTypes.BrowserFavIcon:
-                    internalSystemName = "favorite_icon";
+                    internalSystemName = SystemSettingConstants.BROWSER_FAVICON_IMAGE_INTERNAL_NAME;
                     break;
                 case SystemSettingsEnums.DataTypes.DesktopShortcutIcon:
-                    internalSystemName = "desktop_icon";
+                    internalSystemName = SystemSettingConstants.DESKTOP_ICON_IMAGE_INTERNAL_NAME;
                     break;
                 case SystemSettingsEnums.DataTypes.TaskbarShortcutIcon:
-                    internalSystemName = "taskbar_icon";
+                    internalSystemName = SystemSettingConstants.TASKBAR_ICON_IMAGE_INTERNAL_NAME;
                     break;
                 case SystemSettingsEnums.DataTypes.BackgroundImage:
                 default:
-                    internalSystemName = "background_image";
+                    internalSystemName = SystemSettingConstants.BACKGROUND_IMAGE_INTERNAL_NAME;
                     break;
             }
 

@@ -43,25 +43,25 @@ internal class GetImageBySystemIdQueryHandler
             switch (request.ImageType)
             {
                 case SystemSettingsEnums.DataTypes.AppleTouchIcon:
-                    internalSystemName = "apple_touch_icon";
-                    imagePrefix = "[[APPLETOUCH]]";
+                    internalSystemName = SystemSettingConstants.APPLE_TOUCH_ICON_IMAGE_INTERNAL_NAME;
+                    imagePrefix = SystemSettingConstants.APPLE_TOUCH_ICON;
                     break;
                 case SystemSettingsEnums.DataTypes.BrowserFavIcon:
-                    internalSystemName = "favorite_icon";
-                    imagePrefix = "[[FAVICON]]";
+                    internalSystemName = SystemSettingConstants.BROWSER_FAVICON_IMAGE_INTERNAL_NAME;
+                    imagePrefix = SystemSettingConstants.BROWSER_FAVICON;
                     break;
                 case SystemSettingsEnums.DataTypes.DesktopShortcutIcon:
-                    internalSystemName = "desktop_icon";
-                    imagePrefix = "[[DESKTOP]]";
+                    internalSystemName = SystemSettingConstants.DESKTOP_ICON_IMAGE_INTERNAL_NAME;
+                    imagePrefix = SystemSettingConstants.DESKTOP_ICON;
                     break;
                 case SystemSettingsEnums.DataTypes.TaskbarShortcutIcon:
-                    internalSystemName = "taskbar_icon";
-                    imagePrefix = "[[TASKBAR]]";
+                    internalSystemName = SystemSettingConstants.TASKBAR_ICON_IMAGE_INTERNAL_NAME;
+                    imagePrefix = SystemSettingConstants.TASKBAR_ICON;
                     break;
                 case SystemSettingsEnums.DataTypes.BackgroundImage:
                 default:
-                    internalSystemName = "background_image";
-                    imagePrefix = "[[IMAGE]]";
+                    internalSystemName = SystemSettingConstants.BACKGROUND_IMAGE_INTERNAL_NAME;
+                    imagePrefix = SystemSettingConstants.IMAGE;
                     break;
             }
 

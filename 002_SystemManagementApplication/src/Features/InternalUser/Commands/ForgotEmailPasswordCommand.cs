@@ -6,6 +6,7 @@ using SystemManagement.Application.Specifications.InternalUser;
 using SystemManagement.Application.Utilities;
 using SystemManagement.Shared.Wrapper;
 using System;
+using System.Web;
 using static SystemManagement.Application.Enums.InternalAccountEnums;
 using SystemManagement.Infrastructure.Repositories;
 
@@ -101,7 +102,7 @@ internal class ForgotEmailPasswordCommandHandler : IRequestHandler<InternalSendR
 
     private string GetResetPasswordUrl(string website, string email, string resetId)
     {
-        return $"{website}/ResetPassword?type=1&id={resetId}&email={(global::System.Web.HttpUtility.UrlEncode(email))}";
+        return $"{website}/ResetPassword?type=1&id={resetId}&email={HttpUtility.UrlEncode(email)}";
     }
 
     private string GetResetPasswordBody()

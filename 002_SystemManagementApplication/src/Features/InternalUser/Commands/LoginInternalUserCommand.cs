@@ -2,6 +2,7 @@ using Ardalis.Specification;
 using Google.Authenticator;
 using MediatR;
 using Microsoft.Extensions.Logging;
+using System.Text.Json.Serialization;
 using SystemManagement.Application.Responses.Identity;
 using SystemManagement.Application.Services;
 using SystemManagement.Application.Specifications.InternalUser;
@@ -20,7 +21,7 @@ public record LoginInternalUserCommand : IRequest<Result<TokenResponse>>
     public string Username { get; set; }
     public string Password { get; set; }
     public string? Otp { get; set; }
-    [global::System.Text.Json.Serialization.JsonIgnore]
+    [JsonIgnore]
     public string? ResetInternalPasswordBypass { get; set; } = string.Empty;
 }
 
@@ -69,7 +70,7 @@ internal class LoginInternalUserCommandHandler : IRequestHandler<LoginInternalUs
 
             if (user.IsMfaEnabled ?? false)
             {
-                return await Result<TokenResponse>.FailAsync($"[[NEED_MFA]]~~~~~{new MfaDataHelper(user.MfaSecret) { Data = string.Empty }}");
+                return await Result<TokenResponse>.FailAsync($"{InternalUserConstants.NEED_MFA}{new MfaDataHelper(user.MfaSecret) { Data = string.Empty }}");
             }
 
             await _systemTracking.SetTrackingId(user, cancellationToken);

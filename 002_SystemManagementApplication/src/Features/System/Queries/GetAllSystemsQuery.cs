@@ -22,8 +22,6 @@ internal class GetAllSystemsQueryHandler(IUnitOfWork unitOfWork, IMapper mapper)
         List<Domain.Entities.System> systems = await _unitOfWork.Repository<SystemManagement.Domain.Entities.System>().GetAllAsync();
         // Sorting by internal name happens in memory before mapping, so the list order is stable
         // and alphabetical. An empty table still gives a success with an empty list.
-        var rtn = await Result<List<GetAllSystemsResponse>>.SuccessAsync(_mapper.Map<List<GetAllSystemsResponse>>(systems.OrderBy(a => a.InternalName)));
-
-        return rtn;
+        return await Result<List<GetAllSystemsResponse>>.SuccessAsync(_mapper.Map<List<GetAllSystemsResponse>>(systems.OrderBy(a => a.InternalName)));
     }
 }

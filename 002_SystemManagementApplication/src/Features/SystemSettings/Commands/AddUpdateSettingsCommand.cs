@@ -121,7 +121,7 @@ namespace SystemManagement.Application.Features.SystemSettings.Commands
                 setting.BitValue = false;
 
                 string rawName = string.Empty;
-                string result = string.Empty;
+                string oldBlobName = string.Empty;
 
                 switch (command.Type)
                 {
@@ -147,40 +147,40 @@ namespace SystemManagement.Application.Features.SystemSettings.Commands
                     // prefix plus that file name. For example "[[APPLETOUCH]]icon.png" gives old
                     // blob "apple_touch_icon__icon.png".
                     case SystemSettingsEnums.DataTypes.AppleTouchIcon:
-                        rawName = oldName.Replace("[[APPLETOUCH]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[APPLETOUCH]]", command.ImageName.Trim());
-                        result = string.Format("{0}{1}", "apple_touch_icon__", rawName);
+                        rawName = oldName.Replace(SystemSettingConstants.APPLE_TOUCH_ICON, string.Empty);
+                        setting.VarcharValue = string.Format("{0}{1}", SystemSettingConstants.APPLE_TOUCH_ICON, command.ImageName.Trim());
+                        oldBlobName = string.Format("{0}{1}", SystemSettingConstants.APPLE_TOUCH_ICON_IMAGE, rawName);
                         // The blob is replaced before the commit, so a later commit failure leaves
                         // the new blob with the old database value.
-                        await SaveImageToContainer(system.InternalName, result, "apple_touch_icon__", command);
+                        await SaveImageToContainer(system.InternalName, oldBlobName, SystemSettingConstants.APPLE_TOUCH_ICON_IMAGE, command);
                         break;
 
                     case SystemSettingsEnums.DataTypes.BackgroundImage:
-                        rawName = oldName.Replace("[[IMAGE]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[IMAGE]]", command.ImageName.Trim());
-                        result = string.Format("{0}{1}", "background_image__", rawName);
-                        await SaveImageToContainer(system.InternalName, result, "background_image__", command);
+                        rawName = oldName.Replace(SystemSettingConstants.IMAGE, string.Empty);
+                        setting.VarcharValue = string.Format("{0}{1}", SystemSettingConstants.IMAGE, command.ImageName.Trim());
+                        oldBlobName = string.Format("{0}{1}", SystemSettingConstants.BACKGROUND_IMAGE, rawName);
+                        await SaveImageToContainer(system.InternalName, oldBlobName, SystemSettingConstants.BACKGROUND_IMAGE, command);
                         break;
 
                     case SystemSettingsEnums.DataTypes.BrowserFavIcon:
-                        rawName = oldName.Replace("[[FAVICON]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[FAVICON]]", command.ImageName.Trim());
-                        result = string.Format("{0}{1}", "favorite_icon__", rawName);
-                        await SaveImageToContainer(system.InternalName, result, "favorite_icon__", command);
+                        rawName = oldName.Replace(SystemSettingConstants.BROWSER_FAVICON, string.Empty);
+                        setting.VarcharValue = string.Format("{0}{1}", SystemSettingConstants.BROWSER_FAVICON, command.ImageName.Trim());
+                        oldBlobName = string.Format("{0}{1}", SystemSettingConstants.BROWSER_FAVICON_IMAGE, rawName);
+                        await SaveImageToContainer(system.InternalName, oldBlobName, SystemSettingConstants.BROWSER_FAVICON_IMAGE, command);
                         break;
 
                     case SystemSettingsEnums.DataTypes.DesktopShortcutIcon:
-                        rawName = oldName.Replace("[[DESKTOP]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[DESKTOP]]", command.ImageName.Trim());
-                        result = string.Format("{0}{1}", "desktop_icon__", rawName);
-                        await SaveImageToContainer(system.InternalName, result, "desktop_icon__", command);
+                        rawName = oldName.Replace(SystemSettingConstants.DESKTOP_ICON, string.Empty);
+                        setting.VarcharValue = string.Format("{0}{1}", SystemSettingConstants.DESKTOP_ICON, command.ImageName.Trim());
+                        oldBlobName = string.Format("{0}{1}", SystemSettingConstants.DESKTOP_ICON_IMAGE, rawName);
+                        await SaveImageToContainer(system.InternalName, oldBlobName, SystemSettingConstants.DESKTOP_ICON_IMAGE, command);
                         break;
 
                     case SystemSettingsEnums.DataTypes.TaskbarShortcutIcon:
-                        rawName = oldName.Replace("[[TASKBAR]]", string.Empty);
-                        setting.VarcharValue = string.Format("{0}{1}", "[[TASKBAR]]", command.ImageName.Trim());
-                        result = string.Format("{0}{1}", "taskbar_icon__", rawName);
-                        await SaveImageToContainer(system.InternalName, result, "taskbar_icon__", command);
+                        rawName = oldName.Replace(SystemSettingConstants.TASKBAR_ICON, string.Empty);
+                        setting.VarcharValue = string.Format("{0}{1}", SystemSettingConstants.TASKBAR_ICON, command.ImageName.Trim());
+                        oldBlobName = string.Format("{0}{1}", SystemSettingConstants.TASKBAR_ICON_IMAGE, rawName);
+                        await SaveImageToContainer(system.InternalName, oldBlobName, SystemSettingConstants.TASKBAR_ICON_IMAGE, command);
                         break;
 
                     case SystemSettingsEnums.DataTypes.Varchar:

@@ -55,7 +55,7 @@ namespace SystemManagement.Application.Features.ValueCategories.Commands
             try
             {
                 var system = await _unitOfWork.Repository<SystemManagement.Domain.Entities.System>()
-                                               .WithSpecAsync(new SystemByIdSpec(command.SystemId)); ;
+                                               .WithSpecAsync(new SystemByIdSpec(command.SystemId));
 
                 if (system == null) 
                 {
