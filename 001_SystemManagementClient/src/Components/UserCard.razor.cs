@@ -73,7 +73,7 @@ public partial class UserCard
 		{
 			// Compared with the start of today in UTC, so an expiry date of today already counts
 			// as expired.
-			IsPasswordExpired = response.Data.PasswordExiredDate <= DateTime.UtcNow.Date;
+			IsPasswordExpired = response.Data.PasswordExpirationDate <= DateTime.UtcNow.Date;
 		}
 
 		StateHasChanged();

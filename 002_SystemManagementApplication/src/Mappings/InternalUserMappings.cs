@@ -24,11 +24,11 @@ namespace SystemManagement.Application.Mappings
                 .ForMember(f => f.Id, o => o.MapFrom(f => f.InternalAccountId))
                 .ForMember(f => f.OrganizationName, o => o.MapFrom(f => f.FkInternalAccountAccountOrg.ExternalName))
                 .ForMember(f => f.IsVendorOrganization, o => o.MapFrom(f => f.FkInternalAccountAccountOrg.IsVendor))
-                .ForMember(f => f.PasswordExiredDate, o => o.MapFrom(f => f.PasswordExpirationDate))
+                .ForMember(f => f.PasswordExpirationDate, o => o.MapFrom(f => f.PasswordExpirationDate))
                 .ForMember(f => f.MfaType, o => o.MapFrom(f => new MfaDataHelper(f.MfaSecret).Type))
                 .ForMember(f => f.IsCounty, o => o.MapFrom(f => f.FkInternalAccountAccountOrg.IsCounty ?? false))
                 .ForMember(f => f.IsState, o => o.MapFrom(f => f.FkInternalAccountAccountOrg.IsState ?? false))
-                .ForMember(f => f.InternalOrganiationName, o => o.MapFrom(f => f.FkInternalAccountAccountOrg.InternalName));
+                .ForMember(f => f.InternalOrganizationName, o => o.MapFrom(f => f.FkInternalAccountAccountOrg.InternalName));
             // Lookup by login. Every member is listed even where names match, keeping this short
             // form explicit.
             CreateMap<InternalAccount, GetInternalUserByLoginResponse>()

@@ -19,7 +19,7 @@ namespace SystemManagement.Application.Mappings
                 .ForMember(f => f.Id, o => o.MapFrom(f => f.SystemMenuItemId))
                 .ForMember(f => f.SystemId, o => o.MapFrom(f => f.FkSystemMenuItemSystemId))
                 .ForMember(f => f.InternalDisplayName, o => o.MapFrom(f => f.InternalDisplayName))
-                .ForMember(f => f.ExtrenalDisplayName, o => o.MapFrom(f => f.ExternalDisplayName))
+                .ForMember(f => f.ExternalDisplayName, o => o.MapFrom(f => f.ExternalDisplayName))
                 .ForMember(f => f.ParentId, o => o.MapFrom(f => f.FkSystemMenuItemSystemMenuItemIdParent))
                 .ForMember(f => f.ParentName, o => o.MapFrom(f => f.FkSystemMenuItemSystemMenuItemIdParentNavigation.ExternalDisplayName))
                 .ForMember(f => f.PermissionId, o => o.MapFrom(f => f.FkSystemMenuItemSystemPermissionId))

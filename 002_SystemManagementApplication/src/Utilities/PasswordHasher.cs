@@ -25,7 +25,7 @@ namespace SystemManagement.Application.Utilities
             salt = RandomNumberGenerator.GetBytes(SaltByteSize);
 
             // Hash the password and encode the parameters
-            byte[] hash = GetPbkdf2Bytesstring(password, salt, Pbkdf2Iterations, HashByteSize);
+            byte[] hash = GetPbkdf2Bytes(password, salt, Pbkdf2Iterations, HashByteSize);
             // Stored as "iterations:salt:hash", for example "20000:" followed by 32 Base64
             // characters for the 24-byte salt, then 28 for the 20-byte hash.
             return Pbkdf2Iterations + ":" + Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(hash);
@@ -49,7 +49,7 @@ namespace SystemManagement.Application.Utilities
             byte[] hash = Convert.FromBase64String(split[Pbkdf2Index]);
 
             // The SHA-256 algorithm is fixed here and is not read from the stored string.
-            byte[] testHash = GetPbkdf2Bytesstring(password, salt, iterations, hash.Length);
+            byte[] testHash = GetPbkdf2Bytes(password, salt, iterations, hash.Length);
             return SlowEquals(hash, testHash);
         }
 
@@ -71,7 +71,7 @@ namespace SystemManagement.Application.Utilities
             return diff == 0;
         }
 
-        private static byte[] GetPbkdf2Bytesstring(string password, byte[] salt, int iterations, int outputBytes)
+        private static byte[] GetPbkdf2Bytes(string password, byte[] salt, int iterations, int outputBytes)
         {
             Rfc2898DeriveBytes pbkdf2 = new Rfc2898DeriveBytes(password, salt, iterations, HashAlgorithmName.SHA256);
             return pbkdf2.GetBytes(outputBytes);

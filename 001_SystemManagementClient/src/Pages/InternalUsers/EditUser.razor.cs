@@ -126,7 +126,7 @@ public partial class EditUser
             IsPasswordValid = true;
             // A missing expiry date, or one on or before today's UTC date, counts as expired. A
             // date equal to today therefore shows "Expired on".
-            if (response.Data.PasswordExiredDate == null || response.Data.PasswordExiredDate <= DateTime.UtcNow.Date)
+            if (response.Data.PasswordExpirationDate == null || response.Data.PasswordExpirationDate <= DateTime.UtcNow.Date)
             {
                 IsPasswordValid = false;
             }
@@ -134,7 +134,7 @@ public partial class EditUser
             // This is cleared first so the text from an earlier load never survives a reload.
             PasswordExpiredDate = string.Empty;
 
-            if (response.Data.PasswordExiredDate == null)
+            if (response.Data.PasswordExpirationDate == null)
             {
                 PasswordExpiredDate = "Password expiration has not been set.";
             }
@@ -142,7 +142,7 @@ public partial class EditUser
             {
                 // The date is shown through the layout's conversion. If the conversion returns
                 // null, the text falls back to DateTime.MinValue formatted as MM/dd/yyyy.
-                DateTime? date = Layout.ConvertDate(response.Data.PasswordExiredDate);
+                DateTime? date = Layout.ConvertDate(response.Data.PasswordExpirationDate);
                 string passwordExpirationText = "Expired on ";
 
                 if (IsPasswordValid)

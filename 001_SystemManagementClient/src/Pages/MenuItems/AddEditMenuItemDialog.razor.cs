@@ -84,7 +84,7 @@ namespace SystemManagement.Client.Pages.MenuItems
                     var menuItem = result.Data;
 
                     // TrackingId is left null here and is filled in only when saving.
-                    model = new AddUpdateMenuItemCommand(menuItem.Id, menuItem.SystemId, menuItem.InternalDisplayName, menuItem.ExtrenalDisplayName, menuItem.ParentId, menuItem.PermissionId, menuItem.UrlPath, menuItem.Icon, menuItem.ToolTip, null);
+                    model = new AddUpdateMenuItemCommand(menuItem.Id, menuItem.SystemId, menuItem.InternalDisplayName, menuItem.ExternalDisplayName, menuItem.ParentId, menuItem.PermissionId, menuItem.UrlPath, menuItem.Icon, menuItem.ToolTip, null);
                 }
             }
             else
@@ -128,7 +128,7 @@ namespace SystemManagement.Client.Pages.MenuItems
 
             // "No Parent" (Id 0) is inserted at index 0 so it shows first. It is added even when
             // the lookup fails, so the select always has at least this option.
-            ParentItems.Insert(0, new GetMenuItemsByIdResponse { Id = 0, ExtrenalDisplayName = "No Parent" });
+            ParentItems.Insert(0, new GetMenuItemsByIdResponse { Id = 0, ExternalDisplayName = "No Parent" });
         }
 
         public async Task AddUpdate()
@@ -228,7 +228,7 @@ namespace SystemManagement.Client.Pages.MenuItems
                                 {
                                     selectBuilder.OpenComponent<MudSelectItem<int?>>(6);
                                     selectBuilder.AddComponentParameter(7, "Value", parent.Id);
-                                    selectBuilder.AddAttribute(8, "ChildContent", (RenderFragment)(optionBuilder => optionBuilder.AddContent(9, parent.ExtrenalDisplayName)));
+                                    selectBuilder.AddAttribute(8, "ChildContent", (RenderFragment)(optionBuilder => optionBuilder.AddContent(9, parent.ExternalDisplayName)));
                                     selectBuilder.CloseComponent();
                                 }
                             }));

@@ -222,7 +222,7 @@ namespace SystemManagement.Client.Pages.MenuItems
             {
                 return true;
             }
-            else if (!string.IsNullOrEmpty(menuItem.ExtrenalDisplayName) && menuItem.ExtrenalDisplayName.Contains(searchString, StringComparison.OrdinalIgnoreCase))
+            else if (!string.IsNullOrEmpty(menuItem.ExternalDisplayName) && menuItem.ExternalDisplayName.Contains(searchString, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
@@ -411,7 +411,7 @@ namespace SystemManagement.Client.Pages.MenuItems
             // Only the parent name column starts sorted, in ascending order. The other columns
             // sort only when clicked.
             RenderSortHeader(builder, 0, x => x.ParentName, "Parent External Name", true);
-            RenderSortHeader(builder, 1, x => x.ExtrenalDisplayName, "External Name", false);
+            RenderSortHeader(builder, 1, x => x.ExternalDisplayName, "External Name", false);
             RenderSortHeader(builder, 2, x => x.InternalDisplayName, "Internal Name", false);
             RenderSortHeader(builder, 3, x => x.PermissionName, "Permission", false);
             RenderSortHeader(builder, 4, x => x.UrlPath, "Url Path", false);
@@ -469,7 +469,7 @@ namespace SystemManagement.Client.Pages.MenuItems
                 cell.CloseComponent();
                 cell.AddMarkupContent(3, "\r\n                            ");
                 cell.OpenComponent<MudHighlighter>(4);
-                cell.AddComponentParameter(5, "Text", menuItem.ExtrenalDisplayName);
+                cell.AddComponentParameter(5, "Text", menuItem.ExternalDisplayName);
                 // The highlighted text is the same _searchString the filter uses, so the matched
                 // part is marked in each visible field.
                 cell.AddComponentParameter(6, "HighlightedText", _searchString);

@@ -23,10 +23,10 @@ public class GetInternalUserResponse
     /// <summary>
     /// Null when no password expiry date is set.
     /// </summary>
-    public DateTime? PasswordExiredDate { get; set; }
+    public DateTime? PasswordExpirationDate { get; set; }
     public InternalUserMfaEnums.MfaTypes MfaType { get; set; }
     public bool IsCounty { get; set; }
     public bool IsState { get; set; }
-    public string InternalOrganiationName { get; set; }
+    public string InternalOrganizationName { get; set; }
     public string? LoginUrl { get; set; }
 }

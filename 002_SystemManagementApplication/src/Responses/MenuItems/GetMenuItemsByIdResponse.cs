@@ -8,7 +8,7 @@ public class GetMenuItemsByIdResponse
     public int Id { get; set; }
     public int SystemId { get; set; }
     public string? InternalDisplayName { get; set; }
-    public string? ExtrenalDisplayName { get; set; }
+    public string? ExternalDisplayName { get; set; }
     public int? ParentId { get; set; }
     public string? ParentName { get; set; }
     /// <summary>

@@ -9,9 +9,9 @@ namespace SystemManagement.Application.Specifications.ExternalUser
         /// Filters public accounts by registrant foreign key, so an account lacking one never
         /// matches.
         /// </summary>
-        public ExternalUserByRegistrantIdSpec(int registrationId)
+        public ExternalUserByRegistrantIdSpec(int registrantId)
         {
-            Query.Where(f => f.FkPublicAccountRegistrantId == registrationId);
+            Query.Where(f => f.FkPublicAccountRegistrantId == registrantId);
         }
     }
 }

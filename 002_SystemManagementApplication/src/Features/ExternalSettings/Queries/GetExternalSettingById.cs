@@ -92,7 +92,7 @@ namespace SystemManagement.Application.Features.ExternalSettings.Queries
             }
             catch (Exception e)
             {
-                _logger.LogError(e, "Failed GetValueCateogoriesBySystemIdQueryHandler");
+                _logger.LogError(e, "Failed GetExternalSettingsBySystemIdQueryHandler");
                 return await Result<List<GetExternalSettingsResponse>>.FailAsync("An error occured fetching external settings for system.");
             }
         }

@@ -60,10 +60,10 @@ namespace SystemManagement.Application.Features.ExternalUser.Commands
 
             EmailAddress to = new EmailAddress(user.Login, recipientName);
             var subject = "Reset Your Password (INEXL)";
-            var htmContent = $"{recipientName}, <br /><br />\r\nHere is the link to reset your password:<br /><br />\r\n{GetResetPasswordLink(command.Website, user.Login, user.ResetPasswordId)}<br /><br />\r\nClick on the link and follow the instructions on the page.<br /><br />\r\nIf that link does not work then copy the following link into your browser: <br /><br />\r\n{GetResetPasswordUrl(command.Website, user.Login, user.ResetPasswordId)}<br /><br />\r\nSincerely,<br />\r\n{_from.Name}<br /><br />\r\n";
-            var plainTextContent = htmContent;
+            var htmlContent = $"{recipientName}, <br /><br />\r\nHere is the link to reset your password:<br /><br />\r\n{GetResetPasswordLink(command.Website, user.Login, user.ResetPasswordId)}<br /><br />\r\nClick on the link and follow the instructions on the page.<br /><br />\r\nIf that link does not work then copy the following link into your browser: <br /><br />\r\n{GetResetPasswordUrl(command.Website, user.Login, user.ResetPasswordId)}<br /><br />\r\nSincerely,<br />\r\n{_from.Name}<br /><br />\r\n";
+            var plainTextContent = htmlContent;
 
-            var msg = MailHelper.CreateSingleEmail(_from, to, subject, htmContent, plainTextContent);
+            var msg = MailHelper.CreateSingleEmail(_from, to, subject, htmlContent, plainTextContent);
             var response = await _sendGridClient.SendEmailAsync(msg);
 
             if (response != null && response.IsSuccessStatusCode)

@@ -10,12 +10,12 @@ using SystemManagement.Shared.Wrapper;
 
 namespace SystemManagement.Application.Features.ExternalUser.Commands;
 
-class PassThruAuthenticationommandHandler : IRequestHandler<PassThruAuthenticationCommand, Result<TokenResponse>>
+class PassThruAuthenticationCommandHandler : IRequestHandler<PassThruAuthenticationCommand, Result<TokenResponse>>
 {
     private readonly IUnitOfWork _unitOfWork;
     private readonly IExternalTokenService _tokenService;
 
-    public PassThruAuthenticationommandHandler(IUnitOfWork unitOfWork, IExternalTokenService tokenService)
+    public PassThruAuthenticationCommandHandler(IUnitOfWork unitOfWork, IExternalTokenService tokenService)
     {
         _unitOfWork = unitOfWork;
         _tokenService = tokenService;

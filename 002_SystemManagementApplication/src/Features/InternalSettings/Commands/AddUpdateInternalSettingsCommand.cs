@@ -61,31 +61,31 @@ internal class AddUpdateInternalSettingsCommandHandler : IRequestHandler<AddUpda
 			var system = await _unitOfWork.Repository<Domain.Entities.System>().WithSpecAsync(new SystemByIdSpec(command.SystemId));
 			if (system is null) return await Result.FailAsync("Unable to find the system.");
 
-			var extSetting = new InternalAccountSystemSetting();
+			var internalSetting = new InternalAccountSystemSetting();
 			// A non-zero Id that matches no setting fails rather than creating one.
 			if (command.Id != 0)
 			{
-				var valueCategory = await _unitOfWork.Repository<InternalAccountSystemSetting>().WithSpecAsync(new InternalSettingByIdSpec(command.Id));
-				if (valueCategory is null) return await Result.FailAsync("Unable to find the internal setting.");
+				var existingSetting = await _unitOfWork.Repository<InternalAccountSystemSetting>().WithSpecAsync(new InternalSettingByIdSpec(command.Id));
+				if (existingSetting is null) return await Result.FailAsync("Unable to find the internal setting.");
 
-				extSetting = valueCategory;
+				internalSetting = existingSetting;
 			}
 
-			extSetting.InternalName = command.InternalName;
-			extSetting.ExternalName = command.ExternalName;
+			internalSetting.InternalName = command.InternalName;
+			internalSetting.ExternalName = command.ExternalName;
 			// The setting is moved to the given system on update as well as on create.
-			extSetting.FkInternalAccountSystemSettingSystemId = command.SystemId;
-			extSetting.FkInternalAccountSystemSettingSystemValueTypeId = command.TypeId;
-			extSetting.IsSettingEnabled = command.IsEnabled;
-			extSetting.IsSettingUserEditable = command.IsUserEditable;
-			extSetting.TrackingId = command.TrackingId;
-			extSetting.ModifiedDate = DateTime.UtcNow;
+			internalSetting.FkInternalAccountSystemSettingSystemId = command.SystemId;
+			internalSetting.FkInternalAccountSystemSettingSystemValueTypeId = command.TypeId;
+			internalSetting.IsSettingEnabled = command.IsEnabled;
+			internalSetting.IsSettingUserEditable = command.IsUserEditable;
+			internalSetting.TrackingId = command.TrackingId;
+			internalSetting.ModifiedDate = DateTime.UtcNow;
 
 			// Only new entities are added; an existing one was loaded through the repository, so
 			// the commit saves its changes.
 			if (command.Id == 0)
 			{
-				await _unitOfWork.Repository<InternalAccountSystemSetting>().AddAsync(extSetting);
+				await _unitOfWork.Repository<InternalAccountSystemSetting>().AddAsync(internalSetting);
 			}
 
 			await _unitOfWork.Commit(cancellationToken);

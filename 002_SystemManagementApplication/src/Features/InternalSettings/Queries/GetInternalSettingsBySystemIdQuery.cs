@@ -11,12 +11,12 @@ namespace SystemManagement.Application.Features.InternalSettings.Queries;
 public record GetInternalSettingsBySystemIdQuery(int SystemId) : IRequest<Result<List<GetInternalSettingsResponse>>>
 { }
 
-internal class GetValueCateogoriesBySystemIdQueryHandler : IRequestHandler<GetInternalSettingsBySystemIdQuery, Result<List<GetInternalSettingsResponse>>>
+internal class GetInternalSettingsBySystemIdQueryHandler : IRequestHandler<GetInternalSettingsBySystemIdQuery, Result<List<GetInternalSettingsResponse>>>
 {
 	private readonly IUnitOfWork _unitOfWork;
 	private readonly ILogger<GetInternalSettingsBySystemIdQuery> _logger;
 
-	public GetValueCateogoriesBySystemIdQueryHandler(IUnitOfWork unitOfWork, ILogger<GetInternalSettingsBySystemIdQuery> logger)
+	public GetInternalSettingsBySystemIdQueryHandler(IUnitOfWork unitOfWork, ILogger<GetInternalSettingsBySystemIdQuery> logger)
 	{
 		_unitOfWork = unitOfWork;
 		_logger = logger;
@@ -29,15 +29,15 @@ internal class GetValueCateogoriesBySystemIdQueryHandler : IRequestHandler<GetIn
 	{
 		try
 		{
-			var valueCategories = await _unitOfWork.Repository<InternalAccountSystemSetting>().ListWithSpecAsync<GetInternalSettingsResponse>(new InternalSettingsBySystemIdSpec(request.SystemId));
+			var internalSettings = await _unitOfWork.Repository<InternalAccountSystemSetting>().ListWithSpecAsync<GetInternalSettingsResponse>(new InternalSettingsBySystemIdSpec(request.SystemId));
 			// Only a null list counts as failure; a system with no settings gives an empty list as
 			// success.
-			if (valueCategories is null) return await Result<List<GetInternalSettingsResponse>>.FailAsync("An error occurred getting the internal settings for the system id.");
-			return await Result<List<GetInternalSettingsResponse>>.SuccessAsync(valueCategories);
+			if (internalSettings is null) return await Result<List<GetInternalSettingsResponse>>.FailAsync("An error occurred getting the internal settings for the system id.");
+			return await Result<List<GetInternalSettingsResponse>>.SuccessAsync(internalSettings);
 		}
 		catch (Exception ex)
 		{
-			_logger.LogError(ex, "Failed GetValueCateogoriesBySystemIdQueryHandler");
+			_logger.LogError(ex, "Failed GetInternalSettingsBySystemIdQueryHandler");
 			return await Result<List<GetInternalSettingsResponse>>.FailAsync("An error occured fetching internal settings for system.");
 		}
 		

@@ -11,12 +11,12 @@ public record PassThruAuthenticationCommand : IRequest<Result<TokenResponse>>
     public string Login { get; set; } = null!;
 }
 
-internal class PassThruAuthenticationommandHandler : IRequestHandler<PassThruAuthenticationCommand, Result<TokenResponse>>
+internal class PassThruAuthenticationCommandHandler : IRequestHandler<PassThruAuthenticationCommand, Result<TokenResponse>>
 {
     private readonly IUnitOfWork _unitOfWork;
     private readonly IInternalTokenService _tokenService;
 
-    public PassThruAuthenticationommandHandler(IUnitOfWork unitOfWork, IInternalTokenService tokenService)
+    public PassThruAuthenticationCommandHandler(IUnitOfWork unitOfWork, IInternalTokenService tokenService)
     {
         _unitOfWork = unitOfWork;
         _tokenService = tokenService;

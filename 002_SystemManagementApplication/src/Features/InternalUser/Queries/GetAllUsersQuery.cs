@@ -64,13 +64,13 @@ internal class GetAllInternalUsersQueryHandler : IRequestHandler<GetAllInternalU
                 IsPasswordExpired = (e.PasswordExpirationDate == null || e.PasswordExpirationDate <= DateTime.UtcNow) ? true : false
             };
 
-            PaginatedResult<GetAllInternalUsersPagedResponse> topics = null;
+            PaginatedResult<GetAllInternalUsersPagedResponse> users = null;
             var filteredSpec = new InternalUserFilterSpec(request.SearchString);
 
             if (request.OrderBy == null || !request.OrderBy.Any())
             {
                 // Query the results as normal if no sort field is request
-                topics = await _unitOfWork.Repository<InternalAccount>()
+                users = await _unitOfWork.Repository<InternalAccount>()
                     .Specify(filteredSpec)
                     .Select(selector)
                     .ToPaginatedListAsync(request.PageNumber, request.PageSize);
@@ -79,14 +79,14 @@ internal class GetAllInternalUsersQueryHandler : IRequestHandler<GetAllInternalU
             {
                 var orderBy = GetOrdering(request.OrderBy);
 
-                topics = await _unitOfWork.Repository<InternalAccount>()
+                users = await _unitOfWork.Repository<InternalAccount>()
                     .Specify(filteredSpec)
                     .OrderBy(orderBy)
                     .Select(selector)
                     .ToPaginatedListAsync(request.PageNumber, request.PageSize);
             }
 
-            return topics;
+            return users;
         }
         catch (Exception e)
         {
@@ -109,8 +109,6 @@ internal class GetAllInternalUsersQueryHandler : IRequestHandler<GetAllInternalU
                 orderBy[i] = orderBy[i].Replace("IsPasswordExpired", "PasswordExpirationDate", StringComparison.OrdinalIgnoreCase);
         }
 
-        var orderingBy = string.Join(",", orderBy);
-
-        return orderingBy;
+        return string.Join(",", orderBy);
     }
 }

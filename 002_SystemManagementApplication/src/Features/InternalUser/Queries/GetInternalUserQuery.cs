@@ -11,15 +11,15 @@ namespace SystemManagement.Application.Features.InternalUser.Queries;
 
 public class GetInternalUserQuery : IRequest<Result<GetInternalUserResponse>>
 {
-    public GetInternalUserQuery(int id, bool isAuthorized, string logingUrl)
+    public GetInternalUserQuery(int id, bool isAuthorized, string loginUrl)
     {
         Id = id;
         IsAuthorized = isAuthorized;
-        LogingUrl = logingUrl;
+        LoginUrl = loginUrl;
     }
     public int Id { get; set; }
     public bool IsAuthorized { get; set; }
-    public string LogingUrl { get; set; }
+    public string LoginUrl { get; set; }
 }
 
 internal class GetInternalUserQueryHandler : IRequestHandler<GetInternalUserQuery, Result<GetInternalUserResponse>>
@@ -43,7 +43,7 @@ internal class GetInternalUserQueryHandler : IRequestHandler<GetInternalUserQuer
 
             if (!request.IsAuthorized)
             {
-                response = new GetInternalUserResponse { LoginUrl = request.LogingUrl };
+                response = new GetInternalUserResponse { LoginUrl = request.LoginUrl };
             }
             else
             {
@@ -52,7 +52,7 @@ internal class GetInternalUserQueryHandler : IRequestHandler<GetInternalUserQuer
 
                 if (response == null)
                 {
-                    var failResponse = new GetInternalUserResponse { LoginUrl = request.LogingUrl };
+                    var failResponse = new GetInternalUserResponse { LoginUrl = request.LoginUrl };
                     var failResult = Result<GetInternalUserResponse>.Success(failResponse);
                     failResult.Messages.Add("Internal user not found");
                     failResult.Succeeded = false;

@@ -20,12 +20,12 @@ public class GetNorbeNorUrlQuery : IRequest<Result<GetSettingsResponse>>
     public string SystemSettingInternalName { get; set; }
 }
 
-internal class GetBallotTrackingInternalUserUrlHandler : IRequestHandler<GetNorbeNorUrlQuery, Result<GetSettingsResponse>>
+internal class GetNorbeNorUrlQueryHandler : IRequestHandler<GetNorbeNorUrlQuery, Result<GetSettingsResponse>>
 {
     private readonly IUnitOfWork _unitOfWork;
     private readonly ILogger<GetNorbeNorUrlQuery> _logger;
 
-    public GetBallotTrackingInternalUserUrlHandler(IUnitOfWork unitOfWork,
+    public GetNorbeNorUrlQueryHandler(IUnitOfWork unitOfWork,
         ILogger<GetNorbeNorUrlQuery> logger)
     {
         _unitOfWork = unitOfWork;

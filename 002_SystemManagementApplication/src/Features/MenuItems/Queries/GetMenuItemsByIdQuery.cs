@@ -53,17 +53,17 @@ namespace SystemManagement.Application.Features.MenuItems.Queries
             try
             {
                 // Query the database
-                var menuItems = await _unitOfWork.Repository<Domain.Entities.SystemMenuItem>()
+                var menuItem = await _unitOfWork.Repository<Domain.Entities.SystemMenuItem>()
                     .WithSpecAsync<GetMenuItemsByIdResponse>(new MenuItemByIdSpec(request.Id));
 
                 // Null means no item has this id; the caller gets a failed Result instead of an
                 // empty success.
-                if (menuItems == null)
+                if (menuItem == null)
                 {
                     return await Result<GetMenuItemsByIdResponse>.FailAsync("An error occurred getting the menu item.");
                 }
 
-                return await Result<GetMenuItemsByIdResponse>.SuccessAsync(menuItems);
+                return await Result<GetMenuItemsByIdResponse>.SuccessAsync(menuItem);
             }
             catch (Exception ex)
             {

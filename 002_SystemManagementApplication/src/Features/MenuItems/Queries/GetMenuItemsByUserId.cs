@@ -82,7 +82,7 @@ namespace SystemManagement.Application.Features.MenuItems.Queries
                 var roleIds = roles.Select(r => r.FkInternalAccountRoleSystemRoleId).ToList();
 
                 // get permissions for system via role id
-                var menuItems = await _unitOfWork.Repository<Domain.Entities.SystemRolePermission>()
+                var rolePermissions = await _unitOfWork.Repository<Domain.Entities.SystemRolePermission>()
                     .ListWithSpecAsync(new RolePermissionByRoleIdsSpec(roleIds));
 
                 #endregion
@@ -90,12 +90,12 @@ namespace SystemManagement.Application.Features.MenuItems.Queries
                 #region validate permissions
 
                 // A user with no role permissions gets a failed Result, not an empty menu.
-                if (menuItems == null || menuItems.Count <= 0)
+                if (rolePermissions == null || rolePermissions.Count <= 0)
                 {
                     return await Result<List<GetMenuItemResponse>>.FailAsync("No permissions found for the user");
                 }
 
-                List<int> permissionIds = menuItems.Select(p => p.FkSystemRolePermissionSystemPermissionId).ToList();
+                List<int> permissionIds = rolePermissions.Select(p => p.FkSystemRolePermissionSystemPermissionId).ToList();
 
                 var menuItemPermissions = await _unitOfWork.Repository<Domain.Entities.SystemMenuItem>()
                                     .ListWithSpecAsync(new MenuItemByPermissionIdsSpec(permissionIds));

@@ -35,9 +35,9 @@ namespace SystemManagement.Application.Features.Organization.Queries
         {
             // All rows are loaded into memory before mapping; this handler has no try/catch, so
             // any exception reaches the caller.
-            List<AccountOrg> orgRequests = await _unitOfWork.Repository<AccountOrg>().GetAllAsync();
+            List<AccountOrg> orgs = await _unitOfWork.Repository<AccountOrg>().GetAllAsync();
 
-            return await Result<List<GetAllOrganizationsResponse>>.SuccessAsync(_mapper.Map<List<GetAllOrganizationsResponse>>(orgRequests));
+            return await Result<List<GetAllOrganizationsResponse>>.SuccessAsync(_mapper.Map<List<GetAllOrganizationsResponse>>(orgs));
         }
     }
 }

@@ -54,28 +54,28 @@ internal class GetPermissionsByInternalUserIdQueryHandler : IRequestHandler<GetP
                 .Select(r => r.FkInternalAccountRoleSystemRoleId)
                 .ToList();
 
-            var permissions = await _unitOfWork.Repository<SystemRolePermission>().ListWithSpecAsync(
+            var rolePermissions = await _unitOfWork.Repository<SystemRolePermission>().ListWithSpecAsync(
                new RolePermissionByRoleIdsSpec(systemRoleIds), cancellationToken);
 
             // No links at all counts as a failure. This differs from an empty success, which
             // happens when the links exist but none belong to SystemId.
-            if (permissions is null || permissions.Count <= 0)
+            if (rolePermissions is null || rolePermissions.Count <= 0)
             {
                 return await Result<List<GetPermissionByIdResponse>>.FailAsync("No permissions found for the user");
             }
 
             // A permission granted through several roles shows up here once per role. The
             // deduplication, if any, depends on how the spec filters by id.
-            var systemPermissionIds = permissions.Select(p => p.FkSystemRolePermissionSystemPermissionId).ToList();
-            var systemPermission = await _unitOfWork.Repository<SystemPermission>().ListWithSpecAsync(
+            var systemPermissionIds = rolePermissions.Select(p => p.FkSystemRolePermissionSystemPermissionId).ToList();
+            var systemPermissions = await _unitOfWork.Repository<SystemPermission>().ListWithSpecAsync(
                new PermissionsByIdsSystemIdSpec(systemPermissionIds, request.SystemId), cancellationToken);
 
             // Starts as an empty list so a null repository result still gives a success with no
             // items.
             var mappedResult = new List<GetPermissionByIdResponse>();
-            if (systemPermission is not null)
+            if (systemPermissions is not null)
             {
-                mappedResult = systemPermission.Select(x => new GetPermissionByIdResponse
+                mappedResult = systemPermissions.Select(x => new GetPermissionByIdResponse
                 {
                     Id = x.SystemPermissionId,
                     Name = x.PermissionName

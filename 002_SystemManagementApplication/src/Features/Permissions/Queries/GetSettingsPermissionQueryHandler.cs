@@ -57,16 +57,16 @@ namespace SystemManagement.Application.Features.Permissions.Queries
 
                 // A user with an empty role list is not stopped here: the later lookups run on an
                 // empty id list and the final checks yield false.
-                var internalCrudUserRoles = await _unitOfWork.Repository<InternalAccountRole>().ListWithSpecAsync(new InternalAccountRoleByUserIdSpec(request.UserId));
+                var accountRoles = await _unitOfWork.Repository<InternalAccountRole>().ListWithSpecAsync(new InternalAccountRoleByUserIdSpec(request.UserId));
 
-                if (internalCrudUserRoles == null)
+                if (accountRoles == null)
                 {
                     return await Result<bool>.SuccessAsync(false);
                 }
 
                 // The same role ids are used both to find the roles' systems and to find their
                 // permissions.
-                var roleIds = internalCrudUserRoles.Select(r => r.FkInternalAccountRoleSystemRoleId).ToList();
+                var roleIds = accountRoles.Select(r => r.FkInternalAccountRoleSystemRoleId).ToList();
 
                 // GET SYSTEM ROLES FOR EACH OF THOSE ROLE IDS
                 var systemRoles = await _unitOfWork.Repository<SystemRole>().ListWithSpecAsync(new SystemRolesByRoleIdsSpec(roleIds));
@@ -76,9 +76,9 @@ namespace SystemManagement.Application.Features.Permissions.Queries
                 }
 
                 // GET SYSTEM ROLE PERMISSIONS FOR EACH OF THOSE ROLE IDS
-                var systemPermissions = await _unitOfWork.Repository<SystemRolePermission>().ListWithSpecAsync(new RolePermissionByRoleIdsSpec(roleIds));
+                var rolePermissions = await _unitOfWork.Repository<SystemRolePermission>().ListWithSpecAsync(new RolePermissionByRoleIdsSpec(roleIds));
 
-                if (systemPermissions == null)
+                if (rolePermissions == null)
                 {
                     return await Result<bool>.SuccessAsync(false);
                 }
@@ -93,7 +93,7 @@ namespace SystemManagement.Application.Features.Permissions.Queries
                 {
                     case (SettingPermissions.SettingValues.EnumLocation.Settings):
                     case (SettingPermissions.SettingValues.EnumLocation.AgencyManageWebsite):
-                        return HasAccess(systemRoles, systemPermissions, allowed);
+                        return HasAccess(systemRoles, rolePermissions, allowed);
                 }
 
                 return await Result<bool>.SuccessAsync(false);
@@ -112,10 +112,10 @@ namespace SystemManagement.Application.Features.Permissions.Queries
         /// </summary>
         private Result<bool> HasAccess(List<SystemRole> systemRoles, List<SystemRolePermission> permissions, List<SettingPermissions.SettingValues> allowed)
         {
-            var allow1 = IsAssignedToSystem(systemRoles, allowed);
-            var allow2 = IsAssignedToPermission(permissions, allowed);
+            var assignedToSystem = IsAssignedToSystem(systemRoles, allowed);
+            var assignedToPermission = IsAssignedToPermission(permissions, allowed);
 
-            if (!allow1 || !allow2)
+            if (!assignedToSystem || !assignedToPermission)
             {
                 return Result<bool>.Success(false);
             }
@@ -136,7 +136,7 @@ namespace SystemManagement.Application.Features.Permissions.Queries
         {
             var roleSystemPermissionIds = permissions.Select(p => p.FkSystemRolePermissionSystemPermissionId).ToList();
             var settingPermissionIds = allowed.Select(a => a.PermissionId).ToList();
-            return roleSystemPermissionIds.Any(permisssion => settingPermissionIds.Contains(permisssion));
+            return roleSystemPermissionIds.Any(permissionId => settingPermissionIds.Contains(permissionId));
         }
     }
 }

@@ -9,7 +9,7 @@ using SystemManagement.Shared.Wrapper;
 namespace SystemManagement.Application.Features.Role.Queries;
 
 /// <summary>
-/// RoleId is passed to RolePermissionsBySystemSpec, and the handler returns the projected
+/// RoleId is passed to RolePermissionsByRoleIdSpec, and the handler returns the projected
 /// permission rows.
 /// </summary>
 public record GetRolePermissionsQuery(int RoleId) : IRequest<Result<List<GetRolePermissionResponse>>>;
@@ -30,7 +30,7 @@ internal class GetRolePermissionsQueryHandler : IRequestHandler<GetRolePermissio
         try
         {
             // Success wraps whatever list comes back, so an empty list still counts as success.
-            return await Result<List<GetRolePermissionResponse>>.SuccessAsync(await _unitOfWork.Repository<SystemRolePermission>().ListWithSpecAsync<GetRolePermissionResponse>(new RolePermissionsBySystemSpec(request.RoleId)));
+            return await Result<List<GetRolePermissionResponse>>.SuccessAsync(await _unitOfWork.Repository<SystemRolePermission>().ListWithSpecAsync<GetRolePermissionResponse>(new RolePermissionsByRoleIdSpec(request.RoleId)));
         }
         catch (Exception exception)
         {

@@ -36,17 +36,16 @@ internal class GetRoleByIdQueryHandler : IRequestHandler<GetRoleByIdQuery, Resul
     {
         try
         {
-            // The variable holds a role response even though it is named user.
-            GetRoleByIdResponse user = await _unitOfWork.Repository<SystemRole>()
+            GetRoleByIdResponse role = await _unitOfWork.Repository<SystemRole>()
                       .WithSpecAsync<GetRoleByIdResponse>(new RoleByIdSpec(request.RoleId));
 
             // A missing role is returned as a failed result, never as a successful null.
-            if (user == null)
+            if (role == null)
             {
                 return Result<GetRoleByIdResponse>.Fail("Role not found");
             }
 
-            return Result<GetRoleByIdResponse>.Success(user);
+            return Result<GetRoleByIdResponse>.Success(role);
         }
         catch (Exception ex)
         {

@@ -11,7 +11,7 @@ namespace SystemManagement.Application.Features.StubsBallotData.Queries
     /// <summary>
     /// query for the stubs ballot data record of a registrant in an election
     /// </summary>
-    public record GetStubsBallotDataByRegistrantIdElectionIdQuery(int RegistrantIdId, int ElectionId) : IRequest<Result<StubsBallotDataResponse>>;
+    public record GetStubsBallotDataByRegistrantIdElectionIdQuery(int RegistrantId, int ElectionId) : IRequest<Result<StubsBallotDataResponse>>;
 
     /// <summary>
     /// Returns the one ballot data record for a registrant in a given election; both ids must
@@ -39,7 +39,7 @@ namespace SystemManagement.Application.Features.StubsBallotData.Queries
             try
             {
                 var stubsBallotDataResponse = await _unitOfWork.Repository<StubNorbeNorBallotData>().WithSpecAsync<StubsBallotDataResponse>(
-                    new StubsBallotDataByRegistrantIdElectionIdSpec(registrantId: request.RegistrantIdId, electionId:request.ElectionId));
+                    new StubsBallotDataByRegistrantIdElectionIdSpec(registrantId: request.RegistrantId, electionId:request.ElectionId));
 
                 // No matching record gives a failure result whose message matches the exception
                 // path, so not-found and error look alike to callers.

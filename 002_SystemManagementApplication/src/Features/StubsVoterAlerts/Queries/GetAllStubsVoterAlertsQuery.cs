@@ -35,11 +35,11 @@ namespace SystemManagement.Application.Features.StubsVoterAlerts.Queries
         {
             // The specification already projects rows to StubsVoterAlertResponse before the mapper
             // runs.
-            var modes = await _unitOfWork.Repository<StubNorbeNorVoterAlert>().ListWithSpecAsync<StubsVoterAlertResponse>(new StubsVoterAlertsAllSpec(), cancellationToken);
+            var voterAlerts = await _unitOfWork.Repository<StubNorbeNorVoterAlert>().ListWithSpecAsync<StubsVoterAlertResponse>(new StubsVoterAlertsAllSpec(), cancellationToken);
 
             // Sorting by descending Id happens in memory after loading, putting the highest Id
             // first.
-            var result = _mapper.Map<List<StubsVoterAlertResponse>>(modes).OrderByDescending(md => md.Id).ToList();
+            var result = _mapper.Map<List<StubsVoterAlertResponse>>(voterAlerts).OrderByDescending(md => md.Id).ToList();
 
             return await Result<List<StubsVoterAlertResponse>>.SuccessAsync(result);
         }

@@ -24,17 +24,15 @@ internal class GetSystemValuesByCategoryIdQueryHandler(IUnitOfWork unitOfWork,
     {
         try
         {
-            // Despite the variable name, these are the system values for the category, projected
-            // to the response type.
-            var mySchoolRoles = await _unitOfWork.Repository<SystemValue>().ListWithSpecAsync<GetSystemValuesByCategoryIdResponse>(new SystemValuesByCategoryIdSpec(request.CategoryId));
+            var systemValues = await _unitOfWork.Repository<SystemValue>().ListWithSpecAsync<GetSystemValuesByCategoryIdResponse>(new SystemValuesByCategoryIdSpec(request.CategoryId));
             // A category with no values should come back as an empty list, which passes this check
             // and returns success.
-            if (mySchoolRoles == null)
+            if (systemValues == null)
             {
                 return await Result<List<GetSystemValuesByCategoryIdResponse>>.FailAsync("An error occurred getting the value categories for the system id.");
             }
 
-            return await Result<List<GetSystemValuesByCategoryIdResponse>>.SuccessAsync(mySchoolRoles);
+            return await Result<List<GetSystemValuesByCategoryIdResponse>>.SuccessAsync(systemValues);
         }
         catch (Exception e)
         {

@@ -19,12 +19,12 @@ namespace SystemManagement.Application.Features.ValueCategories.Queries
     /// Runs the system-id spec and projects straight to the response type; every failure is turned
     /// into a failed Result rather than thrown.
     /// </summary>
-    internal class GetValueCateogoriesBySystemIdQueryHandler : IRequestHandler<GetValueCategoriesBySystemIdQuery, Result<List<GetValueCategoriesResponse>>>
+    internal class GetValueCategoriesBySystemIdQueryHandler : IRequestHandler<GetValueCategoriesBySystemIdQuery, Result<List<GetValueCategoriesResponse>>>
     {
         private readonly IUnitOfWork _unitOfWork;
         private readonly ILogger<GetValueCategoriesBySystemIdQuery> _logger;
 
-        public GetValueCateogoriesBySystemIdQueryHandler(IUnitOfWork unitOfWork, ILogger<GetValueCategoriesBySystemIdQuery> logger)
+        public GetValueCategoriesBySystemIdQueryHandler(IUnitOfWork unitOfWork, ILogger<GetValueCategoriesBySystemIdQuery> logger)
         {
             _unitOfWork = unitOfWork;
             _logger = logger;
@@ -48,7 +48,7 @@ namespace SystemManagement.Application.Features.ValueCategories.Queries
             }
             catch (Exception ex)
             {
-                _logger.LogError(ex, "Failed GetValueCateogoriesBySystemIdQueryHandler");
+                _logger.LogError(ex, "Failed GetValueCategoriesBySystemIdQueryHandler");
                 return await Result<List<GetValueCategoriesResponse>>.FailAsync("An error occured fetching system value categories.");
             }
         }

@@ -16,12 +16,12 @@ namespace SystemManagement.Application.Features.ValueCategories.Queries
     public record GetValueCategoryByIdQuery(int Id) 
         : IRequest<Result<GetValueCategoriesResponse>>;
 
-    internal class GetValueCateogoriesByIdQueryHandler : IRequestHandler<GetValueCategoryByIdQuery, Result<GetValueCategoriesResponse>>
+    internal class GetValueCategoryByIdQueryHandler : IRequestHandler<GetValueCategoryByIdQuery, Result<GetValueCategoriesResponse>>
     {
         private readonly IUnitOfWork _unitOfWork;
         private readonly ILogger<GetValueCategoryByIdQuery> _logger;
 
-        public GetValueCateogoriesByIdQueryHandler(IUnitOfWork unitOfWork, ILogger<GetValueCategoryByIdQuery> logger)
+        public GetValueCategoryByIdQueryHandler(IUnitOfWork unitOfWork, ILogger<GetValueCategoryByIdQuery> logger)
         {
             _unitOfWork = unitOfWork;
             _logger = logger;
@@ -49,7 +49,7 @@ namespace SystemManagement.Application.Features.ValueCategories.Queries
             }
             catch (Exception ex)
             {
-                _logger.LogError(ex, "Failed GetValueCateogoriesByIdQueryHandler");
+                _logger.LogError(ex, "Failed GetValueCategoryByIdQueryHandler");
                 return await Result<GetValueCategoriesResponse>.FailAsync("An error occured fetching system value category.");
             }
         }
