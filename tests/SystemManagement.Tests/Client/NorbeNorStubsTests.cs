@@ -199,10 +199,6 @@ public class NorbeNorStubsTests(ServerFixture server)
 
     private static string Unique(string name) => $"{name}{Guid.NewGuid().ToString("N")[..8]}";
 
-    /// <summary>
-    /// The popover provider (selects, date pickers, tooltips) and the dialog provider the pages'
-    /// dialogs open in.
-    /// </summary>
     [Fact]
     public async Task An_edit_dialog_opened_for_a_record_that_is_gone_reports_it_and_closes()
     {
@@ -226,6 +222,10 @@ public class NorbeNorStubsTests(ServerFixture server)
         await Gone<SystemManagement.Client.Pages.Permissions.AddEditPermissionDialog>("PermissionId");
     }
 
+    /// <summary>
+    /// The popover provider (selects, date pickers, tooltips) and the dialog provider the pages'
+    /// dialogs open in.
+    /// </summary>
     private static (IRenderedComponent<MudPopoverProvider>, IRenderedComponent<MudDialogProvider>) Providers(BunitContext context) =>
         (context.Render<MudPopoverProvider>(), context.Render<MudDialogProvider>());
 
